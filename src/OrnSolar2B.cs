@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Animated back-layer flap; positive z puts it behind the body, and flap speed sets the playback
+/// rate.
+/// </summary>
+public class OrnSolar2B : Part
+{
+    [SerializeField] float _size = 10;
+    [SerializeField] float _x = -2.165575f;
+    [SerializeField] float _y = 0.6291132f;
+    [SerializeField] float _z = 0.0002f;
+    [SerializeField] float _flapSpeed = 30;
+
+    public override void Init()
+    {
+        SetPos(_x, _y, _z, 0, 0, 0);
+        SetAnim("Sprite Collections/Player/OrniAnim", _size, _flapSpeed, new string[] { "Solar2B" });
+    }
+}
