@@ -45,7 +45,7 @@ public class AcceptWindow : MonoBehaviour
 		GameManager.canPause = false;
 		EnableAcceptWindow(true);
 		
-		if(GameManager.currentScreen == GameManager.UIScreenType.ScreenGameOver)
+		if(GameManager.currentScreen == GameManager.UIScreenType.ScreenStartGame)
 		{
 			// Only the game over variant takes over the Escape button; the pause variant leaves it
 			// alone.
@@ -87,7 +87,7 @@ public class AcceptWindow : MonoBehaviour
 		{
 			// On game over the tint is hidden and sent back to z 0. On pause it stays on, at z
 			// -0.17, for the pause screen behind it.
-			if(GameManager.currentScreen == GameManager.UIScreenType.ScreenGameOver)
+			if(GameManager.currentScreen == GameManager.UIScreenType.ScreenStartGame)
 			{
 				tintbg.transform.localPosition = new Vector3(0,0,0);								
 				tintbg.enabled = false;
@@ -109,7 +109,7 @@ public class AcceptWindow : MonoBehaviour
 	
 	public void OnAccept()
 	{
-		if(GameManager.currentScreen == GameManager.UIScreenType.ScreenGameOver)
+		if(GameManager.currentScreen == GameManager.UIScreenType.ScreenStartGame)
 		{
 			UIManager.loadingScreen.Show(true,gameObject,"OnEndShowLoadingScreenToRestartStory");
 			

@@ -5,6 +5,8 @@ using UnityEngine;
 /// </summary>
 public class Body : Part
 {
+	public enum State { idle, jump }
+
 	[SerializeField] float _x;
 	[SerializeField] float _y;
 	[SerializeField] float _anchorX;

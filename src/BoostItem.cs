@@ -13,7 +13,8 @@ public class BoostItem : ScriptableObject
         MedicineChest,
         LightingConductor,
         Armor,
-        FlavorEnhancer
+        FlavorEnhancer,
+        max
     };
 
     public BoostType type;

@@ -155,7 +155,7 @@ public class BoostsShop : ShopBase
 		// aspect. Each call scales again, e.g. 200 becomes 240 at an aspect of 1.2, so this must
 		// run once per instance.
 		panel.clipRange = new Vector4(panel.clipRange.x,panel.clipRange.y,Screen.width * 1.2f,Screen.height);
-		gridBoosts.cellWidth = gridBoosts.cellWidth * UIResizeByScreen.GetWindowAspect().x;
+		gridBoosts.cellWidth = gridBoosts.cellWidth * UIResizeByScreen.GetWindowAspect(false).x;
 	}
 	
 	private void UpdateBtnBuy()

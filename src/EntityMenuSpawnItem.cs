@@ -24,6 +24,8 @@ public class EntityMenuSpawnItem : StaticEntityMenuSpawnItemBase
         return false;
     }
 
+    public override GameObject Entity { get { return prefab; } }
+
     public override void GetInstance(out Entity entity, out GameObject prefab, out Entity entityPrefab)
     {
         // After the first call every call returns nulls until Activate resets the flag.

@@ -68,7 +68,7 @@ public abstract class EntityMenuSpawnItemBase : MenuSpawnItem
         if (bonusObject)
         {
             var prefab = bonusObject;
-            var pool = StaticPrefabPoolResource.GetEntityPool(prefab, null);
+            var pool = StaticPrefabPoolResource.GetEntityPool<Entity>(prefab, null);
             var entity = pool.Get();
             entity.transform.parent = menuBackgroundManager.transform;
             entity.transform.position = pos;

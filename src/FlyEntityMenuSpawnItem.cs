@@ -23,6 +23,8 @@ public class FlyEntityMenuSpawnItem : FlyEntityMenuSpawnItemBase
         return false;
     }
 
+    public override GameObject Entity { get { return prefab; } }
+
     public override void GetInstance(out Entity entity, out GameObject prefab, out Entity entityPrefab)
     {
         entity = _gameObjectPool.Get();

@@ -1057,7 +1057,7 @@ public partial class Game : MonoBehaviour
 		entityGameObject.transform.position = pos + prefab.transform.position;
 
 		var entity = entityGameObject.GetComponent<Entity>();
-		stageGenerated.PlayLayer.AddEntity(entity);
+		stageGenerated.PlayLayer.AddEntity(entity, prefab.GetComponent<Entity>());
 		return entity;
 	}
 

@@ -228,6 +228,8 @@ public class GameManager : MonoBehaviour
 		tapJoyManager = _setBaseGameLogicManager("TapJoyManager",  "Prefabs/GameLogic/TapJoyManager") as TapJoyManager;
 		
 		analyticsManager = _setBaseGameLogicManager("AnalyticsManager", "Prefabs/GameLogic/AnalyticsManager") as AnalyticsManager;
+		gameCenterManager = _setBaseGameLogicManager("GameCenterManager", "Prefabs/GameLogic/GameCenterManager") as GameCenterManager;
+		achievementManager = _setBaseGameLogicManager("AchievementManager", "Prefabs/GameLogic/AchievementManager") as AchievementManager;
 		
 		Game.RandomizeVersion();
 		

@@ -157,7 +157,7 @@ public class GameOverIsland : Entity {
     private void _addWinBird() {
         _winBird = true;
         GameObject go = (GameObject)Resources.Load(@"Prefabs/Levels/Sea/ob_fly_seagull");
-        DynamicEntity de = Game.instance.AddPrefabToPlayLayer(go, upTarget + birdPos);
+        DynamicEntity de = (DynamicEntity)Game.instance.AddPrefabToPlayLayer(go, upTarget + birdPos);
         de.velocity = -birdSpeed;
     }
 }

@@ -391,7 +391,7 @@ public class GameOverManager : MonoBehaviour
 		// run's ideas. Other screens show the saved total.
 		if(GameManager.currentScreen == GameManager.UIScreenType.ScreenPlayGame || GameManager.currentScreen == GameManager.UIScreenType.ScreenPause || GameManager.currentScreen == GameManager.UIScreenType.ScreenMedicine)
 		{
-			if(changeThoughtSource == Game.ChangeThoughtSource.PlayerTakePrize)
+			if(changeThoughtSource == Game.ChangeThoughtSource.ThoughtObject)
 				cashIdea.text = Game.userData.currentGameThoughts.ToString();
 		}
 		else

@@ -177,7 +177,7 @@ public class GyroRest : Part
 			var delta = player.param.gyroAngleDelta;
 			var touch = player.param.gyroAngleTouch;
 			// Target is 345°, moved by touch while untouched or held; example touch 5 gives 350.
-			var zRot = (player.inputState == Player.InputState.noControl || player.inputState == Player.InputState.touched) 
+			var zRot = (player.inputState == Player.InputState.untouched || player.inputState == Player.InputState.touched) 
 				? 345f + touch : 345f;
 
 			if (z > zRot + delta || (z > 0 && z < 165))

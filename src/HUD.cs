@@ -149,8 +149,8 @@ public class GameInfo : MonoBehaviour
         _stringBuilder.Append("Mesh grounds: ").Append(Game.meshPool.Count).AppendLine();
         _stringBuilder.Append("EntityPool cache: ").Append(Game._entityCacheTransform.childCount).AppendLine();
         _stringBuilder.Append("SequenceSpawnElement cluster empty/prefab: ").Append(SequenceSpawnElement.emptyClusterPool.Count).Append("/").Append(SequenceSpawnElement.clusterPools.Count).AppendLine();
-        _stringBuilder.Append("HillGenerator count: ").Append(HillGenerator.instanceCount).Append(" cache: ").Append(HillGenerator.Pool.Count).AppendLine();
-        _stringBuilder.Append("BlockGenerator count: ").Append(BlockGenerator.instanceCount).Append(" cache: ").Append(BlockGenerator.Pool.Count).AppendLine();
+        _stringBuilder.Append("HillGenerator count: ").Append(HillGenerator.instanceCount).Append(" cache: ").Append(ScriptableObjectResource<HillGenerator>.Pool.Count).AppendLine();
+        _stringBuilder.Append("BlockGenerator count: ").Append(BlockGenerator.instanceCount).Append(" cache: ").Append(ScriptableObjectResource<BlockGenerator>.Pool.Count).AppendLine();
 
 
         // The level section is written only while a player exists.
@@ -168,8 +168,8 @@ public class GameInfo : MonoBehaviour
             }
         }
 
-        _stringBuilder.Append("HillGenerator count: ").Append(HillGenerator.instanceCount).Append(" cache: ").Append(HillGenerator.Pool.Count).AppendLine();
-        _stringBuilder.Append("BlockGenerator count: ").Append(BlockGenerator.instanceCount).Append(" cache: ").Append(BlockGenerator.Pool.Count).AppendLine();
+        _stringBuilder.Append("HillGenerator count: ").Append(HillGenerator.instanceCount).Append(" cache: ").Append(ScriptableObjectResource<HillGenerator>.Pool.Count).AppendLine();
+        _stringBuilder.Append("BlockGenerator count: ").Append(BlockGenerator.instanceCount).Append(" cache: ").Append(ScriptableObjectResource<BlockGenerator>.Pool.Count).AppendLine();
 
         guiText.text = _stringBuilder.ToString();
     }

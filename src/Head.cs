@@ -5,6 +5,8 @@ using UnityEngine;
 /// </summary>
 public class Head : Part
 {
+	public enum State { normal, evil, happy, fear = 5 }
+
 	[SerializeField] float _size = 10f;
 	[SerializeField] float _x = -0.1587524f;
 	[SerializeField] float _y = 3.031699f;

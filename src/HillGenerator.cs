@@ -3,7 +3,6 @@ using Stone;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
-using Info = Stone.InfoAttribute;
 
 [Info("Генератор холмов", "Генерирует гладкие холмы")]
 public sealed class HillGenerator : LayeredGenerator<HillGenerator.MaterialLayer>

@@ -45,13 +45,13 @@ public int[] maxLevel = new int[(int)Upgrade.count] {3,3,3};
 				
 				VehicleShop.Part[] parts = Game.gadgetryStorage.hover.GetBuyParts();
 				for (int i=0; i<(int)Upgrade.count; i++) {
-					// Shop slot i is assumed to line up with Gadget.Hover_Turbine + i, so the
-					// Gadget enum order must match Upgrade order.
-					switch (i+(int)Gadget.Hover_Turbine) {
+					// Shop slot i is assumed to line up with partType.Hover_turbine + i, so the
+					// partType order must match Upgrade order.
+					switch (i+(int)VehicleShop.Part.partType.Hover_turbine) {
 						// A missing part counts as level 0.
-						case (int)Gadget.Hover_Turbine :	upgrade[(int)Upgrade.Turbine] = (parts[i] == null ? 0 : parts[i].level);	break;
-						case (int)Gadget.Hover_Wing :	upgrade[(int)Upgrade.Wing] = (parts[i] == null ? 0 : parts[i].level);	break;
-						case (int)Gadget.Hover_Wind_Guard :	upgrade[(int)Upgrade.Ram] = (parts[i] == null ? 0 : parts[i].level);	break;
+						case (int)VehicleShop.Part.partType.Hover_turbine :	upgrade[(int)Upgrade.Turbine] = (parts[i] == null ? 0 : parts[i].level);	break;
+						case (int)VehicleShop.Part.partType.Hover_wing :	upgrade[(int)Upgrade.Wing] = (parts[i] == null ? 0 : parts[i].level);	break;
+						case (int)VehicleShop.Part.partType.Hover_ram :	upgrade[(int)Upgrade.Ram] = (parts[i] == null ? 0 : parts[i].level);	break;
 					}
 				}
 				for (int i=0; i<(int)Upgrade.count; i++) {
@@ -199,9 +199,9 @@ public int[] maxLevel = new int[(int)Upgrade.count] {3,3,3};
 			transform.Translate(Vector3.up * 0.2f);
 			
 			motor.liftForce = param.forceOnJump;
-			body.clip = (int)body.State.jump;
+			body.clip = (int)Body.State.jump;
 			if (!player.cold && !player.frozen) {
-				head.clip = (int)head.State.evil;
+				head.clip = (int)Head.State.evil;
 			}
 			
 			// While falling, a cutOut share of the downward speed is cancelled before the touch
@@ -218,7 +218,7 @@ public int[] maxLevel = new int[(int)Upgrade.count] {3,3,3};
 		
 		// Happy face only in a 0.05 s window just past tapTime.
 		if (thisTouchLen > param.tapTime && thisTouchLen < param.tapTime+0.05f && !player.cold && !player.frozen) {
-			head.clip = (int)head.State.happy;
+			head.clip = (int)Head.State.happy;
 		}
 		
 		// Both exponents zero selects the linear mode; otherwise acceleration grows with hold
@@ -256,9 +256,9 @@ public int[] maxLevel = new int[(int)Upgrade.count] {3,3,3};
 	public override void Untouch (float prevTouchDelta, float thisTouchLen) {
 		motor.liftForce = param.forceOnIdle;
 		
-		body.clip = (int)body.State.idle;
+		body.clip = (int)Body.State.idle;
 		if (!player.cold && !player.frozen) {
-			head.clip = (int)head.State.normal;
+			head.clip = (int)Head.State.normal;
 		}
 		
 		

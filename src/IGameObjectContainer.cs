@@ -25,7 +25,7 @@ public static class StaticPrefabPoolResource
 	/// Each new entity gets its source prefab and owning pool, so it can be returned to the right
 	/// pool.
 	/// </summary>
-	internal static Stone.ResourcePool<Entity> GetEntityPool<T>(GameObject prefab, T entityPrefab = null) where T : Entity
+	internal static Stone.ResourcePool<Entity> GetEntityPool<T>(this GameObject prefab, T entityPrefab = null) where T : Entity
 	{
 		Stone.ResourcePool<Entity> pool;
 		if (!entityPools.TryGetValue(prefab, out pool))

@@ -99,6 +99,8 @@ public class LastBeastDeathMenuSpawnItem : StaticEntityMenuSpawnItemBase
         return false;
     }
 
+    public override GameObject Entity { get { return _prefab; } }
+
     public override void GetInstance(out Entity entity, out GameObject prefab, out Entity entityPrefab)
     {
         if (!_prefab)

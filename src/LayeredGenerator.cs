@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Stone;
 using UnityEngine;
-using Info = Stone.InfoAttribute;
 
 public abstract class LayeredGenerator<T> : GroundGenerator where T : MatLayer
 {

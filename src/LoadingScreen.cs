@@ -19,7 +19,7 @@ public class LoadingScreen : MonoBehaviour
         _isShow = false;
     }
 
-    public void Show(bool isAnimated, GameObject onFinishTarget, string onFinishFuncName)
+    public void Show(bool isAnimated, GameObject onFinishTarget = null, string onFinishFuncName = null)
     {
         _isShow = true;
         if (isAnimated)
@@ -40,7 +40,7 @@ public class LoadingScreen : MonoBehaviour
         }
     }
 
-    public void Hide(bool isAnimated, GameObject onFinishTarget, string onFinishFuncName)
+    public void Hide(bool isAnimated, GameObject onFinishTarget = null, string onFinishFuncName = null)
     {
         _isShow = false;
         if (isAnimated)

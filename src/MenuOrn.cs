@@ -1,5 +1,4 @@
 using UnityEngine;
-using Stone.Serialize;
 
 /// <summary>
 /// Garage screen for the ornithopter: draws bought parts on the vehicle sprites and offers a price

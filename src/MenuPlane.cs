@@ -1,5 +1,4 @@
 using UnityEngine;
-using Stone.Serialize;
 
 /// <summary>
 /// Same screen as MenuOrn for the plane, with a third part slot and a third cloud.

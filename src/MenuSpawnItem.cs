@@ -22,6 +22,8 @@ public abstract class MenuSpawnItem : Activatable, IChanced, ISpawnData
         get { return chance; }
     }
 
+    public abstract GameObject Entity { get; }
+
     public abstract void GetInstance(out Entity entity, out GameObject prefab, out Entity entityPrefab);
 
     internal abstract EntityData Spawn();

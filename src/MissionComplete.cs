@@ -107,7 +107,7 @@ public class MissionComplete : MonoBehaviour
 		// screen.
 		if(_completeMission != null)
 		{
-            if(GameManager.currentScreen != GameManager.Level)
+            if(GameManager.currentScreen != GameManager.UIScreenType.ScreenStartGame)
             {
 			    Game.player.PlayClipOnce(Player.soundData.menuAppear, Player.soundData.menuAppearVolume);
             }
@@ -151,7 +151,7 @@ public class MissionComplete : MonoBehaviour
 			missionDesc.text = string.Format(Localization.instance.Get("msn" + _completeMission[idxMission].type + _completeMission[idxMission].id), _completeMission[idxMission].needCount == 1 ? string.Empty : _completeMission[idxMission].needCount.ToString("0"));
 			stars.ShowStars(_completeMission[idxMission].starsCount);
 			
-            if(GameManager.currentScreen != GameManager.Level)
+            if(GameManager.currentScreen != GameManager.UIScreenType.ScreenStartGame)
             {
                 Game.player.PlayClipOnce(Player.soundData.menuAppear, Player.soundData.menuAppearVolume);
             }
@@ -174,7 +174,7 @@ public class MissionComplete : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.8f);
 		
-        if(GameManager.currentScreen != GameManager.Level)
+        if(GameManager.currentScreen != GameManager.UIScreenType.ScreenStartGame)
         {
             Game.player.PlayClipOnce(Player.soundData.jackdaw, Player.soundData.jackdawVolume);
         }
@@ -197,7 +197,7 @@ public class MissionComplete : MonoBehaviour
 		// carried into the next rank.
 		if(earnStars >= Game.missionManager.rankHelper.GetRank(indexRank).starsCount)
 		{
-            if(GameManager.currentScreen != GameManager.Level)
+            if(GameManager.currentScreen != GameManager.UIScreenType.ScreenStartGame)
             {
 			    Game.player.PlayClipOnce(Player.soundData.menuDisappear, Player.soundData.menuDisappearVolume);
             }
@@ -217,14 +217,14 @@ public class MissionComplete : MonoBehaviour
 			// rank.
 			if(Game.missionManager.rankHelper.GetRank(indexRank) != null)
 			{
-                if(GameManager.currentScreen != GameManager.Level)
+                if(GameManager.currentScreen != GameManager.UIScreenType.ScreenStartGame)
                 {
 				    Game.player.PlayClipOnce(Player.soundData.menuAppear, Player.soundData.menuAppearVolume);
                 }
 				rank.ShowWindowRank(Game.missionManager.rankHelper.GetRank(indexRank));
 				rank.ShowStarImmediatelyNow(earnStars);
 				
-                if(GameManager.currentScreen != GameManager.Level)
+                if(GameManager.currentScreen != GameManager.UIScreenType.ScreenStartGame)
                 {
 				    Game.player.PlayClipOnce(Player.soundData.showNextRank, Player.soundData.showNextRankVolume);
                 }
@@ -232,7 +232,7 @@ public class MissionComplete : MonoBehaviour
 			
 		}
 	
-        if(GameManager.currentScreen != GameManager.Level)
+        if(GameManager.currentScreen != GameManager.UIScreenType.ScreenStartGame)
         {
             Game.player.PlayClipOnce(Player.soundData.menuDisappear, Player.soundData.menuDisappearVolume);
         }
@@ -254,7 +254,7 @@ public class MissionComplete : MonoBehaviour
 			skipCalculationMission.Diactivate();
             rank.MovePanel(true);
 			
-            if(GameManager.currentScreen != GameManager.Level)
+            if(GameManager.currentScreen != GameManager.UIScreenType.ScreenStartGame)
             {
                 Game.player.PlayClipOnce(Player.soundData.menuDisappear, Player.soundData.menuDisappearVolume);
             }

@@ -365,7 +365,7 @@ public class MissionGroup: ScriptableObject {
       if ((mission != null) && !mission.isDone) {
           switch (mission.type) {
               case Mission.MissionType.CollectThought:
-                  if (changeThoughtSource == Game.ChangeThoughtSource.CollectedItem) {
+                  if (changeThoughtSource == Game.ChangeThoughtSource.ThoughtObject) {
                         ChangeCurrentValue(value, true);
                   }
                   break;

@@ -136,10 +136,10 @@ public class Orni : Vehicle {
 				
 				VehicleShop.Part[] parts = Game.gadgetryStorage.orni.GetBuyParts();
 				for (int i=0; i<(int)Upgrade.count; i++) {
-					// Shop slot i is assumed to line up with Gadget.Orni_Fighting_Wing + i.
-					switch (i+(int)Gadget.Orni_Fighting_Wing) {
-						case (int)Gadget.Orni_Fighting_Wing :	upgrade[(int)Upgrade.Wing] = (parts[i] == null ? 0 : parts[i].level);	break;
-						case (int)Gadget.Orni_Fla_Fair :	upgrade[(int)Upgrade.Fair] = (parts[i] == null ? 0 : parts[i].level);	break;
+					// Shop slot i is assumed to line up with partType.Orn_wing + i.
+					switch (i+(int)VehicleShop.Part.partType.Orn_wing) {
+						case (int)VehicleShop.Part.partType.Orn_wing :	upgrade[(int)Upgrade.Wing] = (parts[i] == null ? 0 : parts[i].level);	break;
+						case (int)VehicleShop.Part.partType.Orn_fairing :	upgrade[(int)Upgrade.Fair] = (parts[i] == null ? 0 : parts[i].level);	break;
 					}
 				}
 				for (int i=0; i<(int)Upgrade.count; i++) {
@@ -318,9 +318,9 @@ public class Orni : Vehicle {
 		
 		FlapStart();
 		
-		body.clip = (int)body.State.jump;
+		body.clip = (int)Body.State.jump;
 		if (!player.cold && !player.frozen) {
-			head.clip = (int)head.State.evil;
+			head.clip = (int)Head.State.evil;
 		}
 		
 		if (verticalVelocity < 0) {
@@ -333,7 +333,7 @@ public class Orni : Vehicle {
 
 		
 		if (thisTouchLen > param.tapTime && thisTouchLen < param.tapTime+0.05f && !player.cold && !player.frozen) {
-			head.clip = (int)head.State.happy;
+			head.clip = (int)Head.State.happy;
 		}
 		
 		if (param.exponent==0 && param.exponentDown==0) {
@@ -371,9 +371,9 @@ public class Orni : Vehicle {
 		
 		FlapEnd();
 		
-		body.clip = (int)body.State.idle;
+		body.clip = (int)Body.State.idle;
 		if (!player.cold && !player.frozen) {
-			head.clip = (int)head.State.normal;
+			head.clip = (int)Head.State.normal;
 		}
 		
 		

@@ -1,9 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Engine.Utility.AssetBundles.Serialize;
-using Engine.Utility.AssetBundles;
-using Assets.Scripts.Engine.BizLogic.InApp;
-using Engine.Persistence;
 
 public class PlayGameScreen : MonoBehaviour
 {

@@ -960,7 +960,7 @@ public class Player : MonoBehaviour {
 		if (Game.gadgetryStorage != null && !boxDetached)
 		{
 			VehicleShop.Part[] parts = Game.gadgetryStorage.gyro.GetBuyParts();
-			const int i = (int)VehicleShop.PartType.BatteryPack;
+			const int i = (int)VehicleShop.Part.partType.Gyro_box - 3;
             int levelFuel = GameManager.isActiveKidMode ? 3 : parts[i] == null ? 0 : parts[i].level;
 			switch (levelFuel)
 			{
@@ -1130,15 +1130,15 @@ public class Player : MonoBehaviour {
 	public float pepperSlow;
 	public bool boxDetached;
 	public bool touchFlag;
-	public bool[] usedBoost = new bool[(int)BoostManager.BoostTypes.max];
+	public bool[] usedBoost = new bool[(int)BoostItem.BoostType.max];
 	
 	public void Init()
 	{
 		if (usedBoost == null)
 		{
-			usedBoost = new bool[(int)BoostManager.BoostTypes.max];
+			usedBoost = new bool[(int)BoostItem.BoostType.max];
 		}
-		Array.Clear(usedBoost, 0, (int)BoostManager.BoostTypes.max);
+		Array.Clear(usedBoost, 0, (int)BoostItem.BoostType.max);
 		workingCloud = _setWorkingCloud("WorkingCloud", "Prefabs/WorkingCloud");
 		
 		if (!BoostManager.lightingConductor)
@@ -1163,7 +1163,7 @@ public class Player : MonoBehaviour {
 			if (!GameManager.isActiveKidMode)
 				BoostManager.lightingConductor.ChangePlayerItemsCount(-1);
 			
-			usedBoost[(int)BoostManager.BoostTypes.lightingConductor] = true;
+			usedBoost[(int)BoostItem.BoostType.LightingConductor] = true;
 		}
 		else
 		{
@@ -1177,7 +1177,7 @@ public class Player : MonoBehaviour {
 			if (!GameManager.isActiveKidMode)
 				BoostManager.armor.ChangePlayerItemsCount(-1);
 			
-			usedBoost[(int)BoostManager.BoostTypes.armor] = true;
+			usedBoost[(int)BoostItem.BoostType.Armor] = true;
 		}
 		else
 		{
@@ -1202,7 +1202,7 @@ public class Player : MonoBehaviour {
 		{
 			_SetHalfRocket();
 			BoostManager.halfRocket.ChangePlayerItemsCount(-1);
-			usedBoost[(int)BoostManager.BoostTypes.halfRocket] = true;
+			usedBoost[(int)BoostItem.BoostType.HalfRocket] = true;
 		}
 		else
 		{
@@ -1221,7 +1221,7 @@ public class Player : MonoBehaviour {
 			pepperSlow = param.boostSlow * 0.5f;
 			pepperAddVelocity = param.pepperAddVelocity * 1.3f;
 			BoostManager.doublePepper.ChangePlayerItemsCount(-1);
-			usedBoost[(int)BoostManager.BoostTypes.doublePepper] = true;
+			usedBoost[(int)BoostItem.BoostType.DoublePepper] = true;
 		}
 		else
 		{
@@ -1234,18 +1234,18 @@ public class Player : MonoBehaviour {
 			fruitKoef = 2f;
 			if (!GameManager.isActiveKidMode)
 				BoostManager.flavorEnhancer.ChangePlayerItemsCount(-1);
-			usedBoost[(int)BoostManager.BoostTypes.flavorEnhancer] = true;
+			usedBoost[(int)BoostItem.BoostType.FlavorEnhancer] = true;
 		}
 		else fruitKoef = 1;
 
 		if (BoostManager.medicineChest.currentPlayerCount > 0 || GameManager.isActiveKidMode)
 		{
-			usedBoost[(int)BoostManager.BoostTypes.medicineChest] = true;
+			usedBoost[(int)BoostItem.BoostType.MedicineChest] = true;
 		}
 
 		if (BoostManager.medicine.currentPlayerCount > 0)
 		{
-			usedBoost[(int)BoostManager.BoostTypes.medicine] = true;
+			usedBoost[(int)BoostItem.BoostType.Medicine] = true;
 		}
 		medicineUsed = false;
 		medicineTried = false;
@@ -1267,19 +1267,19 @@ public class Player : MonoBehaviour {
 				if (!GameManager.isActiveKidMode && BoostManager.medicineChest.currentPlayerCount > 0)
 				{
 					BoostManager.medicineChest.ChangePlayerItemsCount(-1);
-					usedBoost[(int)BoostManager.BoostTypes.medicineChest] = false;
+					usedBoost[(int)BoostItem.BoostType.MedicineChest] = false;
 					energy += param.medicineChest * maxEnergy;
 				}
 				else if (!GameManager.isActiveKidMode && BoostManager.medicine.currentPlayerCount > 0)
 				{
 					BoostManager.medicine.ChangePlayerItemsCount(-1);
-					usedBoost[(int)BoostManager.BoostTypes.medicine] = false;
+					usedBoost[(int)BoostItem.BoostType.Medicine] = false;
 					energy += param.medicine * maxEnergy;
 				}
 				else
 				{
 					energy += param.medicineChest * maxEnergy;
-					usedBoost[(int)BoostManager.BoostTypes.medicineChest] = false;
+					usedBoost[(int)BoostItem.BoostType.MedicineChest] = false;
 				}
 				UIManager.topPanel.startGameManager.gamePlayScreen.DeactivateMedicineIcon();
 				medicineUsed = true;

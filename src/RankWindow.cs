@@ -107,7 +107,7 @@ public class RankWindow : MonoBehaviour
 				// The pause comes before each star, so stars already checked add no delay.
 				yield return new WaitForSeconds(0.5f);
 				stars[i].isChecked = true;
-                if(GameManager.currentScreen != GameManager.Level)
+                if(GameManager.currentScreen != GameManager.UIScreenType.ScreenStartGame)
                 {
 				    Game.player.PlayClipOnce(Player.soundData.starsBlink, Player.soundData.starsBlinkVolume);
                 }

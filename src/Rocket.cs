@@ -6,6 +6,9 @@ using System.Collections.Generic;
 /// </summary>
 public class Rocket : Vehicle {
 	
+	// Numbers of the damage clips Rocket2 and Rocket3, counted from 1.
+	public enum ClipType { crush1 = 2, crush2 }
+
 	public int crushCount;
 	
 	public override void Set () {
@@ -43,10 +46,10 @@ public class Rocket : Vehicle {
 
 		player.dying = false;
 		
-		body.clip = (int)body.State.idle;
+		body.clip = (int)Body.State.idle;
 		// The head is set to fear on start; touch handlers never change the head here.
-		head.clip = (int)head.State.fear;
-		rocketRest.clip = (int)rocketRest.State.idle;
+		head.clip = (int)Head.State.fear;
+		rocketRest.clip = (int)RocketRest.State.idle;
 		
 		// Crash count starts again from zero each time the rocket is set.
 		crushCount = 0;
@@ -64,7 +67,7 @@ public class Rocket : Vehicle {
 		
 		motor.liftForce = param.forceOnJump;
 
-		body.clip = (int)body.State.jump;
+		body.clip = (int)Body.State.jump;
 		
 		if (verticalVelocity < 0) {
 			AddVerticalVelocity(- verticalVelocity * param.cutOut, false);
@@ -107,7 +110,7 @@ public class Rocket : Vehicle {
 
 		motor.liftForce = param.forceOnIdle;
 
-		body.clip = (int)body.State.idle;
+		body.clip = (int)Body.State.idle;
 		
 		if (verticalVelocity > 0) {
 			AddVerticalVelocity(- verticalVelocity * param.cutOutDown, false);

@@ -6,6 +6,8 @@ using UnityEngine;
 /// </summary>
 public class RocketRest : Part {
 
+    public enum State { idle }
+
     [SerializeField]
     float _liftForce;
 

@@ -172,7 +172,7 @@ public class ScoresManager : BaseGameLogicManager
     
     private void PlayerTakeThought(Game.ChangeThoughtSource changeThoughtSource, int value)
     {
-        if (changeThoughtSource == Game.ChangeThoughtSource.TakeThought && value > 0)
+        if (changeThoughtSource == Game.ChangeThoughtSource.ThoughtObject && value > 0)
         {
             float scoreFloat = _rankCoeef * (float)scoresDefaults.takeThought * _heightCoeef;
             AddScore((int)scoreFloat, true);

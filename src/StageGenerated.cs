@@ -60,7 +60,7 @@ public class StageGenerated : MonoBehaviour {
 		foreach (var layer in LayersGenerated) {
 			if (layer.IsDestroyed()) continue;
 			layer.Deactivate();
-			layer.gameObject.Destroy();
+			layer.gameObject.DestroyGameObject();
 		}
 		// Also removes leftover children tagged as layers that are not in the list, e.g. ones
 		// built in edit mode.

@@ -161,7 +161,7 @@ public static class UIManager {
 		bool isFacebook = (isReceivedFacebook == 0) || (timerFacebook <= RateAppManager.GetUnixTime());
 		bool isTwitter =  (isReceivedTwitter == 0) || (timerTwitter <= RateAppManager.GetUnixTime());
 				
-		if(GameManager.currentScreen == GameManager.UIScreenType.ScreenMenu)
+		if(GameManager.currentScreen == GameManager.UIScreenType.ScreenStartGame)
 		{				
 			if(isFacebook == false && facebookGiftLbl != null)
 			{

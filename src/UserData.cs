@@ -67,7 +67,7 @@ public class UserData : BaseGameLogicManager {
 		if (changeThoughtSource == Game.ChangeThoughtSource.RealMoneyShop || changeThoughtSource == Game.ChangeThoughtSource.Shop) {
 			_thoughts += value;
 			SaveUserData();
-		} else if (changeThoughtSource == Game.ChangeThoughtSource.InGameCoins) {
+		} else if (changeThoughtSource == Game.ChangeThoughtSource.ThoughtObject) {
 			currentGameThoughts += value;
 		}
 	}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Stone;
-using TaskTree;
 
 public class Vehicle : MonoBehaviour
 {

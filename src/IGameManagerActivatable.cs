@@ -1,0 +1,5 @@
+public interface IGameManagerActivatable
+{
+	void Activate();
+	void Initialize();
+}

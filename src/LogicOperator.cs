@@ -1,0 +1,5 @@
+public enum LogicOperator
+{
+	And,
+	OR
+}

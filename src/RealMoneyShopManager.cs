@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class RealMoneyShopManager : BaseGameLogicManager
+{
+	public RealMoneyShopItem[] items;
+	public RealMoneyShopItem kidMode;
+	public RealMoneyShopItem multyIdea;
+
+	public static ButtonsFeature buttonsFeature;
+	public static IdeasShop ideaShop;
+	public static StoreKidProgressDialog currentStoreKidProgressDialog;
+
+	private static string GetPrefsKey(RealMoneyShopItem item) {
+		return "purchased_" + item.googlePlayID.ToLower();
+	}
+
+	// The same product can sit in items and in kidMode or multyIdea.
+	private List<RealMoneyShopItem> GetItems(string productId) {
+		List<RealMoneyShopItem> result = new List<RealMoneyShopItem>();
+		foreach (RealMoneyShopItem item in items) {
+			if (item.googlePlayID.ToLower() == productId) {
+				result.Add(item);
+			}
+		}
+		foreach (RealMoneyShopItem item in new RealMoneyShopItem[] { kidMode, multyIdea }) {
+			if (item.googlePlayID.ToLower() == productId && !result.Contains(item)) {
+				result.Add(item);
+			}
+		}
+		return result;
+	}
+
+	public override void Activate() {
+		foreach (RealMoneyShopItem item in items) {
+			item.type.isBuy = PlayerPrefs.GetInt(GetPrefsKey(item), 0) == 1;
+		}
+		kidMode.type.isBuy = PlayerPrefs.GetInt(GetPrefsKey(kidMode), 0) == 1;
+		multyIdea.type.isBuy = PlayerPrefs.GetInt(GetPrefsKey(multyIdea), 0) == 1;
+		AppStore.purchaseSucceededEvent += PurchaseSucceeded;
+		AppStore.purchaseFailedEvent += PurchaseFailed;
+		AppStore.restoreFinishedEvent += RestoreFinished;
+	}
+
+	public void PurchaseProduct(string productId) {
+		UIManager.CreateAndShowStoreKidProgressDialog();
+		AppStore.Purchase(productId);
+	}
+
+	public void RestoreCompletedTransactions() {
+		AppStore.RestoreCompletedTransactions();
+	}
+
+	// Kid mode and triple ideas are kept for good; thoughts are credited once per purchase, not on restore.
+	private void Credit(string productId, bool isRestore) {
+		List<RealMoneyShopItem> bought = GetItems(productId);
+		foreach (RealMoneyShopItem item in bought) {
+			if (item.type.type != RealMoneyShopItemType.ItemType.Thoughts) {
+				item.type.isBuy = true;
+				PlayerPrefs.SetInt(GetPrefsKey(item), 1);
+			}
+		}
+		if (isRestore || bought.Count == 0) {
+			return;
+		}
+		if (bought[0].type.type == RealMoneyShopItemType.ItemType.Thoughts) {
+			Game.TriggerPlayerChangeThought(Game.ChangeThoughtSource.RealMoneyShop, bought[0].count);
+		}
+		Game.TriggerPlayerBuyInIdeaShop(bought[0]);
+	}
+
+	private void UpdateShops() {
+		if (ideaShop != null) {
+			ideaShop.UpdateAfterBuy();
+		}
+		if (buttonsFeature != null) {
+			buttonsFeature.CheckBoughtFeature();
+		}
+	}
+
+	private void CloseProgressDialog() {
+		GameManager.canQuit = true;
+		if (currentStoreKidProgressDialog != null) {
+			currentStoreKidProgressDialog.Close();
+		}
+	}
+
+	private void PurchaseSucceeded(string productId) {
+		Credit(productId.ToLower(), false);
+		UpdateShops();
+		CloseProgressDialog();
+	}
+
+	private void PurchaseFailed(string productId, string error) {
+		Debug.Log("Purchase failed: " + productId + " " + error);
+		CloseProgressDialog();
+	}
+
+	private void RestoreFinished(List<string> productIds) {
+		foreach (string productId in productIds) {
+			Credit(productId.ToLower(), true);
+		}
+		UpdateShops();
+	}
+}
