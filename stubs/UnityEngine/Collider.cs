@@ -15,11 +15,11 @@ namespace UnityEngine
 		[SerializeField] PhysicMaterial _material;
 
 		// per-step world shape: sphere centre/radius, box centre/axes/half size, AABB
-		internal readonly int id;
-		internal Kind kind;
-		internal Vector3 wc, ax, ay, az, half, bmin, bmax;
-		internal float wr;
-		internal Rigidbody body;
+		[System.NonSerialized] internal readonly int id;
+		[System.NonSerialized] internal Kind kind;
+		[System.NonSerialized] internal Vector3 wc, ax, ay, az, half, bmin, bmax;
+		[System.NonSerialized] internal float wr;
+		[System.NonSerialized] internal Rigidbody body;
 
 		public Collider() {
 			id = ++_serial;
@@ -114,11 +114,11 @@ namespace UnityEngine
 		[SerializeField] bool _smoothSphereCollisions;
 
 		// world-space vertices, kept while the mesh and the transform stay the same
-		internal Vector3[] wv;
-		internal int[] tris;
-		internal bool flip;
-		Vector3 _cp, _cs;
-		Quaternion _cr;
+		[System.NonSerialized] internal Vector3[] wv;
+		[System.NonSerialized] internal int[] tris;
+		[System.NonSerialized] internal bool flip;
+		[System.NonSerialized] Vector3 _cp, _cs;
+		[System.NonSerialized] Quaternion _cr;
 
 		public Mesh sharedMesh { get { return _sharedMesh; } set { _sharedMesh = value; wv = null; } }
 		public bool convex { get { return _convex; } set { _convex = value; } }
@@ -164,8 +164,8 @@ namespace UnityEngine
 		[SerializeField] float _radius = 0.5f;
 		[SerializeField] WheelFrictionCurve _forwardFriction = new WheelFrictionCurve { stiffness = 1f };
 
-		internal bool grounded;
-		internal float _rpm;
+		[System.NonSerialized] internal bool grounded;
+		[System.NonSerialized] internal float _rpm;
 
 		public Vector3 center { get { return _center; } set { _center = value; } }
 		public float radius { get { return _radius; } set { _radius = value; } }

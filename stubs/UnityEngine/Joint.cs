@@ -33,7 +33,7 @@ namespace UnityEngine
 		[SerializeField] Vector3 _axis = Vector3.right;
 
 		// hinge state: angle in degrees from the pose at connection, relative speed in rad/s
-		internal float angle, speed;
+		[System.NonSerialized] internal float angle, speed;
 
 		public Joint() {
 			all.Add(this);

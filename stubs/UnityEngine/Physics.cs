@@ -410,7 +410,7 @@ namespace UnityEngine
 						PhysicMaterial ma = a.material, mb = b.material;
 						float e = Combine(ma ? ma.bounciness : 0f, ma ? ma.bounceCombine : 0, mb ? mb.bounciness : 0f, mb ? mb.bounceCombine : 0);
 						float mu = Combine(ma ? ma.dynamicFriction : 0.6f, ma ? ma.frictionCombine : 0, mb ? mb.dynamicFriction : 0.6f, mb ? mb.frictionCombine : 0);
-						float jn = -(1f + e) * vn / sum;
+						float jn = -(1f + (vn < -2f ? e : 0f)) * vn / sum; // no bounce below 2 m/s, as Unity
 						g.v += Vector3.Scale(n * (jn * ia), g.mask);
 						if (h != null)
 							h.v -= Vector3.Scale(n * (jn * ib), h.mask);
@@ -426,7 +426,7 @@ namespace UnityEngine
 			}
 		}
 
-		// Coulomb friction on the sliding speed at the contact point; a free-turning body rolls instead
+		// Coulomb friction on the sliding speed at the contact point; a free-turning sphere rolls instead
 		static void Friction(Group g, Collider a, Group h, Vector3 n, Vector3 rel, float limit, float sum) {
 			float reach = a.kind == Collider.Kind.Sphere ? a.wr
 				: Mathf.Abs(Vector3.Dot(a.ax, n)) * a.half.x + Mathf.Abs(Vector3.Dot(a.ay, n)) * a.half.y + Mathf.Abs(Vector3.Dot(a.az, n)) * a.half.z;
@@ -440,7 +440,7 @@ namespace UnityEngine
 			Vector3 rt = Vector3.Cross(r, t);
 			float lever = rt.sqrMagnitude, turn = 0f;
 			Vector3 u = Vector3.zero;
-			if (lever > 1e-8f) {
+			if (lever > 1e-8f && a.kind == Collider.Kind.Sphere) {
 				u = rt / Mathf.Sqrt(lever);
 				if ((g.master.MaskRotation(u) - u).sqrMagnitude < 1e-6f)
 					turn = lever / g.master.InertiaAbout(u);

@@ -16,8 +16,8 @@ namespace UnityEngine
 	{
 		internal static readonly List<Rigidbody> all = new List<Rigidbody>();
 
-		[SerializeField] Vector3 _velocity;
-		[SerializeField] Vector3 _angularVelocity;
+		[System.NonSerialized] Vector3 _velocity;
+		[System.NonSerialized] Vector3 _angularVelocity;
 		[SerializeField] float _mass = 1f;
 		[SerializeField] float _drag;
 		[SerializeField] float _angularDrag = 0.05f;
@@ -30,11 +30,10 @@ namespace UnityEngine
 		[SerializeField] Quaternion _inertiaTensorRotation = Quaternion.identity;
 
 		// forces added since the last step (AddForce/AddTorque), and per-step state of Physics.Step
-		internal Vector3 forceAcc, torqueAcc, dv, dw;
-		internal Physics.Group group;
-		internal readonly List<Collider> cols = new List<Collider>();
-		internal Vector3 p0, pn, tq;
-		internal Quaternion r0, rn;
+		[System.NonSerialized] internal Vector3 forceAcc, torqueAcc, dv, dw, p0, pn, tq;
+		[System.NonSerialized] internal Quaternion r0, rn;
+		[System.NonSerialized] internal Physics.Group group;
+		[System.NonSerialized] internal readonly List<Collider> cols = new List<Collider>();
 
 		public Rigidbody() {
 			all.Add(this);

@@ -263,16 +263,22 @@ public class SpringPosition : IgnoreTimeScale
 {
 	public Vector3 target = Vector3.zero;
 	public float strength = 10f;
+	public GameObject eventReceiver;
+	public string callWhenFinished;
 
 	void Update() {
 		float dt = UpdateRealTimeDelta();
 		Transform t = transform;
 		Vector3 pos = Lerp(t.localPosition, target, strength, dt);
-		if ((target - pos).magnitude <= 0.001f) {
+		bool arrived = (target - pos).magnitude <= 0.001f;
+		if (arrived) {
 			pos = target;
 			enabled = false;
 		}
 		t.localPosition = pos;
+		if (arrived && eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished)) {
+			eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 
 	internal static Vector3 Lerp(Vector3 pos, Vector3 target, float strength, float dt) {
