@@ -145,6 +145,7 @@ namespace UnityEngine
 			Application.Reset(persistentDataPath);
 			log.Clear();
 			Resources.ClearCache();
+			Physics.Reset();
 		}
 
 		static void LoadLevelNow(int index) {

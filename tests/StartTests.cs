@@ -1,0 +1,46 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// J1 boot and J2 game services
+public class StartTests
+{
+	static GameOverManager Menu() {
+		return (GameOverManager)Object.FindObjectOfType(typeof(GameOverManager));
+	}
+
+	[Fact]
+	public void BootPlaysLogosAndIntroMovieThenShowsTheMenuWithTheThoughts() {
+		GameHarness.Boot(showIntroMovie: true);
+		Assert.True(GameHarness.RunUntil(() => Application.loadedLevel == 1, 30f));
+		Assert.Contains(Host.log, line => line.Contains("intro_before_menu"));
+		Host.RunFrames(5);
+		Assert.Equal("0", Menu().cashIdea.text);
+	}
+
+	[Fact]
+	public void IntroMovieIsSkippedWhenTurnedOff() {
+		GameHarness.Boot(showIntroMovie: false);
+		Assert.True(GameHarness.RunUntil(() => Application.loadedLevel == 1, 30f));
+		Assert.DoesNotContain(Host.log, line => line.Contains("intro_before_menu"));
+	}
+
+	[Fact]
+	public void ServicesLoadAndASecondStartReadsBackWhatTheFirstSaved() {
+		GameHarness.BootToMenu();
+		Assert.NotNull(GameManager.missionManager);
+		Assert.NotNull(GameManager.statistics);
+		Assert.NotNull(GameManager.tutorialManager);
+		Assert.NotNull(GameManager.realMoneyShopManager);
+		Assert.NotNull(GameManager.achievementManager);
+		Assert.NotNull(GameManager.gameCenterManager);
+		Assert.NotNull(GameManager.musicManager);
+		Assert.NotNull(Player.soundData);
+		Game.TriggerPlayerChangeThought(Game.ChangeThoughtSource.Shop, 250);
+		Assert.True(File.Exists(Path.Combine(GameHarness.dataPath, "UserData", "UserData.json")));
+
+		GameHarness.BootToMenu(GameHarness.dataPath);
+		Assert.Equal(250, GameManager.userData.thoughts);
+		Assert.Equal("250", Menu().cashIdea.text);
+	}
+}
