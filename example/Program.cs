@@ -8,7 +8,7 @@ public static class Program
 	// level 0: logos, intro movie, loading; level 1: the menu with the UI, GameManager and the main camera
 	public static void RegisterLevels() {
 		Host.RegisterLevel(0, "Levels/Level0/Camera", "Levels/Level0/IntoVideoScreen");
-		Host.RegisterLevel(1, "Levels/Level1/Main Camera", "Levels/Level1/MenuBackground", "Levels/Level1/UI Root");
+		Host.RegisterLevel(1, "Levels/Level1/Main Camera", "Levels/Level1/UI Root");
 	}
 
 	public static int Main(string[] args) {

@@ -15,12 +15,12 @@ public class HudFPS : MonoBehaviour
 	}
 
 	void Update() {
-		_frames++;
 		float elapsed = Time.realtimeSinceStartup - _intervalStart;
 		if (elapsed >= updateInterval) {
 			guiText.text = (_frames / elapsed).ToString("f0") + " fps";
 			_frames = 0;
 			_intervalStart += elapsed;
 		}
+		_frames++;
 	}
 }

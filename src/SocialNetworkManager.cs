@@ -76,6 +76,7 @@ public class SocialNetworkManager : BaseGameLogicManager
         
         _canUseTweetSheet = false;
         _canUserUseFacebookComposer = false;
+        SaveDefaultScreenShotIfNeeded();
 
     }
     /// <summary>

@@ -37,6 +37,13 @@ public static class GameHarness
 		Host.RunFrames(10);
 	}
 
+	// boots to the menu and presses Play: the run is on when the play screen is
+	public static void StartRun(string reuseDataPath = null) {
+		BootToMenu(reuseDataPath);
+		Click("btnPlay");
+		Assert.True(RunUntil(() => GameManager.currentScreen == GameManager.UIScreenType.ScreenPlayGame && Game.player != null, 30f), "the run did not start");
+	}
+
 	public static bool RunUntil(Func<bool> done, float maxSeconds) {
 		for (int i = 0; i < maxSeconds / Host.frameTime; i++) {
 			if (done()) {

@@ -214,7 +214,7 @@ namespace UnityEngine
 						return Pick(o, t, c, x.GetString());
 					}
 					if (!typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && t != typeof(object)) {
-						object o = t.IsValueType ? Activator.CreateInstance(t) : Activator.CreateInstance(t, true);
+						object o = t.IsValueType || t.GetConstructor(All & ~BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 						SetFields(o, v, c);
 						return o;
 					}

@@ -27,7 +27,7 @@ public static class NGUITools
 		}
 	}
 
-	// a copy of prefab under parent, keeping its local placement, on the parent's layer
+	// a shown copy of prefab (a hidden row template too) under parent, keeping its local placement, on the parent's layer
 	public static GameObject AddChild(GameObject parent, GameObject prefab) {
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
 		if (go != null && parent != null) {
@@ -38,6 +38,7 @@ public static class NGUITools
 			t.localScale = p.localScale;
 			go.layer = parent.layer;
 		}
+		if (go != null) go.SetActiveRecursively(true);
 		return go;
 	}
 
