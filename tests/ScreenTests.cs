@@ -55,6 +55,8 @@ public class ScreenTests
 		Assert.Equal(new[] { "gameOver" }, opened);
 	}
 
+	const string Cloud = "UI Root/Camera/Panel/GuideScreen/dog/cloud";
+
 	[Fact]
 	public void GuidePagesThroughItsPicturesWithATipForEachButTheLast() {
 		GameHarness.BootToMenu();
@@ -63,17 +65,17 @@ public class ScreenTests
 		GameHarness.Click("btnHelp");
 		GameObject guide = GameHarness.Find("GuideScreen");
 		UITexture picture = guide.transform.Find("picture").GetComponent<UITexture>();
-		Assert.True(GameHarness.RunUntil(() => GameObject.Find("UI Root/Camera/Panel/GuideScreen/dog/cloud") != null, 5f));
+		Assert.True(GameHarness.RunUntil(() => GameObject.Find(Cloud) != null, 5f));
 		Assert.Equal(new[] { "guide" }, opened);
 		Assert.Equal("guide0", picture.material.name);
-		Assert.Equal(Localization.instance.Get("guide0"), GameHarness.Label("lbl"));
+		Assert.Equal(Localization.instance.Get("guide0"), GameHarness.Label(Cloud + "/lbl"));
 		GameHarness.Click("btnNext");
 		Assert.Equal("guide1", picture.material.name);
-		Assert.Equal(Localization.instance.Get("guide1"), GameHarness.Label("lbl"));
+		Assert.Equal(Localization.instance.Get("guide1"), GameHarness.Label(Cloud + "/lbl"));
 		GameHarness.Click("btnPrev");
 		GameHarness.Click("btnPrev");
 		Assert.Equal("guide3", picture.material.name);
-		Assert.Null(GameObject.Find("UI Root/Camera/Panel/GuideScreen/dog/cloud"));
+		Assert.Null(GameObject.Find(Cloud));
 		Assert.Null(GameObject.Find("btnPlay"));
 		GameHarness.Click("btnClose");
 		Assert.True(GameHarness.RunUntil(() => GameObject.Find("GuideScreen") == null, 5f));
@@ -96,19 +98,24 @@ public class ScreenTests
 		GameHarness.Find("btnPlay");
 	}
 
-	[Fact]
-	public void ATipDuringARunFreezesTheGameUntilResumeAndItsCountIsSaved() {
-		GameHarness.BootToMenu();
-		GameHarness.Click("btnPlay");
-		Assert.True(GameHarness.RunUntil(() => GameOverManager.isGameStarted, 15f));
-		GameManager.tutorialManager.ShowTutorialMessage(TutorialData.TutorialItem.TutorialTypes.Fruit);
+	static void DismissTip(string key) {
 		Assert.True(GameHarness.RunUntil(() => Time.timeScale == 0f, 5f));
-		Assert.Equal(Localization.instance.Get("ttrlFruit"), GameHarness.Label("text"));
-		Assert.Contains("\"Fruit\":1", Saved("Tutorial", "TutorialData.json"));
+		Assert.Equal(Localization.instance.Get(key), GameHarness.Label("UI Root/Camera/Panel/PlayGameScreen/helpTip/text"));
+		float distance = Game.player.distanceTraveled;
 		Assert.True(GameHarness.RunUntil(() => GameObject.Find("btnResume") != null, 2f));
+		Assert.Equal(distance, Game.player.distanceTraveled);
 		GameHarness.Click("btnResume");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Null(GameObject.Find("helpTip"));
+	}
+
+	[Fact]
+	public void TipsDuringARunFreezeTheGameUntilResumeAndTheirCountsAreSaved() {
+		GameHarness.StartRun();
+		DismissTip("ttrlStart");
+		GameManager.tutorialManager.ShowTutorialMessage(TutorialData.TutorialItem.TutorialTypes.Fruit);
+		DismissTip("ttrlFruit");
+		Assert.Contains("{\"Start\":1,\"Fruit\":1,\"Gadgetry\":0", Saved("Tutorial", "TutorialData.json"));
 	}
 
 	[Fact]
@@ -125,9 +132,7 @@ public class ScreenTests
 
 	[Fact]
 	public void TheHudShowsTheFrameRateAndThePlayerDuringARun() {
-		GameHarness.BootToMenu();
-		GameHarness.Click("btnPlay");
-		Assert.True(GameHarness.RunUntil(() => Game.player != null, 15f));
+		GameHarness.StartRun();
 		typeof(Game).GetMethod("_setHUD", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game.instance, null);
 		Host.RunFrames(30);
 		Assert.Equal("30 fps", GameHarness.Find("HUD FPS").guiText.text);
