@@ -10,10 +10,10 @@ public class InRunTests
 	[Fact]
 	public void Probe() {
 		GameHarness.StartRun();
-		for (int i = 0; i < 10; i++) {
-			Host.RunFrames(50);
-			Log("POS " + Game.player.transform.position + " state " + Game.instance.State + " v " + Game.player.vehicleType + " energy " + Game.player.energy + " alt " + Game.player.altitude + " hv " + Game.player.horizontalVelocity);
+		for (int i = 0; i < 2; i++) {
+			Host.RunFrames(400);
+			Log("POS " + Game.player.transform.position + " state " + Game.instance.State + " v " + Game.player.vehicleType + " energy " + Game.player.energy + " alt " + Game.player.altitude + " hv " + Game.player.horizontalVelocity + " paused " + Game.player.paused + " ts " + Time.timeScale + " inst " + (Game.instance != null));
 		}
-		foreach (string l in Host.log.Where(l => l.Contains("xception") || l.Contains("rror"))) Log(l);
+		foreach (string l in Host.log.Where(l => true)) Log(l);
 	}
 }

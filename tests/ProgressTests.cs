@@ -3,19 +3,10 @@ using System.Linq;
 using LitJson;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 // J28 to J37: missions, ranks, scores, results, rate, profile, sharing, story, achievements
 public class ProgressTests
 {
-	readonly ITestOutputHelper _out;
-	public ProgressTests(ITestOutputHelper o) { _out = o; }
-
-	void Dump() {
-		foreach (string l in Host.log.Where(l => (l.Contains("Exception") || l.Contains("rror") || l.Contains("   at ") || l.Contains("at ")) && !l.Contains("ShowStars"))) _out.WriteLine(l);
-		Host.log.Clear();
-	}
-
 	static string Saved(string file) {
 		return File.ReadAllText(Path.Combine(GameHarness.dataPath, file));
 	}
@@ -31,6 +22,7 @@ public class ProgressTests
 		Save("Missions/MissionGroup" + group + ".json", "{\"isActive\":false,\"currentMissionIndex\":" + done + ",\"missionsData\":[" + missions + "]}");
 	}
 
+	// J30
 	[Fact]
 	public void MissionsButtonListsTheCurrentMissionsAndTheRankFromTheSavedStars() {
 		GameHarness.BootToMenu();
@@ -50,9 +42,9 @@ public class ProgressTests
 		Assert.Equal("[FFFFFF]Next: [AEEC88]Tinkerer (x1.4)", GameHarness.Label("nextRank"));
 		Assert.Equal("[FFFFFF]Scores[AEEC88] x1.2", GameHarness.Label("scores"));
 		Assert.Null(GameObject.Find("UI Root/Camera/Panel/RankPanel/ranks/star6"));
-		Dump();
 	}
 
+	// J34
 	[Fact]
 	public void ProfileShowsTheSavedTotalsAndAddsTheScoreOfARunsEnd() {
 		GameHarness.BootToMenu();
@@ -71,9 +63,9 @@ public class ProgressTests
 		Assert.Equal("Tinkerer", GameHarness.Label("rank"));
 		Assert.Equal("x1.4", GameHarness.Label("multipler"));
 		Assert.Contains("\"overalScore\":53000", Saved("Statistics/Statistics.json"));
-		Dump();
 	}
 
+	// J35
 	[Fact]
 	public void SharingGivesAGiftTheFirstTimeThenAtMostOnceADay() {
 		GameHarness.BootToMenu();
@@ -105,9 +97,9 @@ public class ProgressTests
 		Host.RunFrames(5);
 		Assert.Equal(1250, GameManager.userData.thoughts);
 		Assert.True(PlayerPrefs.GetInt("next-facebook-post-date") > RateAppManager.GetUnixTime());
-		Dump();
 	}
 
+	// J36
 	[Fact]
 	public void NewStoryResetsTheDeathsTheTutorialAndTheStoryAndPlaysTheIntro() {
 		GameHarness.BootToMenu();
@@ -127,9 +119,9 @@ public class ProgressTests
 		Assert.Contains("\"currentStory\":0", Saved("MenuBackgroundData/MenuBackgroundData.json"));
 		Assert.Equal("Start", story.GetCurrentBackgroundData().name);
 		Assert.Equal(1, PlayerPrefs.GetInt("isShowIntroMovie"));
-		Dump();
 	}
 
+	// J36
 	[Fact]
 	public void EndOfStoryPromptShowsOnceWhenTheStoryHasWrappedAround() {
 		GameHarness.BootToMenu();
@@ -144,6 +136,7 @@ public class ProgressTests
 		Assert.Null(GameObject.Find("screenSocialProgress"));
 	}
 
+	// J37
 	[Fact]
 	public void AchievementsCountAndSaveAndStopInKidMode() {
 		GameHarness.BootToMenu();
@@ -158,7 +151,6 @@ public class ProgressTests
 		GameManager.ActivateKidMode();
 		Game.TriggerPlayerUseConsumableItem("Armor");
 		Assert.Contains("\"Armor\":false", Saved("Achievements/AchievementsData14.json"));
-		Dump();
 	}
 
 	// a real run from the menu's play button; `during` acts while it goes on, then it runs until the game over
@@ -166,11 +158,21 @@ public class ProgressTests
 		int attempts = GameManager.statistics.attempts;
 		GameHarness.Click("btnPlay");
 		Assert.True(GameHarness.RunUntil(() => Game.player != null && GameManager.currentScreen == GameManager.UIScreenType.ScreenPlayGame, 30f), "the run did not start");
-		Host.RunFrames(5);
+		// past the start's tutorial tip, and its mascot animation, which takes the mission tip's place
+		Assert.True(GameHarness.RunUntil(() => GameObject.Find("btnResume") != null, 5f));
+		GameHarness.Click("btnResume");
+		Host.RunFrames(150);
 		if (during != null) {
 			during();
 		}
-		Assert.True(GameHarness.RunUntil(() => GameManager.statistics.attempts > attempts, 600f), "the run did not end");
+		// tips that pause the run are closed as the player would
+		for (int i = 0; i < 18000 && GameManager.statistics.attempts == attempts; i++) {
+			if (GameObject.Find("btnResume") != null) {
+				GameHarness.Click("btnResume");
+			}
+			Host.Frame();
+		}
+		Assert.True(GameManager.statistics.attempts > attempts, "the run did not end");
 		return Game.player.distanceTraveled;
 	}
 
@@ -186,10 +188,12 @@ public class ProgressTests
 		return Enumerable.Range(0, table.childCount).Select(i => table.GetChild(i).Find("desc").GetComponent<UILabel>().text).ToArray();
 	}
 
+	// J28, a real run
 	[Fact]
 	public void MissionDoneInARunShowsItsTipAndIsSavedAtTheGameOver() {
 		GameHarness.BootToMenu();
 		PlayRun(() => {
+			Game.TriggerPlayerRide();
 			Game.TriggerPlayerChangeTravelDistance(600f);
 			Game.TriggerPlayerChangeTravelDistance(400f);
 			Host.RunFrames(30);
@@ -200,9 +204,9 @@ public class ProgressTests
 		Assert.Equal(1, (int)group["currentMissionIndex"]);
 		Assert.True((bool)group["missionsData"][0]["isDone"]);
 		Assert.False((bool)JsonMapper.ToObject(Saved("Missions/MissionGroup1.json"))["missionsData"][0]["isDone"]);
-		Dump();
 	}
 
+	// J29, a real run
 	[Fact]
 	public void EndOfRunCountsTheStarsIntoTheRankThenListsTheNewMissions() {
 		GameHarness.BootToMenu();
@@ -218,9 +222,9 @@ public class ProgressTests
 		Assert.True(GameHarness.RunUntil(() => GameHarness.Find("UI Root/Camera/Panel/CurrentMissions/btnContinue").GetComponent<UIButtonMessage>().enabled, 10f));
 		GameHarness.Click("btnContinue");
 		Assert.True(GameHarness.RunUntil(() => GameObject.Find("NewHighScores") != null, 10f));
-		Dump();
 	}
 
+	// J29, a real run
 	[Fact]
 	public void SkippingTheStarCountGoesStraightToTheScoreEntry() {
 		GameHarness.BootToMenu();
@@ -230,13 +234,13 @@ public class ProgressTests
 		Assert.True(GameHarness.RunUntil(() => GameHarness.Find("UI Root/Camera/Panel/SkipCalculationMission/skipBtn").GetComponent<BoxCollider>().enabled, 5f));
 		GameHarness.Click("UI Root/Camera/Panel/SkipCalculationMission/skipBtn");
 		Assert.True(GameHarness.RunUntil(() => GameObject.Find("NewHighScores") != null, 10f));
-		Assert.Null(GameObject.Find("RankWindow"));
+		Assert.Null(GameObject.Find("MissionComplete"));
 		Assert.Null(GameObject.Find("SkipCalculationMission"));
 		// the stars still count
 		Assert.Equal(1, GameManager.missionManager.GetCurrentRank().index);
-		Dump();
 	}
 
+	// J31, a real run
 	[Fact]
 	public void HighScoreNameIsCheckedThenTheScoreIsSavedInTheTable() {
 		GameHarness.BootToMenu();
@@ -259,9 +263,9 @@ public class ProgressTests
 		Assert.Equal("Twelve chars", PlayerPrefs.GetString("userNameString"));
 		Assert.Contains("score BestScores " + score, GameCenter.reports);
 		Assert.Equal("Twelve chars", GameHarness.Find("HighScoresTable").transform.Find("table/item0/name").GetComponent<UILabel>().text);
-		Dump();
 	}
 
+	// J32, a real run
 	[Fact]
 	public void ResultsShowWhatTheRunScored() {
 		GameHarness.BootToMenu();
@@ -278,9 +282,9 @@ public class ProgressTests
 		Assert.True(scores.overalPlayerScore >= (int)distance + scores.speedScore);
 		Assert.NotNull(GameObject.Find("UI Root/Camera/Panel/ResultsGameWindow/btnAgain"));
 		Assert.Null(GameObject.Find("UI Root/Camera/Panel/ResultsGameWindow/btnContinue"));
-		Dump();
 	}
 
+	// J33, a real run
 	[Fact]
 	public void RateDialogAfterTheThirdGameAsksAgainADayLater() {
 		GameHarness.BootToMenu();
@@ -294,6 +298,5 @@ public class ProgressTests
 		Assert.InRange(PlayerPrefs.GetInt("rateAppNextTime") - RateAppManager.GetUnixTime(), 86390, 86400);
 		Assert.Equal(0, PlayerPrefs.GetInt("rateAppNever"));
 		Assert.Null(GameObject.Find("screenRateDialog"));
-		Dump();
 	}
 }

@@ -9,6 +9,8 @@ public class RunTests
 	[Fact]
 	public void Probe() {
 		GameHarness.StartRun();
+		Assert.True(GameHarness.RunUntil(() => GameObject.Find("btnResume") != null, 5f));
+		GameHarness.Click("btnResume");
 		for (int i = 0; i < 60; i++) {
 			if (i % 2 == 0 && i < 40) Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began }); else Input.SetTouches();
 			Host.RunFrames(15);
