@@ -28,6 +28,7 @@ public class SequenceSpawner : DynamicSpawner
         public bool Activate()
         {
             _Entity = prefab.GetComponent<Entity>();
+            sequence.Activate();
             return true;
         }
 

@@ -1,19 +1,327 @@
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
+// J7-J15, J17, J18: what a run holds, met through the start
 public class InRunTests
 {
-	static void Log(string s) { File.AppendAllText("/tmp/inrun.log", s + "\n"); }
+	const string Panel = "UI Root/Camera/Panel/";
+
+	// no script failed along the way
+	static void NoErrors() {
+		string errors = string.Join("\n", Host.log.Where(line => line.StartsWith("Exception: ")));
+		Assert.True(errors == "", errors);
+	}
+
+	// one frame as a player: a tip that stops the game is tapped away; touching or not
+	static void Frame(bool touch = false) {
+		if (Time.timeScale == 0 && GameObject.Find("btnResume") != null) {
+			GameHarness.Click("btnResume");
+		}
+		Input.SetTouches(touch ? new[] { new Touch() } : null);
+		Host.Frame();
+		Input.SetTouches(null);
+	}
+
+	// frames until the game has made a physics step
+	static void Step() {
+		float t = Time.fixedTime;
+		while (Time.fixedTime == t) {
+			Frame();
+		}
+	}
+
+	// Play from the menu and tap the start tip away
+	static void StartRun() {
+		GameHarness.StartRun();
+		Assert.True(GameHarness.RunUntil(() => GameObject.Find("btnResume") != null, 5f), "no start tip");
+		GameHarness.Click("btnResume");
+	}
+
+	// taps to keep the vehicle near a height (a tap when it sinks below it), and to break free
+	static bool Fly(Func<bool> done, float seconds, float height = 12f) {
+		bool touched = false;
+		for (int i = 0; i < seconds / Host.frameTime; i++) {
+			Player p = Game.player;
+			if (p == null || done()) {
+				return p != null;
+			}
+			touched = !touched && ((p.altitude < height && p.verticalVelocity < 0) || p.tumbling || p.frozen);
+			Frame(touched);
+		}
+		return done();
+	}
+
+	static void Fly(float seconds) {
+		Fly(() => false, seconds);
+	}
+
+	// taps fast (each tap costs energy), or only while the climb slows down
+	static bool Tap(Func<bool> done, float seconds, bool climb = false) {
+		for (int i = 0; i < seconds / Host.frameTime && !done(); i++) {
+			Frame(i % 4 == 0 && (!climb || Game.player.verticalVelocity < 20f));
+		}
+		return done();
+	}
+
+	// the game's own prefab put where the player is; a pickup is in reach 3 units above him
+	static Entity Place(string prefab, float dx = 0f, float dy = 3f) {
+		GameObject go = (GameObject)Resources.Load("Prefabs/Levels/" + prefab);
+		return Game.instance.AddPrefabToPlayLayer(go, Game.player.transform.position + new Vector3(dx, dy, 0f));
+	}
+
+	// brings each pickup of a group into reach in turn, as flying along the group does
+	static void TakeInTurn(Entity group) {
+		foreach (TakeObject item in group.GetComponentsInChildren<TakeObject>().OrderBy(t => t.transform.position.x)) {
+			group.transform.position += Game.player.transform.position + new Vector3(0f, 3f, 0f) - item.transform.position;
+			Step();
+			Assert.True(item.IsTaken, item.name + " not taken");
+		}
+	}
+
+	// a run on short levels (every section once), so that the end phase comes soon
+	static void StartShortRun() {
+		GameHarness.BootToMenu();
+		LayerGenerated.MaxRepeatsOn = true;
+		LayerGenerated.MaxRepeats = 1;
+		GameHarness.Click("btnPlay");
+		Assert.True(GameHarness.RunUntil(() => GameManager.currentScreen == GameManager.UIScreenType.ScreenPlayGame && Game.player != null, 30f), "the run did not start");
+	}
+
+	static string Saved(string file) {
+		return File.ReadAllText(Path.Combine(GameHarness.dataPath, file));
+	}
 
 	[Fact]
-	public void Probe() {
-		GameHarness.StartRun();
-		for (int i = 0; i < 2; i++) {
-			Host.RunFrames(400);
-			Log("POS " + Game.player.transform.position + " state " + Game.instance.State + " v " + Game.player.vehicleType + " energy " + Game.player.energy + " alt " + Game.player.altitude + " hv " + Game.player.horizontalVelocity + " paused " + Game.player.paused + " ts " + Time.timeScale + " inst " + (Game.instance != null));
+	public void FruitGivesEnergyAndTwoOfAKindInARowGiveTheComboBonus() {
+		StartRun();
+		Player p = Game.player;
+		Assert.True(Tap(() => p.energy < 38f, 10f), "taps cost energy");
+		Host.RunFrames(5);
+		float e0 = p.energy;
+		Place("Tropic/fruit_apple");
+		Step();
+		float e1 = p.energy;
+		Assert.InRange(e1 - e0, 10f, 10.2f);
+		Place("Tropic/fruit_apple");
+		Step();
+		float e2 = p.energy;
+		Assert.InRange(e2 - e1, 40f, 40.2f);
+		UISprite fruit = GameHarness.Find(Panel + "PlayGameScreen/fruitBonus/fruit2/fruit").GetComponent<UISprite>();
+		Assert.Equal("apple", fruit.spriteName);
+		Place("Tropic/fruit_banana");
+		Step();
+		Assert.InRange(p.energy - e2, 10f, 10.2f);
+		Assert.False(fruit.gameObject.active);
+		NoErrors();
+	}
+
+	[Fact]
+	public void ThoughtsCountTripledWhenBoughtAndAFullClusterGivesSpeedEnergyAndBonusThoughts() {
+		GameHarness.BootToMenu();
+		AppStore.MarkBoughtForTest("multy_idea");
+		GameHarness.Click(Panel + "screenGameOver/leftBtn/btnTripleIdea");
+		Host.RunFrames(5);
+		GameHarness.Click("btnPlay");
+		Assert.True(GameHarness.RunUntil(() => GameManager.currentScreen == GameManager.UIScreenType.ScreenPlayGame && Game.player != null, 30f), "the run did not start");
+		Player p = Game.player;
+		Place("Tropic/thought");
+		Step();
+		Assert.Equal(3, GameManager.userData.currentGameThoughts);
+
+		TakeObjectCluster cluster = null;
+		Assert.True(Fly(() => (cluster = Game.instance.PhasesGenerated[0].StagesGenerated[0].PlayLayer.Entities.OfType<TakeObjectCluster>()
+			.FirstOrDefault(c => c.transform.position.x > p.transform.position.x + 20f)) != null, 30f), "no cluster of thoughts ahead");
+		Fly(0.5f);
+		int n = cluster.GetComponentsInChildren<ThoughtObject>().Length;
+		float e0 = p.energy;
+		TakeInTurn(cluster);
+		Assert.Equal(3 + 3 * n + (n + 5), GameManager.userData.currentGameThoughts);
+		Assert.True(p.horizontalVelocity > p.vehicle.param.maxVelocity, "the cluster gives speed: " + p.horizontalVelocity);
+		Assert.True(p.energy > e0 + 2 * n + 9f || p.energy == p.maxEnergy, "the cluster gives energy");
+		NoErrors();
+	}
+
+	[Fact]
+	public void AFullSetOfSilverGearsBuildsANewVehicleAndGoldGearsTheRocket() {
+		StartRun();
+		Player p = Game.player;
+		Fly(1f);
+		TakeInTurn(Place("Tropic/gears_silver", 20f));
+		Assert.Equal(Player.VehicleType.Gyro, p.vehicleType);
+		Assert.True(Fly(() => p.vehicleType != Player.VehicleType.Gyro, 5f), "no new vehicle after passing the gears");
+		Assert.Contains(p.vehicleType, new[] { Player.VehicleType.Airplane, Player.VehicleType.Hover, Player.VehicleType.Orni });
+		Assert.True(p.horizontalVelocity > p.vehicle.param.maxVelocity);
+
+		Fly(1f);
+		TakeInTurn(Place("Tropic/gears_gold", 20f));
+		Assert.True(Fly(() => p.vehicleType == Player.VehicleType.Rocket, 5f), "no rocket after passing the gold gears");
+		NoErrors();
+	}
+
+	[Fact]
+	public void PepperPushesTheSpeedOverTheMaximumAndItSlowsBackByPepperSlow() {
+		StartRun();
+		Player p = Game.player;
+		Fly(1f);
+		float v0 = p.horizontalVelocity, max = p.vehicle.param.maxVelocity;
+		Place("Tropic/pepper");
+		Step();
+		float v1 = p.horizontalVelocity, t1 = Time.fixedTime;
+		Assert.True(v1 > max && p.vehicle.boost, "pepper speed " + v1);
+		Assert.InRange(v1, Mathf.Min(v0, max) + p.pepperAddVelocity - 1f, Mathf.Min(v0, max) + p.pepperAddVelocity);
+		Fly(1f);
+		float steps = (Time.fixedTime - t1) / Time.fixedDeltaTime;
+		Assert.Equal(v1 - p.pepperSlow * steps, p.horizontalVelocity, 1);
+		NoErrors();
+	}
+
+	[Fact]
+	public void ObstaclesAreDestroyedOrThrowThePlayerAndTheKillerBeastEndsTheRun() {
+		StartRun();
+		Player p = Game.player;
+		Fly(1f);
+		bool destroyed = false;
+		Game.PlayerDestroyFlyObstacle += () => destroyed = true;
+		FlyObstacle bird = Place("Tropic/ob_fly_parrot", 2f, 0f).GetComponent<FlyObstacle>();
+		Step();
+		Assert.False(bird.rigidbody.isKinematic);
+		Assert.Equal(!destroyed, p.tumbling);
+		Assert.True(Fly(() => !p.tumbling && !p.tumbleRecovering, 10f), "the player did not recover");
+
+		Place("Tropic/pepper");
+		Step();
+		float v = p.horizontalVelocity;
+		GroundObstacle stone = Place("Tropic/ob_ground_stone", 1f, -1.5f).GetComponent<GroundObstacle>();
+		Step();
+		Assert.False(stone.obstacleObject.active);
+		Assert.InRange(v - p.horizontalVelocity, 10f, 11f);
+		Assert.False(p.tumbling);
+
+		Place("Sea/killer_beast", 1f, -2f);
+		Step();
+		Assert.True(p.paused);
+		Assert.True(GameHarness.RunUntil(() => File.Exists(Path.Combine(GameHarness.dataPath, "UserData", "UserData.json")), 5f));
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheWhaleThrowsThePlayerUpAndTheGeyserLaunchesASkyJumpThatScores() {
+		StartRun();
+		Player p = Game.player;
+		Fly(1f);
+		float vy = p.verticalVelocity, vx = p.horizontalVelocity;
+		Place("Sea/springboard_whale", 1f, -2f);
+		Step();
+		Assert.True(p.verticalVelocity > vy + 25f, "whale " + vy + " -> " + p.verticalVelocity);
+		Assert.True(p.horizontalVelocity > vx + 5f);
+
+		Fly(1f);
+		int score = GameManager.scoresManager.currentPlayerScore;
+		Place("Tropic/geyser", 1f, -3f);
+		Step();
+		Assert.True(p.skyjump);
+		Assert.InRange(p.verticalVelocity, 35f, p.param.geyserJump);
+		Assert.True(GameManager.scoresManager.currentPlayerScore > score);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AboveTheReferenceHeightTheVehicleGetsColdThenFrozenAndTapsBreakItFree() {
+		StartRun();
+		Player p = Game.player;
+		Assert.True(Tap(() => p.cold, 20f, true), "never cold");
+		Assert.True(p.refAltitude > p.refMaxAltitude);
+		Assert.True(Game.backgroundManager.IsInSpace);
+		Assert.True(Tap(() => p.frozen, 10f, true), "never frozen " + p.refAltitude + " " + p.refMaxAltitude + " " + p.energy + " " + p.cold + " " + p.dying + " " + Time.timeScale);
+		Assert.False(p.cold);
+		float e = p.energy;
+		int taps = 0;
+		while (p.frozen && taps < 10) {
+			Frame(true);
+			Frame();
+			Frame();
+			taps++;
 		}
-		foreach (string l in Host.log.Where(l => true)) Log(l);
+		Assert.False(p.frozen);
+		Assert.Equal(p.param.frozenTap, taps);
+		Assert.True(p.energy < e - (taps - 1) * p.param.frozenTapEnergy, "taps cost energy");
+		NoErrors();
+	}
+
+	[Fact]
+	public void OwnedBoostsAreUsedAtTheStartAndTheirSavedCountsDrop() {
+		GameHarness.BootToMenu();
+		Game.TriggerPlayerChangeThought(Game.ChangeThoughtSource.Shop, 5000);
+		foreach (BoostShopData.ShopItem item in GameManager.boostManager.boostShopData.shopItems) {
+			Assert.True(item.BuyItem());
+		}
+		GameHarness.Click("btnPlay");
+		Assert.True(GameHarness.RunUntil(() => GameManager.currentScreen == GameManager.UIScreenType.ScreenPlayGame && Game.player != null, 30f), "the run did not start");
+		Player p = Game.player;
+		Assert.Equal(Player.VehicleType.Rocket, p.vehicleType);
+		Assert.True(p.halfRocket && p.isArmor && p.isLightDefender);
+		Assert.Equal(2f, p.fruitKoef);
+		Assert.Equal(p.param.boostSlow * 0.5f, p.pepperSlow);
+		int[] left = { 0, 0, 1, 1, 0, 0, 0 };
+		for (int i = 0; i < left.Length; i++) {
+			Assert.Equal("{\"currentPlayerCount\":" + left[i] + "}", Saved("BoostData/BoostData" + i + ".json"));
+		}
+		foreach (string icon in new[] { "armor", "firstAid", "pepper", "vitamins", "arrester" }) {
+			Assert.Equal(1f, GameHarness.Find(Panel + "PlayGameScreen/boosts/" + icon).GetComponent<UISprite>().color.a);
+		}
+		Assert.Null(GameObject.Find(Panel + "PlayGameScreen/boosts/drug"));
+		NoErrors();
+	}
+
+	[Fact]
+	public void WithNoMedicineAtZeroEnergyTheShopSellsOneForThoughtsAndTheRunGoesOn() {
+		StartShortRun();
+		Player p = Game.player;
+		Assert.True(Fly(() => p.phase.phase == Game.instance.endPhase, 120f), "the end phase was not reached");
+		Game.TriggerPlayerChangeThought(Game.ChangeThoughtSource.Shop, 150);
+		Tap(() => GameManager.currentScreen == GameManager.UIScreenType.ScreenMedicine, 20f);
+		Assert.Equal(GameManager.UIScreenType.ScreenMedicine, GameManager.currentScreen);
+		Assert.Equal(0f, p.energy);
+		Assert.Equal(0f, Time.timeScale);
+		int thoughts = GameManager.userData.thoughts + GameManager.userData.currentGameThoughts;
+		GameHarness.Click(Panel + "BuyMedicine/medicine");
+		Assert.Equal(GameManager.UIScreenType.ScreenPlayGame, GameManager.currentScreen);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(p.param.medicine * p.maxEnergy, p.energy, 0);
+		Assert.True(p.medicineUsed && !p.dying);
+		Assert.Equal(thoughts - 150, GameManager.userData.thoughts + GameManager.userData.currentGameThoughts);
+		Assert.Equal("{\"currentPlayerCount\":0}", Saved("BoostData/BoostData2.json"));
+		Fly(2f);
+		Assert.False(p.died);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheIslandOfTheEndPhaseWinsTheGameAndTheOutroPlays() {
+		StartShortRun();
+		Player p = Game.player;
+		Assert.True(Fly(() => p.win, 150f), "the island was not reached");
+		Assert.Equal(Game.instance.endPhase, p.phase.phase);
+		Assert.True(GameHarness.RunUntil(() => p.died, 20f), "no landing");
+		Assert.True(GameManager.scoresManager.completeGameScore > 0);
+		bool outro = GameHarness.RunUntil(() => Host.log.Any(line => line.Contains("play outro_menu")), 40f);
+		Assert.True(outro, "no outro " + GameManager.currentScreen + " " + Time.timeScale + " " + string.Join("|", Host.log.Skip(Host.log.Count - 15)) + " active: " + string.Join(",", new[]{"ResultsGameWindow","CurrentMissions","NewHighScores","screenGameOver","MissionComplete","RankWindow","SkipCalculationMission","btnPlay","btnResume"}.Where(n => GameObject.Find(n) != null)));
+		NoErrors();
+	}
+
+	[Fact]
+	public void ANewPhaseScoresChangesTheSkyAndPlaysItsMusic() {
+		StartShortRun();
+		Player p = Game.player;
+		Phase first = p.phase.phase, end = Game.instance.endPhase;
+		Assert.True(Fly(() => p.phase.phase == end, 120f), "the end phase was not reached");
+		Assert.NotEqual(first, end);
+		Assert.True(GameManager.scoresManager.completeStageScore > 0);
+		Assert.Contains(GameManager.musicManager.noiseAudioSources, source => source.clip == end.music && source.isPlaying);
+		Assert.True(GameHarness.RunUntil(() => Game.backgroundManager.skyObject.renderer.sharedMaterial.mainTexture == end.stages[0].skyTexture, 10f), "the sky did not change");
+		NoErrors();
 	}
 }
