@@ -5,7 +5,7 @@ public partial class Game
 	/// <summary>
 	/// Asks the last phase that starts at or before posX and the one before it (phases overlap
 	/// where one hands over to the next) and keeps the higher ground. With no ground there and
-	/// addPhases set, the next phases are added while posX lies past the last one, as
+	/// addPhases set, the next phases are added while posX lies past the last one and it is ending, as
 	/// PhaseGenerated adds stages.
 	/// </summary>
 	public Ground GetGroundPositionAndNormalAt(float posX, ref Vector3 position, ref Vector3 normal,
@@ -35,7 +35,7 @@ public partial class Game
 			}
 		}
 
-		while (!result && addPhases && _lastGeneratedPhase && _nextPhase && posX >= _lastGeneratedPhase.EndPoint.x) {
+		while (!result && addPhases && _lastGeneratedPhase && _lastGeneratedPhase.IsEnding && _nextPhase && posX >= _lastGeneratedPhase.EndPoint.x) {
 			_addPhase(_nextPhase);
 			Vector3 pos = new Vector3(), norm = new Vector3();
 			StageGenerated stage;

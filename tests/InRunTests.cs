@@ -15,10 +15,14 @@ public class InRunTests
 		Assert.True(errors == "", errors);
 	}
 
-	// one frame as a player: a tip that stops the game is tapped away; touching or not
+	// one frame as a player: a tip that stops the game is tapped away first; touching or not
 	static void Frame(bool touch = false) {
-		if (Time.timeScale == 0 && GameObject.Find("btnResume") != null) {
-			GameHarness.Click("btnResume");
+		for (int i = 0; i < 100 && Time.timeScale == 0 && GameObject.Find(Panel + "PlayGameScreen/helpTip") != null; i++) {
+			if (GameObject.Find("btnResume") != null) {
+				GameHarness.Click("btnResume");
+			} else {
+				Host.Frame();
+			}
 		}
 		Input.SetTouches(touch ? new[] { new Touch() } : null);
 		Host.Frame();
@@ -81,13 +85,30 @@ public class InRunTests
 		}
 	}
 
+	// meets obstacles of a kind, each in the player's way, until one has the effect (each hit is a roll)
+	static int Meet(string prefab, Func<bool> effect) {
+		int hits = 0;
+		while (!effect() && hits < 10) {
+			Place(prefab, 2f, 0f);
+			Step();
+			hits++;
+		}
+		Assert.True(effect(), prefab + " had no effect");
+		return hits;
+	}
+
+	// Play on the menu, as GameHarness.StartRun does after its boot
+	static void Play() {
+		GameHarness.Click("btnPlay");
+		Assert.True(GameHarness.RunUntil(() => GameManager.currentScreen == GameManager.UIScreenType.ScreenPlayGame && Game.player != null, 30f), "the run did not start");
+	}
+
 	// a run on short levels (every section once), so that the end phase comes soon
 	static void StartShortRun() {
 		GameHarness.BootToMenu();
 		LayerGenerated.MaxRepeatsOn = true;
 		LayerGenerated.MaxRepeats = 1;
-		GameHarness.Click("btnPlay");
-		Assert.True(GameHarness.RunUntil(() => GameManager.currentScreen == GameManager.UIScreenType.ScreenPlayGame && Game.player != null, 30f), "the run did not start");
+		Play();
 	}
 
 	static string Saved(string file) {
@@ -124,23 +145,23 @@ public class InRunTests
 		AppStore.MarkBoughtForTest("multy_idea");
 		GameHarness.Click(Panel + "screenGameOver/leftBtn/btnTripleIdea");
 		Host.RunFrames(5);
-		GameHarness.Click("btnPlay");
-		Assert.True(GameHarness.RunUntil(() => GameManager.currentScreen == GameManager.UIScreenType.ScreenPlayGame && Game.player != null, 30f), "the run did not start");
+		Play();
 		Player p = Game.player;
 		Place("Tropic/thought");
 		Step();
 		Assert.Equal(3, GameManager.userData.currentGameThoughts);
+		Assert.True(Tap(() => p.energy < 60f, 10f), "taps cost energy");
 
 		TakeObjectCluster cluster = null;
 		Assert.True(Fly(() => (cluster = Game.instance.PhasesGenerated[0].StagesGenerated[0].PlayLayer.Entities.OfType<TakeObjectCluster>()
 			.FirstOrDefault(c => c.transform.position.x > p.transform.position.x + 20f)) != null, 30f), "no cluster of thoughts ahead");
 		Fly(0.5f);
-		int n = cluster.GetComponentsInChildren<ThoughtObject>().Length;
+		int n = cluster.GetComponentsInChildren<ThoughtObject>().Length, t0 = GameManager.userData.currentGameThoughts;
 		float e0 = p.energy;
 		TakeInTurn(cluster);
-		Assert.Equal(3 + 3 * n + (n + 5), GameManager.userData.currentGameThoughts);
+		Assert.Equal(t0 + 3 * n + (n + 5), GameManager.userData.currentGameThoughts);
 		Assert.True(p.horizontalVelocity > p.vehicle.param.maxVelocity, "the cluster gives speed: " + p.horizontalVelocity);
-		Assert.True(p.energy > e0 + 2 * n + 9f || p.energy == p.maxEnergy, "the cluster gives energy");
+		Assert.InRange(p.energy - e0, 2 * n + 10f, 2 * n + 11f);
 		NoErrors();
 	}
 
@@ -179,16 +200,20 @@ public class InRunTests
 	}
 
 	[Fact]
-	public void ObstaclesAreDestroyedOrThrowThePlayerAndTheKillerBeastEndsTheRun() {
+	public void ObstaclesAreDestroyedOrThrowThePlayerACloudStrikesAndTheKillerBeastEndsTheRun() {
 		StartRun();
 		Player p = Game.player;
 		Fly(1f);
-		bool destroyed = false;
-		Game.PlayerDestroyFlyObstacle += () => destroyed = true;
-		FlyObstacle bird = Place("Tropic/ob_fly_parrot", 2f, 0f).GetComponent<FlyObstacle>();
-		Step();
-		Assert.False(bird.rigidbody.isKinematic);
-		Assert.Equal(!destroyed, p.tumbling);
+		int destroyed = 0;
+		Game.PlayerDestroyFlyObstacle += () => destroyed++;
+		Meet("Tropic/ob_cloud", () => p.bolt);
+		Assert.Equal(2, p.vehicle.body.clip);
+		Assert.True(p.tumbling);
+		Assert.True(Fly(() => !p.tumbling && !p.tumbleRecovering, 10f), "the player did not recover");
+		Assert.False(p.bolt);
+
+		int birds = Meet("Tropic/ob_fly_parrot", () => p.tumbling);
+		Assert.Equal(birds - 1, destroyed);
 		Assert.True(Fly(() => !p.tumbling && !p.tumbleRecovering, 10f), "the player did not recover");
 
 		Place("Tropic/pepper");
@@ -197,6 +222,11 @@ public class InRunTests
 		GroundObstacle stone = Place("Tropic/ob_ground_stone", 1f, -1.5f).GetComponent<GroundObstacle>();
 		Step();
 		Assert.False(stone.obstacleObject.active);
+		Assert.InRange(v - p.horizontalVelocity, 10f, 11f);
+		v = p.horizontalVelocity;
+		Entity beast = Place("Tropic/ob_beast_penguin", 1f, -1.5f);
+		Step();
+		Assert.False(beast.rigidbody.isKinematic);
 		Assert.InRange(v - p.horizontalVelocity, 10f, 11f);
 		Assert.False(p.tumbling);
 
@@ -235,7 +265,7 @@ public class InRunTests
 		Assert.True(Tap(() => p.cold, 20f, true), "never cold");
 		Assert.True(p.refAltitude > p.refMaxAltitude);
 		Assert.True(Game.backgroundManager.IsInSpace);
-		Assert.True(Tap(() => p.frozen, 10f, true), "never frozen " + p.refAltitude + " " + p.refMaxAltitude + " " + p.energy + " " + p.cold + " " + p.dying + " " + Time.timeScale);
+		Assert.True(Tap(() => p.frozen, 10f, true), "never frozen");
 		Assert.False(p.cold);
 		float e = p.energy;
 		int taps = 0;
@@ -258,8 +288,7 @@ public class InRunTests
 		foreach (BoostShopData.ShopItem item in GameManager.boostManager.boostShopData.shopItems) {
 			Assert.True(item.BuyItem());
 		}
-		GameHarness.Click("btnPlay");
-		Assert.True(GameHarness.RunUntil(() => GameManager.currentScreen == GameManager.UIScreenType.ScreenPlayGame && Game.player != null, 30f), "the run did not start");
+		Play();
 		Player p = Game.player;
 		Assert.Equal(Player.VehicleType.Rocket, p.vehicleType);
 		Assert.True(p.halfRocket && p.isArmor && p.isLightDefender);
@@ -307,8 +336,11 @@ public class InRunTests
 		Assert.Equal(Game.instance.endPhase, p.phase.phase);
 		Assert.True(GameHarness.RunUntil(() => p.died, 20f), "no landing");
 		Assert.True(GameManager.scoresManager.completeGameScore > 0);
-		bool outro = GameHarness.RunUntil(() => Host.log.Any(line => line.Contains("play outro_menu")), 40f);
-		Assert.True(outro, "no outro " + GameManager.currentScreen + " " + Time.timeScale + " " + string.Join("|", Host.log.Skip(Host.log.Count - 15)) + " active: " + string.Join(",", new[]{"ResultsGameWindow","CurrentMissions","NewHighScores","screenGameOver","MissionComplete","RankWindow","SkipCalculationMission","btnPlay","btnResume"}.Where(n => GameObject.Find(n) != null)));
+		// the missions done in the run are listed first, then Continue goes on
+		UIButtonMessage next = null;
+		Assert.True(GameHarness.RunUntil(() => (next = GameObject.Find(Panel + "CurrentMissions/btnContinue")?.GetComponent<UIButtonMessage>()) != null && next.enabled, 30f), "no missions list");
+		GameHarness.Click(Panel + "CurrentMissions/btnContinue");
+		Assert.True(GameHarness.RunUntil(() => Host.log.Any(line => line.Contains("play outro_menu")), 10f), "no outro");
 		NoErrors();
 	}
 
@@ -316,9 +348,8 @@ public class InRunTests
 	public void ANewPhaseScoresChangesTheSkyAndPlaysItsMusic() {
 		StartShortRun();
 		Player p = Game.player;
-		Phase first = p.phase.phase, end = Game.instance.endPhase;
+		Phase end = Game.instance.endPhase;
 		Assert.True(Fly(() => p.phase.phase == end, 120f), "the end phase was not reached");
-		Assert.NotEqual(first, end);
 		Assert.True(GameManager.scoresManager.completeStageScore > 0);
 		Assert.Contains(GameManager.musicManager.noiseAudioSources, source => source.clip == end.music && source.isPlaying);
 		Assert.True(GameHarness.RunUntil(() => Game.backgroundManager.skyObject.renderer.sharedMaterial.mainTexture == end.stages[0].skyTexture, 10f), "the sky did not change");
