@@ -960,7 +960,7 @@ public class Player : MonoBehaviour {
 		if (Game.gadgetryStorage != null && !boxDetached)
 		{
 			VehicleShop.Part[] parts = Game.gadgetryStorage.gyro.GetBuyParts();
-			const int i = (int)VehicleShop.Part.partType.Gyro_box - 3;
+			const int i = (int)VehicleShop.Part.partType.Gyro_box - (int)VehicleShop.Part.partType.Gyro_wheels;
             int levelFuel = GameManager.isActiveKidMode ? 3 : parts[i] == null ? 0 : parts[i].level;
 			switch (levelFuel)
 			{

@@ -15,28 +15,17 @@ public class RealMoneyShopManager : BaseGameLogicManager
 		return "purchased_" + item.googlePlayID.ToLower();
 	}
 
-	// The same product can sit in items and in kidMode or multyIdea.
-	private List<RealMoneyShopItem> GetItems(string productId) {
-		List<RealMoneyShopItem> result = new List<RealMoneyShopItem>();
-		foreach (RealMoneyShopItem item in items) {
-			if (item.googlePlayID.ToLower() == productId) {
-				result.Add(item);
-			}
-		}
-		foreach (RealMoneyShopItem item in new RealMoneyShopItem[] { kidMode, multyIdea }) {
-			if (item.googlePlayID.ToLower() == productId && !result.Contains(item)) {
-				result.Add(item);
-			}
-		}
-		return result;
+	private List<RealMoneyShopItem> AllItems() {
+		List<RealMoneyShopItem> all = new List<RealMoneyShopItem>(items);
+		all.Add(kidMode);
+		all.Add(multyIdea);
+		return all;
 	}
 
 	public override void Activate() {
-		foreach (RealMoneyShopItem item in items) {
+		foreach (RealMoneyShopItem item in AllItems()) {
 			item.type.isBuy = PlayerPrefs.GetInt(GetPrefsKey(item), 0) == 1;
 		}
-		kidMode.type.isBuy = PlayerPrefs.GetInt(GetPrefsKey(kidMode), 0) == 1;
-		multyIdea.type.isBuy = PlayerPrefs.GetInt(GetPrefsKey(multyIdea), 0) == 1;
 		AppStore.purchaseSucceededEvent += PurchaseSucceeded;
 		AppStore.purchaseFailedEvent += PurchaseFailed;
 		AppStore.restoreFinishedEvent += RestoreFinished;
@@ -53,7 +42,7 @@ public class RealMoneyShopManager : BaseGameLogicManager
 
 	// Kid mode and triple ideas are kept for good; thoughts are credited once per purchase, not on restore.
 	private void Credit(string productId, bool isRestore) {
-		List<RealMoneyShopItem> bought = GetItems(productId);
+		List<RealMoneyShopItem> bought = AllItems().FindAll(item => item.googlePlayID.ToLower() == productId);
 		foreach (RealMoneyShopItem item in bought) {
 			if (item.type.type != RealMoneyShopItemType.ItemType.Thoughts) {
 				item.type.isBuy = true;

@@ -114,10 +114,12 @@ public static class GameHarness
 				foreach (DictionaryEntry entry in saved.Item3) {
 					((IDictionary)value)[entry.Key] = entry.Value;
 				}
-			} else if (value is IList && saved.Item3 != null) {
-				((IList)value).Clear();
+			} else if (saved.Item3 != null && value.GetType().GetMethod("Clear", Type.EmptyTypes) != null) {
+				// lists, sets, queues and stacks: the same items again
+				value.GetType().GetMethod("Clear", Type.EmptyTypes).Invoke(value, null);
+				MethodInfo add = value.GetType().GetMethod("Add") ?? value.GetType().GetMethod("Enqueue") ?? value.GetType().GetMethod("Push");
 				foreach (object item in saved.Item3) {
-					((IList)value).Add(item);
+					add.Invoke(value, new[] { item });
 				}
 			}
 		}

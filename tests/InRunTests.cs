@@ -37,13 +37,6 @@ public class InRunTests
 		}
 	}
 
-	// Play from the menu and tap the start tip away
-	static void StartRun() {
-		GameHarness.StartRun();
-		Assert.True(GameHarness.RunUntil(() => GameObject.Find("btnResume") != null, 5f), "no start tip");
-		GameHarness.Click("btnResume");
-	}
-
 	// taps to keep the vehicle near a height (a tap when it sinks below it), and to break free
 	static bool Fly(Func<bool> done, float seconds, float height = 12f) {
 		bool touched = false;
@@ -117,7 +110,7 @@ public class InRunTests
 
 	[Fact]
 	public void FruitGivesEnergyAndTwoOfAKindInARowGiveTheComboBonus() {
-		StartRun();
+		RunTests.StartRun();
 		Player p = Game.player;
 		Assert.True(Tap(() => p.energy < 38f, 10f), "taps cost energy");
 		Host.RunFrames(5);
@@ -167,7 +160,7 @@ public class InRunTests
 
 	[Fact]
 	public void AFullSetOfSilverGearsBuildsANewVehicleAndGoldGearsTheRocket() {
-		StartRun();
+		RunTests.StartRun();
 		Player p = Game.player;
 		Fly(1f);
 		TakeInTurn(Place("Tropic/gears_silver", 20f));
@@ -184,7 +177,7 @@ public class InRunTests
 
 	[Fact]
 	public void PepperPushesTheSpeedOverTheMaximumAndItSlowsBackByPepperSlow() {
-		StartRun();
+		RunTests.StartRun();
 		Player p = Game.player;
 		Fly(1f);
 		float v0 = p.horizontalVelocity, max = p.vehicle.param.maxVelocity;
@@ -201,7 +194,7 @@ public class InRunTests
 
 	[Fact]
 	public void ObstaclesAreDestroyedOrThrowThePlayerACloudStrikesAndTheKillerBeastEndsTheRun() {
-		StartRun();
+		RunTests.StartRun();
 		Player p = Game.player;
 		Fly(1f);
 		int destroyed = 0;
@@ -239,7 +232,7 @@ public class InRunTests
 
 	[Fact]
 	public void TheWhaleThrowsThePlayerUpAndTheGeyserLaunchesASkyJumpThatScores() {
-		StartRun();
+		RunTests.StartRun();
 		Player p = Game.player;
 		Fly(1f);
 		float vy = p.verticalVelocity, vx = p.horizontalVelocity;
@@ -260,7 +253,7 @@ public class InRunTests
 
 	[Fact]
 	public void AboveTheReferenceHeightTheVehicleGetsColdThenFrozenAndTapsBreakItFree() {
-		StartRun();
+		RunTests.StartRun();
 		Player p = Game.player;
 		Assert.True(Tap(() => p.cold, 20f, true), "never cold");
 		Assert.True(p.refAltitude > p.refMaxAltitude);

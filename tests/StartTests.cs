@@ -10,18 +10,14 @@ public class StartTests
 	}
 
 	[Fact]
-	public void BootPlaysLogosAndIntroMovieThenShowsTheMenuWithTheThoughts() {
+	public void BootPlaysLogosAndTheIntroMovieWhenItIsOnThenShowsTheMenuWithTheThoughts() {
 		GameHarness.Boot(showIntroMovie: true);
 		Assert.True(GameHarness.RunUntil(() => Application.loadedLevel == 1, 30f));
 		Assert.Contains(Host.log, line => line.Contains("intro_before_menu"));
 		Host.RunFrames(5);
 		Assert.Equal("0", Menu().cashIdea.text);
-	}
 
-	[Fact]
-	public void IntroMovieIsSkippedWhenTurnedOff() {
-		GameHarness.Boot(showIntroMovie: false);
-		Assert.True(GameHarness.RunUntil(() => Application.loadedLevel == 1, 30f));
+		GameHarness.BootToMenu();
 		Assert.DoesNotContain(Host.log, line => line.Contains("intro_before_menu"));
 	}
 

@@ -30,8 +30,8 @@ public static class GeometryUtil
 	}
 
 	/// <summary>
-	/// Writes 4 vertices, normals and uvs and 6 indices at each segment's offset; a segment with no
-	/// array gets one.
+	/// Writes 4 vertices, normals and uvs and 6 indices into the segments; a segment with no array
+	/// gets one.
 	/// </summary>
 	public static void CreateQuad(float xMin, float xMax, float yMin, float yMax, float uMin, float vMin, float uMax, float vMax,
 			ref Segment<Vector3> verts, ref Segment<Vector3> normals, ref Segment<Vector2> uvs, ref Segment<int> tris) {
@@ -63,7 +63,7 @@ public static class GeometryUtil
 		if (segment.Array == null) {
 			segment = new T[values.Length];
 		}
-		System.Array.Copy(values, 0, segment.Array, segment.Offset, values.Length);
+		System.Array.Copy(values, segment.Array, values.Length);
 	}
 }
 

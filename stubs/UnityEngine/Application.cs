@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
+		Android = 11
 	}
 
 	public sealed class Application
@@ -32,7 +32,6 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.Android;
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static int loadedLevel { get; internal set; }
 		internal static bool quitRequested;
@@ -65,6 +64,7 @@ namespace UnityEngine
 		public static int height { get; private set; } = 768;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
+		// the screen size is a setting of the host
 		public static void SetResolution(int width, int height, bool fullscreen) {
 			Screen.width = width;
 			Screen.height = height;
@@ -136,19 +136,8 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static int GetInt(string key) { return Get(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-		public static float GetFloat(string key) { return Get(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
 		public static string GetString(string key) { return Get(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-		public static void DeleteKey(string key) {
-			if (Values.Remove(key)) Save();
-		}
-
-		public static void DeleteAll() {
-			Values.Clear();
-			Save();
-		}
 	}
 }

@@ -11,36 +11,19 @@ namespace UnityEngine
 	{
 		static readonly List<Camera> cameras = new List<Camera>();
 
-		[SerializeField] float _fieldOfView = 60f;
-		[SerializeField] float _nearClipPlane = 0.3f;
-		[SerializeField] float _farClipPlane = 1000f;
-		[SerializeField] bool _orthographic;
-		[SerializeField] float _orthographicSize = 5f;
-		[SerializeField] float _aspect;
-		[SerializeField] float _depth;
-		[SerializeField] CameraClearFlags _clearFlags = CameraClearFlags.Skybox;
-		[SerializeField] Color _backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		[SerializeField] int _cullingMask = -1;
-		[SerializeField] TransparencySortMode _transparencySortMode;
-		[SerializeField] RenderTexture _targetTexture;
-
 		public Camera() { cameras.Add(this); }
 
-		public float fieldOfView { get { return _fieldOfView; } set { _fieldOfView = value; } }
-		public float nearClipPlane { get { return _nearClipPlane; } set { _nearClipPlane = value; } }
-		public float farClipPlane { get { return _farClipPlane; } set { _farClipPlane = value; } }
-		public bool orthographic { get { return _orthographic; } set { _orthographic = value; } }
-		public float orthographicSize { get { return _orthographicSize; } set { _orthographicSize = value; } }
-		public float depth { get { return _depth; } set { _depth = value; } }
-		public CameraClearFlags clearFlags { get { return _clearFlags; } set { _clearFlags = value; } }
-		public Color backgroundColor { get { return _backgroundColor; } set { _backgroundColor = value; } }
-		public int cullingMask { get { return _cullingMask; } set { _cullingMask = value; } }
-		public TransparencySortMode transparencySortMode { get { return _transparencySortMode; } set { _transparencySortMode = value; } }
-		public RenderTexture targetTexture { get { return _targetTexture; } set { _targetTexture = value; } }
-		public float aspect { get { return _aspect > 0f ? _aspect : (float)pixelWidth / pixelHeight; } set { _aspect = value; } }
-		public void ResetAspect() { _aspect = 0f; }
-		public int pixelWidth { get { return _targetTexture != null ? _targetTexture.width : Screen.width; } }
-		public int pixelHeight { get { return _targetTexture != null ? _targetTexture.height : Screen.height; } }
+		public float fieldOfView { get; set; } = 60f;
+		public float nearClipPlane { get; set; } = 0.3f;
+		public float farClipPlane { get; set; } = 1000f;
+		public bool orthographic { get; set; }
+		public float orthographicSize { get; set; } = 5f;
+		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+		public TransparencySortMode transparencySortMode { get; set; }
+		public RenderTexture targetTexture { get; set; }
+		int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
+		int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
+		float aspect { get { return (float)pixelWidth / pixelHeight; } }
 
 		// the first enabled camera on an active scene object tagged MainCamera
 		public static Camera main {
@@ -60,7 +43,7 @@ namespace UnityEngine
 		Vector3 ToLocal(Vector3 p) { return Quaternion.Inverse(transform.rotation) * (p - transform.position); }
 
 		// half the view's height at depth d
-		float HalfHeight(float d) { return _orthographic ? _orthographicSize : d * Mathf.Tan(_fieldOfView * 0.5f * Mathf.Deg2Rad); }
+		float HalfHeight(float d) { return orthographic ? orthographicSize : d * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
 
 		public Vector3 WorldToViewportPoint(Vector3 position) {
 			Vector3 l = ToLocal(position);
@@ -79,10 +62,6 @@ namespace UnityEngine
 			return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
 		}
 
-		public Vector3 ScreenToWorldPoint(Vector3 position) {
-			return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
-		}
-
 		// whether some of the box is inside the view frustum: no frustum plane has all 8 corners outside
 		internal bool Sees(Bounds b) {
 			Vector3 mn = b.min, mx = b.max;
@@ -90,8 +69,8 @@ namespace UnityEngine
 			for (int i = 0; i < 8; i++) {
 				Vector3 l = ToLocal(new Vector3((i & 1) == 0 ? mn.x : mx.x, (i & 2) == 0 ? mn.y : mx.y, (i & 4) == 0 ? mn.z : mx.z));
 				float hh = HalfHeight(l.z), hw = hh * aspect;
-				near &= l.z < _nearClipPlane;
-				far &= l.z > _farClipPlane;
+				near &= l.z < nearClipPlane;
+				far &= l.z > farClipPlane;
 				right &= l.x > hw;
 				left &= l.x < -hw;
 				top &= l.y > hh;

@@ -10,10 +10,6 @@ namespace UnityEngine
 		internal static readonly List<Collider> all = new List<Collider>();
 		static int _serial;
 
-		[SerializeField] bool _enabled = true;
-		[SerializeField] bool _isTrigger;
-		[SerializeField] PhysicMaterial _material;
-
 		// per-step world shape: sphere centre/radius, box centre/axes/half size, AABB
 		[System.NonSerialized] internal readonly int id;
 		[System.NonSerialized] internal Kind kind;
@@ -26,9 +22,9 @@ namespace UnityEngine
 			all.Add(this);
 		}
 
-		public bool enabled { get { return _enabled; } set { _enabled = value; } }
-		public bool isTrigger { get { return _isTrigger; } set { _isTrigger = value; } }
-		public PhysicMaterial material { get { return _material; } set { _material = value; } }
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+		public PhysicMaterial material { get; set; }
 
 		public Rigidbody attachedRigidbody {
 			get {
@@ -38,13 +34,6 @@ namespace UnityEngine
 						return r;
 				}
 				return null;
-			}
-		}
-
-		public Bounds bounds {
-			get {
-				UpdateShape();
-				return new Bounds((bmin + bmax) * 0.5f, bmax - bmin);
 			}
 		}
 
@@ -60,6 +49,13 @@ namespace UnityEngine
 			bmax = wc + e;
 		}
 
+		// how far a sphere or box reaches from its centre along the unit vector n
+		internal float Reach(Vector3 n) {
+			if (kind == Kind.Sphere)
+				return wr;
+			return Mathf.Abs(Vector3.Dot(ax, n)) * half.x + Mathf.Abs(Vector3.Dot(ay, n)) * half.y + Mathf.Abs(Vector3.Dot(az, n)) * half.z;
+		}
+
 		internal Vector3[] Corners(Vector3 off) {
 			Vector3[] v = new Vector3[8];
 			for (int i = 0; i < 8; i++)
@@ -70,38 +66,30 @@ namespace UnityEngine
 
 	public partial class SphereCollider : Collider
 	{
-		[SerializeField] Vector3 _center;
-		[SerializeField] float _radius = 0.5f;
-
-		public Vector3 center { get { return _center; } set { _center = value; } }
-		public float radius { get { return _radius; } set { _radius = value; } }
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
 
 		internal override void UpdateShape() {
-			SetSphere(_center, _radius);
+			SetSphere(center, radius);
 		}
 	}
 
 	public partial class BoxCollider : Collider
 	{
-		[SerializeField] Vector3 _center;
-		[SerializeField] Vector3 _size = Vector3.one;
-
-		public Vector3 center { get { return _center; } set { _center = value; } }
-		public Vector3 size { get { return _size; } set { _size = value; } }
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
 
 		internal override void UpdateShape() {
 			kind = Kind.Box;
 			Quaternion r = transform.rotation;
 			Vector3 s = transform.lossyScale;
-			wc = transform.TransformPoint(_center);
+			wc = transform.TransformPoint(center);
 			ax = r * Vector3.right;
 			ay = r * Vector3.up;
 			az = r * Vector3.forward;
-			half = new Vector3(Mathf.Abs(_size.x * s.x), Mathf.Abs(_size.y * s.y), Mathf.Abs(_size.z * s.z)) * 0.5f;
-			Vector3 e = new Vector3(
-				Mathf.Abs(ax.x) * half.x + Mathf.Abs(ay.x) * half.y + Mathf.Abs(az.x) * half.z,
-				Mathf.Abs(ax.y) * half.x + Mathf.Abs(ay.y) * half.y + Mathf.Abs(az.y) * half.z,
-				Mathf.Abs(ax.z) * half.x + Mathf.Abs(ay.z) * half.y + Mathf.Abs(az.z) * half.z);
+			Vector3 z = size;
+			half = new Vector3(Mathf.Abs(z.x * s.x), Mathf.Abs(z.y * s.y), Mathf.Abs(z.z * s.z)) * 0.5f;
+			Vector3 e = new Vector3(Reach(Vector3.right), Reach(Vector3.up), Reach(Vector3.forward));
 			bmin = wc - e;
 			bmax = wc + e;
 		}
@@ -109,9 +97,7 @@ namespace UnityEngine
 
 	public partial class MeshCollider : Collider
 	{
-		[SerializeField] Mesh _sharedMesh;
-		[SerializeField] bool _convex;
-		[SerializeField] bool _smoothSphereCollisions;
+		Mesh _sharedMesh;
 
 		// world-space vertices, kept while the mesh and the transform stay the same
 		[System.NonSerialized] internal Vector3[] wv;
@@ -121,8 +107,7 @@ namespace UnityEngine
 		[System.NonSerialized] Quaternion _cr;
 
 		public Mesh sharedMesh { get { return _sharedMesh; } set { _sharedMesh = value; wv = null; } }
-		public bool convex { get { return _convex; } set { _convex = value; } }
-		public bool smoothSphereCollisions { get { return _smoothSphereCollisions; } set { _smoothSphereCollisions = value; } }
+		public bool smoothSphereCollisions { get; set; }
 
 		internal override void UpdateShape() {
 			kind = Kind.Mesh;
@@ -132,22 +117,15 @@ namespace UnityEngine
 			if (wv == null || p != _cp || s != _cs || r != _cr) {
 				_cp = p; _cs = s; _cr = r;
 				flip = s.x * s.y * s.z < 0f;
-				Vector3[] v = _sharedMesh ? _sharedMesh.vertices : null;
-				tris = _sharedMesh ? _sharedMesh.triangles : null;
-				if (v == null || tris == null) {
-					v = new Vector3[0];
-					tris = new int[0];
-				}
+				Vector3[] v = _sharedMesh ? _sharedMesh.vertices : new Vector3[0];
+				tris = _sharedMesh ? _sharedMesh.triangles : new int[0];
 				wv = new Vector3[v.Length];
-				bmin = bmax = p;
-				for (int i = 0; i < v.Length; i++) {
+				for (int i = 0; i < v.Length; i++)
 					wv[i] = t.TransformPoint(v[i]);
-					if (i == 0) {
-						bmin = bmax = wv[0];
-					} else {
-						bmin = Vector3.Min(bmin, wv[i]);
-						bmax = Vector3.Max(bmax, wv[i]);
-					}
+				bmin = bmax = v.Length > 0 ? wv[0] : p;
+				foreach (Vector3 w in wv) {
+					bmin = Vector3.Min(bmin, w);
+					bmax = Vector3.Max(bmax, w);
 				}
 			}
 		}
@@ -160,21 +138,14 @@ namespace UnityEngine
 
 	public partial class WheelCollider : Collider
 	{
-		[SerializeField] Vector3 _center;
-		[SerializeField] float _radius = 0.5f;
-		[SerializeField] WheelFrictionCurve _forwardFriction = new WheelFrictionCurve { stiffness = 1f };
-
-		[System.NonSerialized] internal bool grounded;
-		[System.NonSerialized] internal float _rpm;
-
-		public Vector3 center { get { return _center; } set { _center = value; } }
-		public float radius { get { return _radius; } set { _radius = value; } }
-		public WheelFrictionCurve forwardFriction { get { return _forwardFriction; } set { _forwardFriction = value; } }
-		public bool isGrounded { get { return grounded; } }
-		public float rpm { get { return _rpm; } }
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		public WheelFrictionCurve forwardFriction { get; set; } = new WheelFrictionCurve { stiffness = 1f };
+		[field: System.NonSerialized] public bool isGrounded { get; internal set; }
+		[field: System.NonSerialized] public float rpm { get; internal set; }
 
 		internal override void UpdateShape() {
-			SetSphere(_center, _radius);
+			SetSphere(center, radius);
 		}
 	}
 }

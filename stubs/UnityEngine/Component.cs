@@ -1,4 +1,4 @@
-// Plain stand-in of Unity's Component, Behaviour, MonoBehaviour (messages, coroutines, Invoke) and ScriptableObject.
+// Plain stand-in of Unity's Component, Behaviour, MonoBehaviour (messages and coroutines) and ScriptableObject.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,38 +14,19 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return (object)go != null ? go.transform : null; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag(string tag) { return go.CompareTag(tag); }
 
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
 		public Collider collider { get { return go.collider; } }
 		public Renderer renderer { get { return go.renderer; } }
 		public AudioSource audio { get { return go.audio; } }
-		public Camera camera { get { return go.camera; } }
 		public ConstantForce constantForce { get { return go.constantForce; } }
 		public HingeJoint hingeJoint { get { return go.hingeJoint; } }
 		public GUIText guiText { get { return go.guiText; } }
-		public Animation animation { get { return go.animation; } }
-		public ParticleEmitter particleEmitter { get { return go.particleEmitter; } }
 
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
-		public Component GetComponent(string type) { return go.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return go.GetComponents(type); }
 		public T[] GetComponents<T>() where T : Component { return go.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() where T : Component { return go.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return go.GetComponentsInChildren(type, includeInactive); }
-		public T[] GetComponentsInChildren<T>() where T : Component { return go.GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return go.GetComponentsInChildren<T>(includeInactive); }
-
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { go.BroadcastMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { go.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { go.BroadcastMessage(methodName, value, options); }
+		public T[] GetComponentsInChildren<T>() where T : Component { return go.GetComponentsInChildren<T>(); }
 
 		// brings the component's state in line with its object's (awake once live in the scene)
 		internal virtual void Refresh() {
@@ -54,10 +35,8 @@ namespace UnityEngine
 			OnAwake();
 		}
 
-		internal virtual void OnAwake() { EngineAwake(); }
-		internal virtual void OnDestroying() {
-			if (awoken) EngineDestroy();
-		}
+		internal virtual void OnAwake() { }
+		internal virtual void OnDestroying() { }
 	}
 
 	public class Behaviour : Component
@@ -144,10 +123,7 @@ namespace UnityEngine
 
 		object Call(MethodInfo m) { return m == null ? null : Messages.Invoke(m, this, null); }
 
-		internal override void OnAwake() {
-			base.OnAwake();
-			Call(info.awake);
-		}
+		internal override void OnAwake() { Call(info.awake); }
 		internal override void OnEnabled() { Call(info.onEnable); }
 		internal override void OnDisabled() { Call(info.onDisable); }
 
@@ -160,7 +136,6 @@ namespace UnityEngine
 			base.OnDestroying();
 			if (awoken) Call(info.onDestroy);
 			StopAllCoroutines();
-			CancelInvoke();
 		}
 
 		internal void CallStart() {
@@ -168,8 +143,6 @@ namespace UnityEngine
 			IEnumerator e = Call(info.start) as IEnumerator;
 			if (e != null) StartCoroutine(e);
 		}
-
-		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 
@@ -187,12 +160,9 @@ namespace UnityEngine
 			return co;
 		}
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null, false); }
-		public Coroutine StartCoroutine(string methodName, object value) { return StartCoroutine(methodName, value, true); }
-
-		Coroutine StartCoroutine(string methodName, object value, bool hasValue) {
+		public Coroutine StartCoroutine(string methodName) {
 			object result = null;
-			if (go.IsLive && !destroyed) Messages.Send(this, methodName, value, hasValue, out result);
+			if (go.IsLive && !destroyed) Messages.Send(this, methodName, null, false, out result);
 			IEnumerator e = result as IEnumerator;
 			if (e == null) {
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!", this);
@@ -208,15 +178,6 @@ namespace UnityEngine
 
 		public void StopAllCoroutines() {
 			foreach (Coroutine co in coroutines.ToArray()) co.Stop();
-		}
-
-		public void Invoke(string methodName, float time) {
-			Host.invokes.Add(new Host.Invocation { target = this, method = methodName, time = Time.now + time });
-		}
-
-		public void CancelInvoke() { Host.invokes.RemoveAll(i => ReferenceEquals(i.target, this)); }
-		public void CancelInvoke(string methodName) {
-			Host.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName);
 		}
 	}
 
@@ -289,20 +250,11 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		public AsyncOperation() { }
-		public bool isDone { get; internal set; } = true;
-		public float progress { get; internal set; } = 1f;
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public class ScriptableObject : Object
 	{
-		public ScriptableObject() { }
-
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(Type type) { return CreateInstance(type, true); }
-		public static ScriptableObject CreateInstance(string className) { return CreateInstance(TypeFinder.Find(className), true); }
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T), true); }
 
 		// sendMessages false: an asset being built (fields set first, then AwakeAndEnable)
 		internal static ScriptableObject CreateInstance(Type type, bool sendMessages) {

@@ -3,12 +3,10 @@ namespace UnityEngine
 {
 	public partial class GUIText
 	{
-		[SerializeField] string _text = "";
-		[SerializeField] int _fontSize;
-		[SerializeField] Material _material;
+		Material _material;
 
-		public string text { get { return _text; } set { _text = value; } }
-		public int fontSize { get { return _fontSize; } set { _fontSize = value; } }
+		public string text { get; set; } = "";
+		public int fontSize { get; set; }
 
 		// the font's material; made on first use when none was set
 		public Material material {
@@ -16,7 +14,6 @@ namespace UnityEngine
 				if (_material == null) _material = new Material((Shader)null) { name = "Font Material" };
 				return _material;
 			}
-			set { _material = value; }
 		}
 	}
 

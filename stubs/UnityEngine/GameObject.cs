@@ -16,9 +16,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object", false) { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] components) : this(name, false) {
-			foreach (Type t in components) AddComponent(t);
-		}
 
 		internal GameObject(string name, bool template) {
 			this.name = name;
@@ -36,9 +33,7 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return _transform; } }
 		public string tag { get { return _tag; } set { _tag = value ?? "Untagged"; } }
-		public bool CompareTag(string tag) { return _tag == tag; }
 
-		public bool activeSelf { get { return activeSelfFlag; } }
 		// false for a template (a prefab is not in the scene), as in Unity
 		public bool activeInHierarchy {
 			get {
@@ -48,12 +43,13 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-
-		public void SetActive(bool value) {
-			if (activeSelfFlag == value) return;
-			activeSelfFlag = value;
-			Host.RefreshTree(this);
+		public bool active {
+			get { return activeInHierarchy; }
+			set {
+				if (activeSelfFlag == value) return;
+				activeSelfFlag = value;
+				Host.RefreshTree(this);
+			}
 		}
 
 		public void SetActiveRecursively(bool state) {
@@ -90,7 +86,7 @@ namespace UnityEngine
 				return null;
 			}
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1 })
 					if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			Attach(c);
@@ -106,71 +102,38 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 
-		public Component GetComponent(string type) {
-			foreach (Component c in components)
-				if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
-
-		public Component[] GetComponents(Type type) {
-			var list = new List<Component>();
-			foreach (Component c in components)
-				if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
+		public T[] GetComponents<T>() where T : Component {
+			var list = new List<T>();
+			Collect(list, false);
 			return list.ToArray();
 		}
 
-		public T[] GetComponents<T>() where T : Component { return ToArray<T>(GetComponents(typeof(T))); }
-
-		public Component GetComponentInChildren(Type type) {
-			if (activeInHierarchy) {
-				Component c = GetComponent(type);
-				if (c != null) return c;
-			}
-			foreach (Transform t in _transform.children) {
-				if (t.destroyed) continue;
-				Component c = t.go.GetComponentInChildren(type);
-				if (c != null) return c;
-			}
-			return null;
+		public T GetComponentInChildren<T>() where T : Component {
+			T[] all = GetComponentsInChildren<T>();
+			return all.Length > 0 ? all[0] : null;
 		}
 
-		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) {
-			var list = new List<Component>();
-			CollectInChildren(type, includeInactive, list);
+		public T[] GetComponentsInChildren<T>() where T : Component {
+			var list = new List<T>();
+			if (activeInHierarchy) Collect(list, true);
 			return list.ToArray();
 		}
 
-		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component {
-			return ToArray<T>(GetComponentsInChildren(typeof(T), includeInactive));
-		}
-
-		void CollectInChildren(Type type, bool includeInactive, List<Component> list) {
-			if (includeInactive || activeInHierarchy)
-				foreach (Component c in components)
-					if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
-			foreach (Transform t in _transform.children)
-				if (!t.destroyed) t.go.CollectInChildren(type, includeInactive, list);
-		}
-
-		static T[] ToArray<T>(Component[] cs) where T : Component {
-			var r = new T[cs.Length];
-			for (int i = 0; i < cs.Length; i++) r[i] = (T)cs[i];
-			return r;
+		void Collect<T>(List<T> list, bool children) where T : Component {
+			foreach (Component c in components)
+				if (!c.destroyed && c is T) list.Add((T)c);
+			if (children)
+				foreach (Transform t in _transform.children)
+					if (!t.destroyed && t.go.activeSelfFlag) t.go.Collect(list, true);
 		}
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ConstantForce constantForce { get { return GetComponent<ConstantForce>(); } }
 		public HingeJoint hingeJoint { get { return GetComponent<HingeJoint>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
 		public static GameObject Find(string name) {
 			if (name == null) return null;
@@ -195,26 +158,9 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, false, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { SendMessage(methodName, value, true, options); }
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, false, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, true, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, false, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { BroadcastMessage(methodName, value, true, options); }
-
 		void SendMessage(string methodName, object value, bool hasValue, SendMessageOptions options) {
 			if (!Deliver(methodName, value, hasValue) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!", this);
-		}
-
-		void BroadcastMessage(string methodName, object value, bool hasValue, SendMessageOptions options) {
-			if (!Broadcast(methodName, value, hasValue) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!", this);
-		}
-
-		bool Broadcast(string methodName, object value, bool hasValue) {
-			bool any = Deliver(methodName, value, hasValue);
-			foreach (Transform t in _transform.children.ToArray())
-				if (!t.destroyed && t.go.Broadcast(methodName, value, hasValue)) any = true;
-			return any;
 		}
 
 		// calls the method on every MonoBehaviour of this object (disabled ones too), if it is live in the scene

@@ -6,24 +6,10 @@ namespace UnityEngine
 {
 	public static class Host
 	{
-		internal sealed class Invocation
-		{
-			internal MonoBehaviour target;
-			internal string method;
-			internal double time;
-		}
-
-		struct PendingDestroy
-		{
-			internal Object obj;
-			internal double time;
-		}
-
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static readonly List<Invocation> invokes = new List<Invocation>();
-		static readonly List<PendingDestroy> destroyQueue = new List<PendingDestroy>();
+		internal static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly Dictionary<int, string[]> levels = new Dictionary<int, string[]>();
 		static bool needCompact, quitSent;
 
@@ -34,7 +20,6 @@ namespace UnityEngine
 		public static bool echo = true;
 
 		public static bool quitRequested { get { return Application.quitRequested; } }
-		public static string persistentDataPath { get { return Application.persistentDataPath; } set { Application.persistentDataPath = value; } }
 		public static RuntimePlatform platform { get { return Application.platform; } set { Application.platform = value; } }
 
 		public static void RegisterLevel(int index, params string[] viewPaths) { levels[index] = viewPaths; }
@@ -78,18 +63,12 @@ namespace UnityEngine
 			foreach (Coroutine co in coroutines.ToArray())
 				if (co.Ready) co.Step();
 			coroutines.RemoveAll(c => c.done);
-			RunInvokes();
 			foreach (MonoBehaviour b in behaviours.ToArray())
 				if (b.isLive && b.started && b.lateUpdateCall != null) MonoBehaviour.SafeCall(b.lateUpdateCall);
-			for (int i = 0; i < destroyQueue.Count;) {
-				PendingDestroy p = destroyQueue[i];
-				if (p.time > Time.now + 1e-9) {
-					i++;
-					continue;
-				}
-				destroyQueue.RemoveAt(i);
-				DestroyNow(p.obj, true);
-				i = 0;
+			while (destroyQueue.Count > 0) {
+				Object o = destroyQueue[0];
+				destroyQueue.RemoveAt(0);
+				DestroyNow(o);
 			}
 			Compact();
 			if (Application.pendingLevel >= 0) {
@@ -116,15 +95,6 @@ namespace UnityEngine
 				if (b.isLive && !b.started) b.CallStart();
 		}
 
-		static void RunInvokes() {
-			object result;
-			foreach (Invocation inv in invokes.ToArray()) {
-				if (inv.time > Time.now + 1e-9 || !invokes.Remove(inv) || inv.target.destroyed) continue;
-				if (!Messages.Send(inv.target, inv.method, null, false, out result))
-					Debug.LogError("Trying to Invoke method: " + inv.target.GetType().Name + "." + inv.method + " couldn't be called.");
-			}
-		}
-
 		// for tests: forgets everything (no messages) and puts every setting back to its default
 		public static void Reset(string persistentDataPath) {
 			foreach (GameObject g in objects.ToArray())
@@ -132,7 +102,6 @@ namespace UnityEngine
 			objects.Clear();
 			behaviours.Clear();
 			coroutines.Clear();
-			invokes.Clear();
 			destroyQueue.Clear();
 			levels.Clear();
 			needCompact = false;
@@ -150,10 +119,9 @@ namespace UnityEngine
 
 		static void LoadLevelNow(int index) {
 			foreach (GameObject g in objects.ToArray())
-				if (!g.destroyed && !g.isTemplate && (object)g.transform.parentT == null && !g.dontDestroyOnLoad) DestroyNow(g, true);
+				if (!g.destroyed && !g.isTemplate && (object)g.transform.parentT == null && !g.dontDestroyOnLoad) DestroyNow(g);
 			Compact();
 			Application.loadedLevel = index;
-			Time.levelLoadTime = Time.now;
 			string[] views;
 			if (!levels.TryGetValue(index, out views)) {
 				Debug.LogError("Level " + index + " couldn't be loaded because it has not been registered.");
@@ -166,7 +134,7 @@ namespace UnityEngine
 					Debug.LogError("Level " + index + ": no view at " + path);
 					continue;
 				}
-				clones.Add(Cloner.CloneTree(prefab, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), true));
+				clones.Add(Cloner.CloneTree(prefab, new Dictionary<object, object>(ReferenceEqualityComparer.Instance)));
 			}
 			foreach (GameObject c in clones) SetTemplate(c, false);
 		}
@@ -205,17 +173,13 @@ namespace UnityEngine
 			foreach (Transform c in t.children) Mark(c, template);
 		}
 
-		internal static void QueueDestroy(Object obj, float t) {
-			destroyQueue.Add(new PendingDestroy { obj = obj, time = Time.now + t });
-		}
-
-		internal static void DestroyNow(Object obj, bool messages) {
+		static void DestroyNow(Object obj) {
 			if (obj.destroyed) return;
 			needCompact = true;
 			GameObject g = obj as GameObject;
 			if ((object)g != null) {
 				Transform p = g.transform.parentT;
-				DestroyTree(g, messages);
+				DestroyTree(g, true);
 				if ((object)p != null) p.children.Remove(g.transform);
 				return;
 			}
@@ -225,13 +189,13 @@ namespace UnityEngine
 					Debug.LogError("Destroying the transform component is not allowed.", obj);
 					return;
 				}
-				if (messages) c.OnDestroying();
+				c.OnDestroying();
 				c.destroyed = true;
 				c.go.components.Remove(c);
 				return;
 			}
 			ScriptableObject so = obj as ScriptableObject;
-			if (messages && (object)so != null) {
+			if ((object)so != null) {
 				so.Send("OnDisable");
 				so.Send("OnDestroy");
 			}
@@ -253,8 +217,6 @@ namespace UnityEngine
 			needCompact = false;
 			objects.RemoveAll(g => g.destroyed);
 			behaviours.RemoveAll(b => b.destroyed);
-			coroutines.RemoveAll(c => c.done);
-			invokes.RemoveAll(i => i.target.destroyed);
 		}
 	}
 }

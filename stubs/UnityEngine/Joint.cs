@@ -28,9 +28,7 @@ namespace UnityEngine
 	{
 		internal static readonly List<Joint> all = new List<Joint>();
 
-		[SerializeField] Rigidbody _connectedBody;
-		[SerializeField] Vector3 _anchor;
-		[SerializeField] Vector3 _axis = Vector3.right;
+		Rigidbody _connectedBody;
 
 		// hinge state: angle in degrees from the pose at connection, relative speed in rad/s
 		[System.NonSerialized] internal float angle, speed;
@@ -43,27 +41,20 @@ namespace UnityEngine
 			get { return _connectedBody; }
 			set { _connectedBody = value; angle = 0f; speed = 0f; }
 		}
-		public Vector3 anchor { get { return _anchor; } set { _anchor = value; } }
-		public Vector3 axis { get { return _axis; } set { _axis = value; } }
+		public Vector3 anchor { get; set; }
+		public Vector3 axis { get; set; } = Vector3.right;
 	}
 
 	public class FixedJoint : Joint { }
 
 	public partial class HingeJoint : Joint
 	{
-		[SerializeField] JointMotor _motor;
-		[SerializeField] JointLimits _limits;
-		[SerializeField] JointSpring _spring;
-		[SerializeField] bool _useMotor;
-		[SerializeField] bool _useLimits;
-		[SerializeField] bool _useSpring;
-
-		public JointMotor motor { get { return _motor; } set { _motor = value; } }
-		public JointLimits limits { get { return _limits; } set { _limits = value; } }
-		public JointSpring spring { get { return _spring; } set { _spring = value; } }
-		public bool useMotor { get { return _useMotor; } set { _useMotor = value; } }
-		public bool useLimits { get { return _useLimits; } set { _useLimits = value; } }
-		public bool useSpring { get { return _useSpring; } set { _useSpring = value; } }
+		public JointMotor motor { get; set; }
+		public JointLimits limits { get; set; }
+		public JointSpring spring { get; set; }
+		public bool useMotor { get; set; }
+		public bool useLimits { get; set; }
+		public bool useSpring { get; set; }
 
 		// Turns the hinge for one step from the torque about its axis (world), returns the angle change in degrees.
 		internal float Turn(Rigidbody b, Vector3 pos, Vector3 axisW, Vector3 anchorW, Vector3 torque, float dt) {
@@ -71,20 +62,20 @@ namespace UnityEngine
 			Vector3 armP = arm - axisW * Vector3.Dot(arm, axisW);
 			float inertia = b.InertiaAbout(axisW) + b.M * armP.sqrMagnitude;
 			float t = Vector3.Dot(torque + Vector3.Cross(arm, Physics.gravity * (b.useGravity ? b.M : 0f)), axisW);
-			if (_useSpring)
-				t += _spring.spring * (_spring.targetPosition - angle) * Mathf.Deg2Rad - _spring.damper * speed;
+			if (useSpring)
+				t += spring.spring * (spring.targetPosition - angle) * Mathf.Deg2Rad - spring.damper * speed;
 			speed += t / inertia * dt;
-			if (_useMotor) {
-				float target = _motor.targetVelocity * Mathf.Deg2Rad;
-				float step = _motor.force / inertia * dt;
-				if (!(_motor.freeSpin && Mathf.Abs(speed) > Mathf.Abs(target) && speed * target >= 0f))
+			if (useMotor) {
+				float target = motor.targetVelocity * Mathf.Deg2Rad;
+				float step = motor.force / inertia * dt;
+				if (!(motor.freeSpin && Mathf.Abs(speed) > Mathf.Abs(target) && speed * target >= 0f))
 					speed = speed < target ? Mathf.Min(speed + step, target) : Mathf.Max(speed - step, target);
 			}
 			speed *= Mathf.Clamp01(1f - b.angularDrag * dt);
 			float old = angle;
 			angle += speed * dt * Mathf.Rad2Deg;
-			if (_useLimits && (angle < _limits.min || angle > _limits.max)) {
-				angle = Mathf.Clamp(angle, _limits.min, _limits.max);
+			if (useLimits && (angle < limits.min || angle > limits.max)) {
+				angle = Mathf.Clamp(angle, limits.min, limits.max);
 				speed = 0f;
 			}
 			return angle - old;
@@ -93,21 +84,14 @@ namespace UnityEngine
 
 	public class SpringJoint : Joint
 	{
-		[SerializeField] float _spring = 2f;
-		[SerializeField] float _damper = 0.2f;
-		[SerializeField] float _minDistance;
-		[SerializeField] float _maxDistance;
-
-		public float spring { get { return _spring; } set { _spring = value; } }
-		public float damper { get { return _damper; } set { _damper = value; } }
-		public float minDistance { get { return _minDistance; } set { _minDistance = value; } }
-		public float maxDistance { get { return _maxDistance; } set { _maxDistance = value; } }
+		public float spring { get; set; } = 2f;
+		public float damper { get; set; } = 0.2f;
+		public float minDistance { get; set; }
+		public float maxDistance { get; set; }
 	}
 
 	public class CharacterJoint : Joint
 	{
-		[SerializeField] Vector3 _swingAxis = Vector3.up;
-
-		public Vector3 swingAxis { get { return _swingAxis; } set { _swingAxis = value; } }
+		public Vector3 swingAxis { get; set; } = Vector3.up;
 	}
 }

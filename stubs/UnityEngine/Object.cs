@@ -30,7 +30,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetInstanceID() { return instanceId; }
 		public override int GetHashCode() { return instanceId; }
 		public override bool Equals(object other) {
 			if (other != null && !(other is Object)) return false;
@@ -48,14 +47,9 @@ namespace UnityEngine
 		public static bool operator !=(Object x, Object y) { return !(x == y); }
 		public static implicit operator bool(Object exists) { return !IsNull(exists); }
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) {
-			if (!IsNull(obj)) Host.QueueDestroy(obj, t);
+		public static void Destroy(Object obj) {
+			if (!IsNull(obj)) Host.destroyQueue.Add(obj);
 		}
-		public static void DestroyImmediate(Object obj) {
-			if (!IsNull(obj)) Host.DestroyNow(obj, true);
-		}
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject go = target as GameObject;
@@ -82,33 +76,40 @@ namespace UnityEngine
 			return (Object[])arr;
 		}
 
+		// a GameObject (or one of its components) clones its whole tree, copying serialized fields as Unity does
 		public static Object Instantiate(Object original) {
-			return Cloner.Instantiate(original, false, null, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			return Cloner.Instantiate(original, false, position, rotation);
-		}
-
-		// copy of a plain asset (Material, Mesh, ...): fields copied, containers duplicated; an asset type may override
-		internal virtual Object InstantiateCopy() {
-			Object copy = (Object)MemberwiseClone();
-			copy.instanceId = ++nextInstanceId;
-			copy.destroyed = false;
-			for (Type t = GetType(); t != typeof(Object); t = t.BaseType)
+			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+			Component comp = original as Component;
+			GameObject go = (object)comp != null ? comp.go : original as GameObject;
+			if ((object)go != null) {
+				GameObject clone = Cloner.CloneTree(go, map);
+				clone.name += "(Clone)";
+				Host.SetTemplate(clone, false);
+				return (object)comp != null ? (Object)map[comp] : clone;
+			}
+			ScriptableObject so = original as ScriptableObject;
+			if ((object)so != null) {
+				var copy = ScriptableObject.CreateInstance(so.GetType(), false);
+				map[so] = copy;
+				Cloner.CopyFields(so, copy, map);
+				copy.name = so.name + "(Clone)";
+				copy.AwakeAndEnable();
+				return copy;
+			}
+			// a plain asset (Material, Mesh, ...): fields copied, containers duplicated
+			Object c = (Object)original.MemberwiseClone();
+			c.instanceId = ++nextInstanceId;
+			for (Type t = c.GetType(); t != typeof(Object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					object v = f.GetValue(copy);
-					if (v is Array || v is IList || v is IDictionary) f.SetValue(copy, Cloner.CopyValue(v, null, 0, true));
+					object v = f.GetValue(c);
+					if (v is Array || v is IList || v is IDictionary) f.SetValue(c, Cloner.CopyValue(v, null, 0, true));
 				}
-			return copy;
+			c.name = original.name + "(Clone)";
+			return c;
 		}
-
-		// hooks for engine components: first awake in the scene, and destruction
-		internal virtual void EngineAwake() { }
-		internal virtual void EngineDestroy() { }
 	}
 
-	// Instantiate: clones a GameObject tree (or a ScriptableObject) copying serialized fields as Unity does
 	internal static class Cloner
 	{
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
@@ -117,38 +118,10 @@ namespace UnityEngine
 			typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(ScriptableObject), typeof(Transform), typeof(GameObject)
 		};
 
-		internal static Object Instantiate(Object original, bool keepName, Vector3? position, Quaternion? rotation) {
-			if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			Component comp = original as Component;
-			GameObject go = original as GameObject;
-			if ((object)comp != null) go = comp.go;
-			if ((object)go != null) {
-				GameObject clone = CloneTree(go, map, keepName);
-				if (position.HasValue) clone.transform.position = position.Value;
-				if (rotation.HasValue) clone.transform.rotation = rotation.Value;
-				Host.SetTemplate(clone, false);
-				return (object)comp != null ? (Object)map[comp] : clone;
-			}
-			ScriptableObject so = original as ScriptableObject;
-			if ((object)so != null) {
-				var copy = ScriptableObject.CreateInstance(so.GetType(), false);
-				map[so] = copy;
-				CopyFields(so, copy, map);
-				copy.name = keepName ? so.name : so.name + "(Clone)";
-				copy.AwakeAndEnable();
-				return copy;
-			}
-			Object c = original.InstantiateCopy();
-			c.name = keepName ? original.name : original.name + "(Clone)";
-			return c;
-		}
-
 		// builds a suspended copy (a template) of the tree; the caller brings it into the scene
-		internal static GameObject CloneTree(GameObject src, Dictionary<object, object> map, bool keepName) {
+		internal static GameObject CloneTree(GameObject src, Dictionary<object, object> map) {
 			var pairs = new List<Component>();
 			GameObject root = CloneNode(src, map, pairs);
-			root.name = keepName ? src.name : src.name + "(Clone)";
 			Transform st = src.transform, rt = root.transform;
 			rt.localPosition = st.position;
 			rt.localRotation = st.rotation;

@@ -7,37 +7,26 @@ namespace UnityEngine
 
 	public class PhysicMaterial : Object
 	{
-		public PhysicMaterial() {
-			dynamicFriction = 0.6f;
-			staticFriction = 0.6f;
-		}
-
-		public PhysicMaterial(string name) : this() {
-			this.name = name;
-		}
+		public PhysicMaterial(string name) { this.name = name; }
 
 		public float bounciness { get; set; }
-		public float dynamicFriction { get; set; }
-		public float staticFriction { get; set; }
+		public float dynamicFriction { get; set; } = 0.6f;
+		public float staticFriction { get; set; } = 0.6f;
 		public PhysicMaterialCombine bounceCombine { get; set; }
 		public PhysicMaterialCombine frictionCombine { get; set; }
 	}
 
+	// the other side of a contact: its body's object, or its collider's when it has no body
 	public class Collision
 	{
-		public Collider collider { get; internal set; }
-		public Rigidbody rigidbody { get; internal set; }
-		public Vector3 relativeVelocity { get; internal set; }
-		public GameObject gameObject { get { return rigidbody ? rigidbody.gameObject : collider.gameObject; } }
-		public Transform transform { get { return gameObject.transform; } }
+		public GameObject gameObject { get; internal set; }
 	}
 
 	public static partial class Physics
 	{
 		const float Margin = 0.01f;
-		static Vector3 _gravity = new Vector3(0f, -9.81f, 0f);
 
-		public static Vector3 gravity { get { return _gravity; } set { _gravity = value; } }
+		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
 		// bodies held together by joints move as one; the master is a kinematic member or the heaviest
 		internal class Group
@@ -52,19 +41,11 @@ namespace UnityEngine
 			public Vector3 v, w, off;
 		}
 
-		class Pair
-		{
-			public Collider a, b;
-			public Rigidbody ra, rb;
-			public Vector3 rv;
-		}
-
 		class Msg
 		{
 			public GameObject to;
 			public Collider self, other;
 			public Rigidbody otherBody;
-			public Vector3 rv;
 		}
 
 		struct Edge
@@ -83,12 +64,11 @@ namespace UnityEngine
 			Joint.all.Clear();
 			_contacts.Clear();
 			_triggers.Clear();
-			_gravity = new Vector3(0f, -9.81f, 0f);
+			gravity = new Vector3(0f, -9.81f, 0f);
 		}
 
 		// called by the frame loop once per fixed step, after the FixedUpdate messages
-		internal static void Step(float deltaTime) {
-			float dt = deltaTime;
+		internal static void Step(float dt) {
 			Rigidbody.all.RemoveAll(x => x == null);
 			Collider.all.RemoveAll(x => x == null);
 			Joint.all.RemoveAll(x => x == null);
@@ -107,18 +87,20 @@ namespace UnityEngine
 					c.body.cols.Add(c);
 				WheelCollider wc = c as WheelCollider;
 				if (wc != null)
-					wc.grounded = false;
+					wc.isGrounded = false;
 				live.Add(c);
 			}
 			foreach (Group g in groups)
 				Move(g, dt);
 			foreach (Collider c in live) {
-				c.UpdateShape();
-				if (c.body)
-					c.body.group.cols.Add(c);
+				if (!c.body)
+					continue;
+				if (c.body.group.dynamic)
+					c.UpdateShape();
+				c.body.group.cols.Add(c);
 			}
 
-			Dictionary<long, Pair> contacts = new Dictionary<long, Pair>();
+			Dictionary<long, Collider[]> contacts = new Dictionary<long, Collider[]>();
 			List<Collider> solid = live.FindAll(c => !c.isTrigger);
 			foreach (Group g in groups) {
 				if (!g.dynamic)
@@ -130,7 +112,7 @@ namespace UnityEngine
 						Group h = b.body ? b.body.group : null;
 						if (h == g || (h != null && h.dynamic && h.index < g.index && b.kind != Collider.Kind.Mesh))
 							continue;
-						if (!Near(a, g.off, b, h != null ? h.off : Vector3.zero, Margin))
+						if (!Near(a, g.off, b, Off(h)))
 							continue;
 						Touch(g, a, h, b, contacts);
 					}
@@ -156,16 +138,16 @@ namespace UnityEngine
 				}
 			}
 
-			Dictionary<long, Pair> triggers = new Dictionary<long, Pair>();
+			Dictionary<long, Collider[]> triggers = new Dictionary<long, Collider[]>();
 			int n = live.Count;
 			Group[] lg = new Group[n];
-			Vector3[] lo = new Vector3[n], hi = new Vector3[n];
+			Vector3[] off = new Vector3[n], lo = new Vector3[n], hi = new Vector3[n];
 			for (int i = 0; i < n; i++) {
 				Collider c = live[i];
-				lg[i] = (object)c.body != null ? c.body.group : null;
-				Vector3 o = lg[i] != null ? lg[i].off : Vector3.zero;
-				lo[i] = c.bmin + o;
-				hi[i] = c.bmax + o;
+				lg[i] = c.body ? c.body.group : null;
+				off[i] = Off(lg[i]);
+				lo[i] = c.bmin + off[i];
+				hi[i] = c.bmax + off[i];
 			}
 			for (int i = 0; i < n; i++) {
 				Collider t = live[i];
@@ -175,9 +157,9 @@ namespace UnityEngine
 					if (lg[i] == lg[j] || hi[i].x < lo[j].x || lo[i].x > hi[j].x || hi[i].y < lo[j].y || lo[i].y > hi[j].y || hi[i].z < lo[j].z || lo[i].z > hi[j].z)
 						continue;
 					Collider o = live[j];
-					if ((o.isTrigger && j < i) || !Overlap(t, lg[i] != null ? lg[i].off : Vector3.zero, o, lg[j] != null ? lg[j].off : Vector3.zero))
+					if ((o.isTrigger && j < i) || !Overlap(t, off[i], o, off[j]))
 						continue;
-					triggers[Key(t, o)] = new Pair { a = t, b = o, ra = t.body, rb = o.body };
+					triggers[Key(t, o)] = new[] { t, o };
 				}
 			}
 
@@ -233,9 +215,7 @@ namespace UnityEngine
 				float m = 0f;
 				foreach (Rigidbody b in g.members) {
 					m += b.M;
-					if (b.Frozen(RigidbodyConstraints.FreezePositionX)) g.mask.x = 0f;
-					if (b.Frozen(RigidbodyConstraints.FreezePositionY)) g.mask.y = 0f;
-					if (b.Frozen(RigidbodyConstraints.FreezePositionZ)) g.mask.z = 0f;
+					g.mask = b.MaskPosition(g.mask);
 				}
 				g.inv = g.dynamic && g.mask != Vector3.zero ? 1f / m : 0f;
 				if (g.members.Count > 1)
@@ -296,7 +276,7 @@ namespace UnityEngine
 		static void Move(Group g, float dt) {
 			if (!g.dynamic) {
 				foreach (Rigidbody b in g.members)
-					b.forceAcc = b.torqueAcc = b.dv = b.dw = Vector3.zero;
+					b.torqueAcc = b.dw = Vector3.zero;
 				return;
 			}
 			Vector3 p = Vector3.zero;
@@ -305,14 +285,14 @@ namespace UnityEngine
 				Transform t = b.transform;
 				b.p0 = t.position;
 				b.r0 = t.rotation;
-				Vector3 f = b.forceAcc, tq = b.torqueAcc;
+				Vector3 f = Vector3.zero, tq = b.torqueAcc;
 				ConstantForce cf = b.gameObject.GetComponent<ConstantForce>();
 				if (cf && cf.enabled) {
 					f += cf.force + b.r0 * cf.relativeForce;
 					tq += cf.torque + b.r0 * cf.relativeTorque;
 				}
 				b.tq = tq;
-				Vector3 v = b.velocity + b.dv + ((b.useGravity ? _gravity : Vector3.zero) + f / b.M) * dt;
+				Vector3 v = b.velocity + ((b.useGravity ? gravity : Vector3.zero) + f / b.M) * dt;
 				v *= Mathf.Clamp01(1f - b.drag * dt);
 				p += v * b.M;
 				m += b.M;
@@ -320,13 +300,12 @@ namespace UnityEngine
 					Vector3 w = b.angularVelocity + b.dw + b.InvInertia(tq) * dt;
 					g.w = b.MaskRotation(w * Mathf.Clamp01(1f - b.angularDrag * dt));
 				}
-				b.forceAcc = b.torqueAcc = b.dv = b.dw = Vector3.zero;
+				b.torqueAcc = b.dw = Vector3.zero;
 			}
 			g.v = Vector3.Scale(p / m, g.mask);
 			g.off = Vector3.zero;
 
-			List<Rigidbody> list = g.members;
-			foreach (Rigidbody b in list) {
+			foreach (Rigidbody b in g.members) {
 				if (b == g.master) {
 					b.pn = b.p0 + g.v * dt;
 					float a = g.w.magnitude * dt * Mathf.Rad2Deg;
@@ -364,7 +343,7 @@ namespace UnityEngine
 				if (!b.isKinematic)
 					b.angularVelocity = b.MaskRotation(w);
 			}
-			List<Rigidbody> byDepth = new List<Rigidbody>(list);
+			List<Rigidbody> byDepth = new List<Rigidbody>(g.members);
 			byDepth.Sort((x, y) => Depth(x.transform).CompareTo(Depth(y.transform)));
 			foreach (Rigidbody b in byDepth) {
 				if (b.isKinematic && b != g.master)
@@ -374,10 +353,15 @@ namespace UnityEngine
 			}
 		}
 
-		static bool Near(Collider a, Vector3 oa, Collider b, Vector3 ob, float m) {
+		static Vector3 Off(Group g) {
+			return g != null ? g.off : Vector3.zero;
+		}
+
+		// whether the two boxes of bounds come within Margin of each other
+		static bool Near(Collider a, Vector3 oa, Collider b, Vector3 ob) {
 			Vector3 amin = a.bmin + oa, amax = a.bmax + oa, bmin = b.bmin + ob, bmax = b.bmax + ob;
-			return amin.x <= bmax.x + m && bmin.x <= amax.x + m && amin.y <= bmax.y + m && bmin.y <= amax.y + m
-				&& amin.z <= bmax.z + m && bmin.z <= amax.z + m;
+			return amin.x <= bmax.x + Margin && bmin.x <= amax.x + Margin && amin.y <= bmax.y + Margin && bmin.y <= amax.y + Margin
+				&& amin.z <= bmax.z + Margin && bmin.z <= amax.z + Margin;
 		}
 
 		static long Key(Collider a, Collider b) {
@@ -385,25 +369,23 @@ namespace UnityEngine
 		}
 
 		// pushes group g (collider a) out of collider b (group h or static) and takes the velocity into b away
-		static void Touch(Group g, Collider a, Group h, Collider b, Dictionary<long, Pair> contacts) {
+		static void Touch(Group g, Collider a, Group h, Collider b, Dictionary<long, Collider[]> contacts) {
 			WheelCollider wheel = a as WheelCollider;
 			for (int k = 0; k < 3; k++) {
 				Vector3 n;
 				float d;
-				if (!Contact(a, g.off, b, h != null ? h.off : Vector3.zero, out n, out d))
+				if (!Contact(a, g.off, b, Off(h), out n, out d))
 					return;
 				float ia = g.inv, ib = h != null ? h.inv : 0f, sum = ia + ib;
 				Vector3 vb = h != null && h.dynamic ? h.v : Vector3.zero;
 				Vector3 rel = g.v - vb;
 				if (k == 0) {
 					if (wheel != null) {
-						wheel.grounded = true;
+						wheel.isGrounded = true;
 						Vector3 along = rel - n * Vector3.Dot(rel, n);
-						wheel._rpm = Vector3.Dot(along, wheel.transform.forward) / (2f * Mathf.PI * Mathf.Max(a.wr, 1e-4f)) * 60f;
+						wheel.rpm = Vector3.Dot(along, wheel.transform.forward) / (2f * Mathf.PI * Mathf.Max(a.wr, 1e-4f)) * 60f;
 					} else {
-						long key = Key(a, b);
-						if (!contacts.ContainsKey(key))
-							contacts[key] = new Pair { a = a, b = b, ra = a.body, rb = b.body, rv = rel };
+						contacts[Key(a, b)] = new[] { a, b };
 					}
 					float vn = Vector3.Dot(rel, n);
 					if (vn < 0f && sum > 0f) {
@@ -428,9 +410,7 @@ namespace UnityEngine
 
 		// Coulomb friction on the sliding speed at the contact point; a free-turning sphere rolls instead
 		static void Friction(Group g, Collider a, Group h, Vector3 n, Vector3 rel, float limit, float sum) {
-			float reach = a.kind == Collider.Kind.Sphere ? a.wr
-				: Mathf.Abs(Vector3.Dot(a.ax, n)) * a.half.x + Mathf.Abs(Vector3.Dot(a.ay, n)) * a.half.y + Mathf.Abs(Vector3.Dot(a.az, n)) * a.half.z;
-			Vector3 r = a.wc + g.off - n * reach - (g.master.transform.position + g.off);
+			Vector3 r = a.wc + g.off - n * a.Reach(n) - (g.master.transform.position + g.off);
 			Vector3 vc = rel + Vector3.Cross(g.w, r);
 			Vector3 vt = vc - n * Vector3.Dot(vc, n);
 			float s = vt.magnitude;
@@ -477,24 +457,24 @@ namespace UnityEngine
 
 		// Each side hears of the other at its collider's object and at its body's object. A body's object hears
 		// once per other collider for collisions; for triggers once per collider pair, as Unity does.
-		static Dictionary<object, Msg> Messages(IEnumerable<Pair> pairs, bool trigger) {
+		static Dictionary<object, Msg> Messages(IEnumerable<Collider[]> pairs, bool trigger) {
 			Dictionary<object, Msg> d = new Dictionary<object, Msg>();
-			foreach (Pair p in pairs) {
-				Add(d, p.a, p.ra, p.b, p.rb, p.rv, trigger);
-				Add(d, p.b, p.rb, p.a, p.ra, -p.rv, trigger);
+			foreach (Collider[] p in pairs) {
+				Add(d, p[0], p[1], trigger);
+				Add(d, p[1], p[0], trigger);
 			}
 			return d;
 		}
 
-		static void Add(Dictionary<object, Msg> d, Collider self, Rigidbody body, Collider other, Rigidbody otherBody, Vector3 rv, bool trigger) {
+		static void Add(Dictionary<object, Msg> d, Collider self, Collider other, bool trigger) {
 			GameObject go = self.gameObject;
 			while (true) {
 				object key = trigger ? (object)(go, self, other) : (go, other);
 				if (!d.ContainsKey(key))
-					d[key] = new Msg { to = go, self = self, other = other, otherBody = otherBody, rv = rv };
-				if (!body || body.gameObject == go)
+					d[key] = new Msg { to = go, self = self, other = other, otherBody = other.body };
+				if (!self.body || self.body.gameObject == go)
 					return;
-				go = body.gameObject;
+				go = self.body.gameObject;
 			}
 		}
 
@@ -511,7 +491,7 @@ namespace UnityEngine
 		static void Send(Msg m, string msg, bool trigger) {
 			if (!Alive(m.self) || !Alive(m.other) || !m.to || !m.to.activeInHierarchy)
 				return;
-			object arg = trigger ? (object)m.other : new Collision { collider = m.other, rigidbody = m.otherBody, relativeVelocity = m.rv };
+			object arg = trigger ? (object)m.other : new Collision { gameObject = m.otherBody ? m.otherBody.gameObject : m.other.gameObject };
 			m.to.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
 		}
 	}

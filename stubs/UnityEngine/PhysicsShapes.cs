@@ -27,11 +27,16 @@ namespace UnityEngine
 				n = -n;
 				return hit;
 			}
-			List<Vector3> axes = new List<Vector3> { a.ax, a.ay, a.az, b.ax, b.ay, b.az };
+			return Sat(a.Corners(oa), b.Corners(ob), Axes(a, new[] { a.ax, a.ay, a.az, b.ax, b.ay, b.az }, new[] { b.ax, b.ay, b.az }), out n, out d);
+		}
+
+		// the axes to try between box a and another shape: the given ones, then each of a's axes crossed with each edge
+		static List<Vector3> Axes(Collider a, Vector3[] first, Vector3[] edges) {
+			List<Vector3> axes = new List<Vector3>(first);
 			foreach (Vector3 x in new[] { a.ax, a.ay, a.az })
-				foreach (Vector3 y in new[] { b.ax, b.ay, b.az })
+				foreach (Vector3 y in edges)
 					axes.Add(Vector3.Cross(x, y));
-			return Sat(a.Corners(oa), b.Corners(ob), axes, out n, out d);
+			return axes;
 		}
 
 		// trigger overlap: exact for spheres, boxes and sphere/box against a mesh, by bounds for mesh against mesh
@@ -115,9 +120,7 @@ namespace UnityEngine
 			bool found = false;
 			Vector3[] v = m.wv;
 			int[] t = m.tris;
-			if (v == null)
-				return false;
-			Vector3 lo = a.bmin + oa - ob - new Vector3(Margin, Margin, Margin), hi = a.bmax + oa - ob + new Vector3(Margin, Margin, Margin);
+			Vector3 mg = new Vector3(Margin, Margin, Margin), lo = a.bmin + oa - ob - mg, hi = a.bmax + oa - ob + mg;
 			Vector3 c = a.wc + oa - ob;
 			Vector3[] box = a.kind == Collider.Kind.Box ? a.Corners(oa - ob) : null;
 			for (int i = 0; i + 2 < t.Length; i += 3) {
@@ -149,14 +152,9 @@ namespace UnityEngine
 						dd = a.wr - s;
 					}
 				} else {
-					float ext = Mathf.Abs(Vector3.Dot(a.ax, fn)) * a.half.x + Mathf.Abs(Vector3.Dot(a.ay, fn)) * a.half.y + Mathf.Abs(Vector3.Dot(a.az, fn)) * a.half.z;
-					if (s < -ext)
+					if (s < -a.Reach(fn))
 						continue;
-					List<Vector3> axes = new List<Vector3> { fn, a.ax, a.ay, a.az };
-					foreach (Vector3 x in new[] { a.ax, a.ay, a.az })
-						foreach (Vector3 y in new[] { p1 - p0, p2 - p1, p0 - p2 })
-							axes.Add(Vector3.Cross(x, y));
-					if (!Sat(box, new[] { p0, p1, p2 }, axes, out nn, out dd))
+					if (!Sat(box, new[] { p0, p1, p2 }, Axes(a, new[] { fn, a.ax, a.ay, a.az }, new[] { p1 - p0, p2 - p1, p0 - p2 }), out nn, out dd))
 						continue;
 				}
 				if (dd > d) {

@@ -42,24 +42,12 @@ namespace UnityEngine
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
 
-		public static float Angle(Quaternion a, Quaternion b) {
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
-
 		public static Quaternion AngleAxis(float angle, Vector3 axis) {
 			Vector3 n = axis.normalized;
 			if (n.sqrMagnitude < 1E-10f) return identity;
 			double half = angle * Mathf.Deg2Rad * 0.5;
 			float s = (float)Math.Sin(half);
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
-		}
-
-		public void ToAngleAxis(out float angle, out Vector3 axis) {
-			Quaternion q = Normalize(this);
-			angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-			float s = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
-			axis = s < 1E-6f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
 		}
 
 		public static Quaternion Euler(float x, float y, float z) {
@@ -86,7 +74,6 @@ namespace UnityEngine
 				}
 				return new Vector3(To360(ex * Mathf.Rad2Deg), To360(ey * Mathf.Rad2Deg), To360(ez * Mathf.Rad2Deg));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float To360(float a) {
@@ -164,11 +151,6 @@ namespace UnityEngine
 			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
 		}
 
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta) {
-			float angle = Angle(from, to);
-			return angle == 0f ? to : Slerp(from, to, Math.Min(1f, maxDegreesDelta / angle));
-		}
-
 		public override bool Equals(object other) {
 			if (!(other is Quaternion)) return false;
 			Quaternion o = (Quaternion)other;
@@ -210,15 +192,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 		public static Matrix4x4 identity {
 			get { Matrix4x4 m = new Matrix4x4(); m.m00 = m.m11 = m.m22 = m.m33 = 1f; return m; }
 		}
-
-		public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-		public Vector4 GetRow(int i) { return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]); }
-		public void SetColumn(int i, Vector4 v) { this[0, i] = v.x; this[1, i] = v.y; this[2, i] = v.z; this[3, i] = v.w; }
-		public void SetRow(int i, Vector4 v) { this[i, 0] = v.x; this[i, 1] = v.y; this[i, 2] = v.z; this[i, 3] = v.w; }
 
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) {
 			Matrix4x4 m = new Matrix4x4();
@@ -230,8 +206,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-		public static Matrix4x4 Scale(Vector3 v) { return TRS(Vector3.zero, Quaternion.identity, v); }
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) {
 			Matrix4x4 r = new Matrix4x4();
@@ -239,20 +213,6 @@ namespace UnityEngine
 				for (int j = 0; j < 4; j++)
 					r[i, j] = a[i, 0] * b[0, j] + a[i, 1] * b[1, j] + a[i, 2] * b[2, j] + a[i, 3] * b[3, j];
 			return r;
-		}
-
-		public static Vector4 operator *(Matrix4x4 m, Vector4 v) {
-			return new Vector4(
-				m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-				m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-				m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-				m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-		}
-
-		public Vector3 MultiplyPoint(Vector3 v) {
-			Vector4 r = this * new Vector4(v.x, v.y, v.z, 1f);
-			float w = r.w == 0f ? 1f : 1f / r.w;
-			return new Vector3(r.x * w, r.y * w, r.z * w);
 		}
 
 		public Vector3 MultiplyPoint3x4(Vector3 v) {
@@ -269,51 +229,42 @@ namespace UnityEngine
 				m20 * v.x + m21 * v.y + m22 * v.z);
 		}
 
-		public Matrix4x4 transpose {
+		// Gauss-Jordan elimination; zero when singular
+		public Matrix4x4 inverse {
 			get {
-				Matrix4x4 r = new Matrix4x4();
+				double[,] a = new double[4, 8];
+				for (int i = 0; i < 4; i++) {
+					for (int j = 0; j < 4; j++) a[i, j] = this[i, j];
+					a[i, i + 4] = 1.0;
+				}
+				for (int c = 0; c < 4; c++) {
+					int p = c;
+					for (int r = c + 1; r < 4; r++)
+						if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
+					if (Math.Abs(a[p, c]) < 1e-12) return new Matrix4x4();
+					for (int k = 0; k < 8; k++) {
+						double t = a[c, k]; a[c, k] = a[p, k]; a[p, k] = t;
+					}
+					double d = a[c, c];
+					for (int k = 0; k < 8; k++) a[c, k] /= d;
+					for (int r = 0; r < 4; r++) {
+						if (r == c || a[r, c] == 0.0) continue;
+						double f = a[r, c];
+						for (int k = 0; k < 8; k++) a[r, k] -= f * a[c, k];
+					}
+				}
+				Matrix4x4 res = new Matrix4x4();
 				for (int i = 0; i < 4; i++)
 					for (int j = 0; j < 4; j++)
-						r[i, j] = this[j, i];
-				return r;
+						res[i, j] = (float)a[i, j + 4];
+				return res;
 			}
-		}
-
-		public Matrix4x4 inverse { get { return Inverse(this); } }
-
-		public static Matrix4x4 Inverse(Matrix4x4 m) {
-			double[,] a = new double[4, 8];
-			for (int i = 0; i < 4; i++) {
-				for (int j = 0; j < 4; j++) a[i, j] = m[i, j];
-				a[i, i + 4] = 1.0;
-			}
-			for (int c = 0; c < 4; c++) {
-				int p = c;
-				for (int r = c + 1; r < 4; r++)
-					if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
-				if (Math.Abs(a[p, c]) < 1e-12) return zero;
-				for (int k = 0; k < 8; k++) {
-					double t = a[c, k]; a[c, k] = a[p, k]; a[p, k] = t;
-				}
-				double d = a[c, c];
-				for (int k = 0; k < 8; k++) a[c, k] /= d;
-				for (int r = 0; r < 4; r++) {
-					if (r == c || a[r, c] == 0.0) continue;
-					double f = a[r, c];
-					for (int k = 0; k < 8; k++) a[r, k] -= f * a[c, k];
-				}
-			}
-			Matrix4x4 res = new Matrix4x4();
-			for (int i = 0; i < 4; i++)
-				for (int j = 0; j < 4; j++)
-					res[i, j] = (float)a[i, j + 4];
-			return res;
 		}
 
 		public override string ToString() {
-			var ci = CultureInfo.InvariantCulture;
-			return string.Format(ci, "{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n", m00, m01, m02, m03) + string.Format(ci, "{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n", m10, m11, m12, m13)
-				+ string.Format(ci, "{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n", m20, m21, m22, m23) + string.Format(ci, "{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n", m30, m31, m32, m33);
+			string s = "";
+			for (int r = 0; r < 4; r++) s += string.Format(CultureInfo.InvariantCulture, "{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n", this[r, 0], this[r, 1], this[r, 2], this[r, 3]);
+			return s;
 		}
 	}
 }

@@ -22,28 +22,24 @@ namespace UnityEngine
 
 	public partial class Renderer
 	{
-		[SerializeField] bool _enabled = true;
-		[SerializeField] Material _sharedMaterial;
-		[SerializeField] bool _castShadows = true;
-		[SerializeField] bool _receiveShadows = true;
 		[System.NonSerialized] Material _instance;
 
-		public bool enabled { get { return _enabled; } set { _enabled = value; } }
-		public bool castShadows { get { return _castShadows; } set { _castShadows = value; } }
-		public bool receiveShadows { get { return _receiveShadows; } set { _receiveShadows = value; } }
-		public Material sharedMaterial { get { return _sharedMaterial; } set { _sharedMaterial = value; } }
+		public bool enabled { get; set; } = true;
+		public bool castShadows { get; set; } = true;
+		public bool receiveShadows { get; set; } = true;
+		public Material sharedMaterial { get; set; }
 
 		// as Unity: the first get makes this renderer its own copy of the shared material
 		public Material material {
 			get {
-				if (_sharedMaterial != null && !ReferenceEquals(_sharedMaterial, _instance)) {
-					_instance = new Material(_sharedMaterial);
-					_instance.name = _sharedMaterial.name + " (Instance)";
-					_sharedMaterial = _instance;
+				if (sharedMaterial != null && !ReferenceEquals(sharedMaterial, _instance)) {
+					_instance = new Material(sharedMaterial);
+					_instance.name = sharedMaterial.name + " (Instance)";
+					sharedMaterial = _instance;
 				}
-				return _sharedMaterial;
+				return sharedMaterial;
 			}
-			set { _sharedMaterial = value; }
+			set { sharedMaterial = value; }
 		}
 
 		// world box of the mesh's bounds; a unit box at the position when there is no mesh
@@ -67,19 +63,14 @@ namespace UnityEngine
 		public bool isVisible {
 			get {
 				Camera c = Camera.main;
-				return _enabled && c != null && gameObject.activeInHierarchy && c.Sees(bounds);
+				return enabled && c != null && gameObject.activeInHierarchy && c.Sees(bounds);
 			}
 		}
 	}
 
 	public partial class TrailRenderer
 	{
-		[SerializeField] float _time = 5f;
-		[SerializeField] float _startWidth = 1f;
-		[SerializeField] float _endWidth = 1f;
-
-		public float time { get { return _time; } set { _time = value; } }
-		public float startWidth { get { return _startWidth; } set { _startWidth = value; } }
-		public float endWidth { get { return _endWidth; } set { _endWidth = value; } }
+		public float startWidth { get; set; } = 1f;
+		public float endWidth { get; set; } = 1f;
 	}
 }

@@ -62,13 +62,15 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static Object Load(string path, Type systemTypeInstance) {
-			Object o = Load(path);
+		public static Object Load(string path, Type systemTypeInstance) { return As(Load(path), systemTypeInstance); }
+
+		// the object if it is a t; for a component type, the GameObject's component; else null
+		static Object As(Object o, Type t) {
 			var go = o as GameObject;
-			if (go != null && typeof(Component).IsAssignableFrom(systemTypeInstance)) {
-				o = go.GetComponent(systemTypeInstance);
+			if (go != null && typeof(Component).IsAssignableFrom(t)) {
+				o = go.GetComponent(t);
 			}
-			return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
+			return o != null && t.IsInstanceOfType(o) ? o : null;
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
@@ -244,11 +246,8 @@ namespace UnityEngine
 		}
 
 		static object Pick(Object o, Type t, Ctx c, string what) {
-			var go = o as GameObject;
-			if (go != null && typeof(Component).IsAssignableFrom(t)) {
-				o = go.GetComponent(t);
-			}
-			if (o == null || !t.IsInstanceOfType(o)) throw Error(c, "'" + what + "' has no " + t.Name);
+			o = As(o, t);
+			if (o == null) throw Error(c, "'" + what + "' has no " + t.Name);
 			return o;
 		}
 	}

@@ -16,46 +16,33 @@ namespace UnityEngine
 	{
 		internal static readonly List<Rigidbody> all = new List<Rigidbody>();
 
-		[System.NonSerialized] Vector3 _velocity;
-		[System.NonSerialized] Vector3 _angularVelocity;
-		[SerializeField] float _mass = 1f;
-		[SerializeField] float _drag;
-		[SerializeField] float _angularDrag = 0.05f;
-		[SerializeField] bool _useGravity = true;
-		[SerializeField] bool _isKinematic;
-		[SerializeField] RigidbodyConstraints _constraints;
-		[SerializeField] CollisionDetectionMode _collisionDetectionMode;
-		[SerializeField] bool _inertiaSet;
-		[SerializeField] Vector3 _inertiaTensor;
-		[SerializeField] Quaternion _inertiaTensorRotation = Quaternion.identity;
-
-		// forces added since the last step (AddForce/AddTorque), and per-step state of Physics.Step
-		[System.NonSerialized] internal Vector3 forceAcc, torqueAcc, dv, dw, p0, pn, tq;
+		// torque added since the last step (AddTorque), and per-step state of Physics.Step
+		[System.NonSerialized] internal Vector3 torqueAcc, dw, p0, pn, tq;
 		[System.NonSerialized] internal Quaternion r0, rn;
 		[System.NonSerialized] internal Physics.Group group;
 		[System.NonSerialized] internal readonly List<Collider> cols = new List<Collider>();
+		Vector3 _inertiaTensor;
 
 		public Rigidbody() {
 			all.Add(this);
 		}
 
-		public Vector3 velocity { get { return _velocity; } set { _velocity = value; } }
-		public Vector3 angularVelocity { get { return _angularVelocity; } set { _angularVelocity = value; } }
-		public float mass { get { return _mass; } set { _mass = value; } }
-		public float drag { get { return _drag; } set { _drag = value; } }
-		public float angularDrag { get { return _angularDrag; } set { _angularDrag = value; } }
-		public bool useGravity { get { return _useGravity; } set { _useGravity = value; } }
-		public bool isKinematic { get { return _isKinematic; } set { _isKinematic = value; } }
-		public RigidbodyConstraints constraints { get { return _constraints; } set { _constraints = value; } }
-		public CollisionDetectionMode collisionDetectionMode { get { return _collisionDetectionMode; } set { _collisionDetectionMode = value; } }
-		public Quaternion inertiaTensorRotation { get { return _inertiaTensorRotation; } set { _inertiaTensorRotation = value; } }
+		[field: System.NonSerialized] public Vector3 velocity { get; set; }
+		[field: System.NonSerialized] public Vector3 angularVelocity { get; set; }
+		public float mass { get; set; } = 1f;
+		public float drag { get; set; }
+		public float angularDrag { get; set; } = 0.05f;
+		public bool useGravity { get; set; } = true;
+		public bool isKinematic { get; set; }
+		public RigidbodyConstraints constraints { get; set; }
+		public CollisionDetectionMode collisionDetectionMode { get; set; }
+		public Quaternion inertiaTensorRotation { get; set; } = Quaternion.identity;
 
 		// Unset, the tensor comes from the body's colliders (each a share of the mass, shifted to its offset).
 		public Vector3 inertiaTensor {
 			get {
-				if (_inertiaSet)
+				if (_inertiaTensor != Vector3.zero)
 					return _inertiaTensor;
-				float m = M;
 				Vector3 sum = Vector3.zero;
 				int n = 0;
 				Quaternion inv = Quaternion.Inverse(transform.rotation);
@@ -78,21 +65,13 @@ namespace UnityEngine
 					sum = new Vector3(0.4f, 0.4f, 0.4f);
 				else
 					sum /= n;
-				return new Vector3(Mathf.Max(sum.x, 0.01f), Mathf.Max(sum.y, 0.01f), Mathf.Max(sum.z, 0.01f)) * m;
+				return new Vector3(Mathf.Max(sum.x, 0.01f), Mathf.Max(sum.y, 0.01f), Mathf.Max(sum.z, 0.01f)) * M;
 			}
-			set { _inertiaTensor = value; _inertiaSet = true; }
+			set { _inertiaTensor = value; }
 		}
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) {
-			switch (mode) {
-				case ForceMode.Force: forceAcc += force; break;
-				case ForceMode.Acceleration: forceAcc += force * M; break;
-				case ForceMode.Impulse: dv += force / M; break;
-				default: dv += force; break;
-			}
-		}
-
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) {
+		public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) {
+			var torque = new Vector3(x, y, z);
 			switch (mode) {
 				case ForceMode.Force: torqueAcc += torque; break;
 				case ForceMode.Acceleration: dw += torque * Time.fixedDeltaTime; break;
@@ -101,14 +80,10 @@ namespace UnityEngine
 			}
 		}
 
-		public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) {
-			AddTorque(new Vector3(x, y, z), mode);
-		}
-
-		internal float M { get { return Mathf.Max(_mass, 1e-7f); } }
+		internal float M { get { return Mathf.Max(mass, 1e-7f); } }
 
 		internal bool Frozen(RigidbodyConstraints c) {
-			return (_constraints & c) != 0;
+			return (constraints & c) != 0;
 		}
 
 		// world angular acceleration for a world torque, through the local inertia tensor
@@ -144,14 +119,9 @@ namespace UnityEngine
 	[RequireComponent(typeof(Rigidbody))]
 	public partial class ConstantForce : Behaviour
 	{
-		[SerializeField] Vector3 _force;
-		[SerializeField] Vector3 _relativeForce;
-		[SerializeField] Vector3 _torque;
-		[SerializeField] Vector3 _relativeTorque;
-
-		public Vector3 force { get { return _force; } set { _force = value; } }
-		public Vector3 relativeForce { get { return _relativeForce; } set { _relativeForce = value; } }
-		public Vector3 torque { get { return _torque; } set { _torque = value; } }
-		public Vector3 relativeTorque { get { return _relativeTorque; } set { _relativeTorque = value; } }
+		public Vector3 force { get; set; }
+		public Vector3 relativeForce { get; set; }
+		public Vector3 torque { get; set; }
+		public Vector3 relativeTorque { get; set; }
 	}
 }

@@ -10,8 +10,8 @@ namespace UnityEngine
 
 	public partial class Texture
 	{
-		[SerializeField] int _width;
-		[SerializeField] int _height;
+		int _width;
+		int _height;
 
 		public virtual int width { get { return _width; } set { _width = value; } }
 		public virtual int height { get { return _height; } set { _height = value; } }
@@ -19,36 +19,24 @@ namespace UnityEngine
 
 	public partial class RenderTexture
 	{
-		[SerializeField] int _depth;
-
-		internal RenderTexture() { }
-
 		public RenderTexture(int width, int height, int depth) {
 			this.width = width;
 			this.height = height;
-			_depth = depth;
 		}
 
-		public int depth { get { return _depth; } set { _depth = value; } }
 		public static RenderTexture active { get; set; }
 	}
 
 	public partial class Texture2D
 	{
-		[SerializeField] TextureFormat _format = TextureFormat.RGBA32;
 		Color[] _pixels;
 
 		internal Texture2D() { }
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) {
 			this.width = width;
 			this.height = height;
-			_format = format;
 		}
-
-		public TextureFormat format { get { return _format; } }
 
 		// rows from the bottom up, as Unity keeps them
 		Color[] Pixels {
@@ -58,24 +46,11 @@ namespace UnityEngine
 			}
 		}
 
-		public Color GetPixel(int x, int y) {
-			return Pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
-		}
-
-		public void SetPixel(int x, int y, Color color) {
-			if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = color;
-		}
-
-		public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-
-		public void SetPixels(Color[] colors) { Array.Copy(colors, Pixels, Pixels.Length); }
-
-		public void Apply() { }
-
 		// reads from the screen, which is blank: the area turns black
 		public void ReadPixels(Rect source, int destX, int destY) {
-			for (int y = 0; y < (int)source.height; y++) {
-				for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, new Color(0f, 0f, 0f, 1f));
+			Color[] px = Pixels;
+			for (int y = Math.Max(destY, 0); y < Math.Min(destY + (int)source.height, height); y++) {
+				for (int x = Math.Max(destX, 0); x < Math.Min(destX + (int)source.width, width); x++) px[y * width + x] = new Color(0f, 0f, 0f, 1f);
 			}
 		}
 

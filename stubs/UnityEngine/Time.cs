@@ -5,22 +5,20 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static double now, fixedNow, realNow, delta, levelLoadTime;
+		internal static double now, fixedNow, realNow, delta;
 		internal static bool inFixedStep;
 		static float scale = 1f;
 
 		public static float time { get { return (float)(inFixedStep ? fixedNow : now); } }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : (float)delta; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float fixedTime { get { return (float)fixedNow; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float realtimeSinceStartup { get { return (float)realNow; } }
-		public static float timeSinceLevelLoad { get { return (float)(now - levelLoadTime); } }
 		public static int frameCount { get; internal set; }
 		public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
 
 		internal static void Reset() {
-			now = fixedNow = realNow = delta = levelLoadTime = 0;
+			now = fixedNow = realNow = delta = 0;
 			inFixedStep = false;
 			scale = 1f;
 			fixedDeltaTime = 0.02f;
@@ -31,14 +29,11 @@ namespace UnityEngine
 	public sealed class Random
 	{
 		static uint x, y, z, w;
-		static int seedValue;
 
 		static Random() { seed = 0; }
 
 		public static int seed {
-			get { return seedValue; }
 			set {
-				seedValue = value;
 				x = (uint)value;
 				y = x * 1812433253u + 1u;
 				z = y * 1812433253u + 1u;
@@ -71,29 +66,19 @@ namespace UnityEngine
 				return v;
 			}
 		}
-
-		public static Vector2 insideUnitCircle {
-			get {
-				Vector2 v;
-				do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f);
-				return v;
-			}
-		}
 	}
 
 	public sealed class Debug
 	{
-		public static void Log(object message) { Write("", message, null); }
-		public static void Log(object message, Object context) { Write("", message, context); }
-		public static void LogWarning(object message) { Write("Warning: ", message, null); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message, context); }
-		public static void LogError(object message) { Write("Error: ", message, null); }
-		public static void LogError(object message, Object context) { Write("Error: ", message, context); }
-		public static void LogException(Exception exception) { Write("Exception: ", exception, null); }
-		public static void LogException(Exception exception, Object context) { Write("Exception: ", exception, context); }
+		public static void Log(object message) { Write("", message); }
+		public static void Log(object message, Object context) { Write("", message); }
+		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
+		public static void LogError(object message) { Write("Error: ", message); }
+		public static void LogError(object message, Object context) { Write("Error: ", message); }
+		public static void LogException(Exception exception) { Write("Exception: ", exception); }
 		public static void DebugBreak() { }
 
-		static void Write(string prefix, object message, Object context) {
+		static void Write(string prefix, object message) {
 			string line = prefix + (message == null ? "Null" : message.ToString());
 			Host.log.Add(line);
 			if (Host.echo) Console.WriteLine(line);

@@ -36,7 +36,6 @@ public class MobileMovieTexture : MonoBehaviour
 	public void Stop() {
 		_playing = false;
 		pause = false;
-		_time = 0f;
 	}
 
 	void Update() {

@@ -30,7 +30,7 @@ public static class NGUITools
 	// a shown copy of prefab (a hidden row template too) under parent, keeping its local placement, on the parent's layer
 	public static GameObject AddChild(GameObject parent, GameObject prefab) {
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
-		if (go != null && parent != null) {
+		if (parent != null) {
 			Transform t = go.transform, p = prefab.transform;
 			t.parent = parent.transform;
 			t.localPosition = p.localPosition;
@@ -38,7 +38,7 @@ public static class NGUITools
 			t.localScale = p.localScale;
 			go.layer = parent.layer;
 		}
-		if (go != null) go.SetActiveRecursively(true);
+		go.SetActiveRecursively(true);
 		return go;
 	}
 
@@ -60,13 +60,9 @@ public static class NGUIMath
 
 public class BetterList<T> : IEnumerable<T>
 {
-	public T[] buffer;
+	T[] buffer;
 	public int size;
 
-	public T this[int i] {
-		get { return buffer[i]; }
-		set { buffer[i] = value; }
-	}
 
 	public void Add(T item) {
 		if (buffer == null || size == buffer.Length) Array.Resize(ref buffer, Math.Max(32, size * 2));

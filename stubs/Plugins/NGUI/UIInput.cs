@@ -9,7 +9,7 @@ public class UICamera : MonoBehaviour
 		public Vector2 pos;
 	}
 
-	// the touch being handled; whoever sends OnPress/OnClick sets it
+	// the touch being handled; no touch is routed here, so it stays at (0, 0)
 	public static MouseOrTouch currentTouch = new MouseOrTouch();
 
 	public static Camera mainCamera {
@@ -105,36 +105,15 @@ public class UIButtonMessage : MonoBehaviour
 {
 	public enum Trigger
 	{
-		OnClick,
-		OnMouseOver,
-		OnMouseOut,
-		OnPress,
-		OnRelease,
-		OnDoubleClick
+		OnClick
 	}
 
 	public GameObject target;
 	public string functionName;
 	public Trigger trigger = Trigger.OnClick;
 
-	void OnHover(bool isOver) {
-		if (enabled && trigger == (isOver ? Trigger.OnMouseOver : Trigger.OnMouseOut)) Send();
-	}
-
-	void OnPress(bool isPressed) {
-		if (enabled && trigger == (isPressed ? Trigger.OnPress : Trigger.OnRelease)) Send();
-	}
-
 	void OnClick() {
-		if (enabled && trigger == Trigger.OnClick) Send();
-	}
-
-	void OnDoubleClick() {
-		if (enabled && trigger == Trigger.OnDoubleClick) Send();
-	}
-
-	void Send() {
-		if (string.IsNullOrEmpty(functionName)) return;
+		if (!enabled || string.IsNullOrEmpty(functionName)) return;
 		GameObject t = target != null ? target : gameObject;
 		t.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}

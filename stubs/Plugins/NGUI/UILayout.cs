@@ -1,33 +1,23 @@
-// Plain stand-in of NGUI 2.x layout: UIGrid (cells of fixed size) and UITable (rows by the size of their widgets).
+// Plain stand-in of NGUI 2.x layout: UIGrid (a row of fixed cells) and UITable (a column of rows sized by their widgets).
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 
 	void Start() {
 		Reposition();
 	}
 
-	// active children one after another, a cell apart, in a row or a column
+	// active children one after another in a row, a cell apart
 	public void Reposition() {
 		Transform t = transform;
 		int i = 0;
 		for (int c = 0; c < t.childCount; c++) {
 			Transform child = t.GetChild(c);
 			if (!child.gameObject.active) continue;
-			float z = child.localPosition.z;
-			child.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * i, 0f, z) : new Vector3(0f, -cellHeight * i, z);
+			child.localPosition = new Vector3(cellWidth * i, 0f, child.localPosition.z);
 			i++;
 		}
 	}
@@ -35,44 +25,20 @@ public class UIGrid : MonoBehaviour
 
 public class UITable : MonoBehaviour
 {
-	public int columns;
-	public Vector2 padding = Vector2.zero;
-
 	void Start() {
 		Reposition();
 	}
 
-	// active children top-down (in columns when set), each placed by the box of its widgets
+	// active children top-down, each placed below the last by the box of its widgets
 	public void Reposition() {
 		Transform t = transform;
-		var kids = new List<Transform>();
-		var boxes = new List<Vector4>();
+		float y = 0f;
 		for (int c = 0; c < t.childCount; c++) {
 			Transform child = t.GetChild(c);
 			if (!child.gameObject.active) continue;
-			kids.Add(child);
-			boxes.Add(Box(child));
-		}
-		int cols = columns > 0 ? columns : 1;
-		int rows = (kids.Count + cols - 1) / cols;
-		var colWidth = new float[cols];
-		var rowHeight = new float[rows];
-		for (int i = 0; i < kids.Count; i++) {
-			Vector4 b = boxes[i];
-			colWidth[i % cols] = Math.Max(colWidth[i % cols], b.z - b.x);
-			rowHeight[i / cols] = Math.Max(rowHeight[i / cols], b.w - b.y);
-		}
-		float y = 0f;
-		for (int r = 0; r < rows; r++) {
-			float x = 0f;
-			for (int c = 0; c < cols && r * cols + c < kids.Count; c++) {
-				int i = r * cols + c;
-				Vector4 b = boxes[i];
-				float z = kids[i].localPosition.z;
-				kids[i].localPosition = new Vector3(x + padding.x - b.x, y - padding.y - b.w, z);
-				x += colWidth[c] + padding.x * 2f;
-			}
-			y -= rowHeight[r] + padding.y * 2f;
+			Vector4 b = Box(child);
+			child.localPosition = new Vector3(-b.x, y - b.w, child.localPosition.z);
+			y -= b.w - b.y;
 		}
 	}
 

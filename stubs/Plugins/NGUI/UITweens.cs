@@ -6,8 +6,6 @@ namespace AnimationOrTween
 {
 	public enum Direction
 	{
-		Reverse = -1,
-		Toggle = 0,
 		Forward = 1
 	}
 }
@@ -34,17 +32,13 @@ public abstract class UITweener : IgnoreTimeScale
 	public enum Method
 	{
 		Linear,
-		EaseIn,
 		EaseOut,
-		EaseInOut,
-		BounceIn,
-		BounceOut
+		EaseInOut
 	}
 
 	public enum Style
 	{
 		Once,
-		Loop,
 		PingPong
 	}
 
@@ -52,7 +46,6 @@ public abstract class UITweener : IgnoreTimeScale
 	public Style style = Style.Once;
 	public float duration = 1f;
 	public float delay;
-	public bool ignoreTimeScale = true;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
 
@@ -60,29 +53,22 @@ public abstract class UITweener : IgnoreTimeScale
 	int mDir = 1;
 	bool mStarted;
 	float mStartTime;
+	UIWidget[] mWidgets;
 
 	protected virtual void Update() {
-		float delta = ignoreTimeScale ? UpdateRealTimeDelta() : Time.deltaTime;
-		float time = ignoreTimeScale ? Time.realtimeSinceStartup : Time.time;
+		float delta = UpdateRealTimeDelta();
+		float time = Time.realtimeSinceStartup;
 		if (!mStarted) {
 			mStarted = true;
 			mStartTime = time + delay;
 		}
 		if (time < mStartTime) return;
 		mFactor += (duration > 0f ? 1f / duration : 1000f) * mDir * delta;
-		if (style == Style.Loop) {
-			if (mFactor > 1f) mFactor -= (float)Math.Floor(mFactor);
-			else if (mFactor < 0f) mFactor += (float)Math.Ceiling(-mFactor);
-		} else if (style == Style.PingPong) {
-			if (mFactor > 1f) {
-				mFactor = Math.Max(0f, 2f - mFactor);
-				mDir = -mDir;
-			} else if (mFactor < 0f) {
-				mFactor = Math.Min(1f, -mFactor);
-				mDir = -mDir;
-			}
+		if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f)) {
+			mFactor = mFactor > 1f ? Math.Max(0f, 2f - mFactor) : Math.Min(1f, -mFactor);
+			mDir = -mDir;
 		}
-		if (style == Style.Once && (mFactor > 1f || mFactor < 0f)) {
+		if (mFactor > 1f || mFactor < 0f) {
 			mFactor = Math.Clamp(mFactor, 0f, 1f);
 			Sample(mFactor, true);
 			enabled = false;
@@ -112,21 +98,10 @@ public abstract class UITweener : IgnoreTimeScale
 		float f = factor;
 		const float pi = (float)Math.PI;
 		switch (method) {
-			case Method.EaseIn: f = 1f - (float)Math.Cos(f * pi * 0.5f); break;
 			case Method.EaseOut: f = (float)Math.Sin(f * pi * 0.5f); break;
 			case Method.EaseInOut: f = f - (float)Math.Sin(f * 2f * pi) / (2f * pi); break;
-			case Method.BounceIn: f = 1f - Bounce(1f - f); break;
-			case Method.BounceOut: f = Bounce(f); break;
 		}
 		OnUpdate(f, isFinished);
-	}
-
-	static float Bounce(float t) {
-		if (t < 1f / 2.75f) return 7.5625f * t * t;
-		if (t < 2f / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }
-		if (t < 2.5f / 2.75f) { t -= 2.25f / 2.75f; return 7.5625f * t * t + 0.9375f; }
-		t -= 2.625f / 2.75f;
-		return 7.5625f * t * t + 0.984375f;
 	}
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
@@ -159,9 +134,14 @@ public abstract class UITweener : IgnoreTimeScale
 	}
 
 	// the widget on the object, else those of its children
-	internal static UIWidget[] WidgetsOf(GameObject go) {
-		UIWidget w = go.GetComponent<UIWidget>();
-		return w != null ? new UIWidget[] { w } : go.GetComponentsInChildren<UIWidget>();
+	protected UIWidget[] widgets {
+		get {
+			if (mWidgets == null) {
+				UIWidget w = GetComponent<UIWidget>();
+				mWidgets = w != null ? new UIWidget[] { w } : GetComponentsInChildren<UIWidget>();
+			}
+			return mWidgets;
+		}
 	}
 }
 
@@ -169,30 +149,15 @@ public class TweenAlpha : UITweener
 {
 	public float from = 1f;
 	public float to = 1f;
-	UIWidget[] mWidgets;
-
-	public float alpha {
-		get {
-			UIWidget[] ws = Widgets();
-			return ws.Length > 0 ? ws[0].alpha : 0f;
-		}
-		set {
-			foreach (UIWidget w in Widgets()) w.alpha = value;
-		}
-	}
-
-	UIWidget[] Widgets() {
-		if (mWidgets == null) mWidgets = WidgetsOf(gameObject);
-		return mWidgets;
-	}
 
 	protected override void OnUpdate(float factor, bool isFinished) {
-		alpha = from + (to - from) * factor;
+		float a = from + (to - from) * factor;
+		foreach (UIWidget w in widgets) w.alpha = a;
 	}
 
 	public static TweenAlpha Begin(GameObject go, float duration, float alpha) {
 		TweenAlpha c = Begin<TweenAlpha>(go, duration);
-		c.from = c.alpha;
+		c.from = c.widgets.Length > 0 ? c.widgets[0].alpha : 0f;
 		c.to = alpha;
 		c.FinishIfInstant();
 		return c;
@@ -203,12 +168,10 @@ public class TweenColor : UITweener
 {
 	public Color from = Color.white;
 	public Color to = Color.white;
-	UIWidget[] mWidgets;
 
 	protected override void OnUpdate(float factor, bool isFinished) {
-		if (mWidgets == null) mWidgets = WidgetsOf(gameObject);
 		Color c = Color.Lerp(from, to, factor);
-		foreach (UIWidget w in mWidgets) w.color = c;
+		foreach (UIWidget w in widgets) w.color = c;
 	}
 }
 

@@ -7,7 +7,6 @@ using UnityEngine;
 public abstract class UIWidget : MonoBehaviour
 {
 	[SerializeField] Color mColor = Color.white;
-	[SerializeField] Material mMat;
 	Transform mTrans;
 
 	public Color color { get { return mColor; } set { mColor = value; } }
@@ -23,8 +22,6 @@ public abstract class UIWidget : MonoBehaviour
 			return mTrans;
 		}
 	}
-
-	public virtual Material material { get { return mMat; } set { mMat = value; } }
 
 	// size of the widget in its own local units; the transform's scale gives pixels
 	public virtual Vector2 relativeSize { get { return new Vector2(1f, 1f); } }
@@ -63,10 +60,10 @@ public class UISprite : UIWidget
 	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
 	public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
 
-	// scales the sprite to its size in the atlas, in pixels
+	// scales the sprite to its size in the atlas, in pixels; a sliced sprite keeps the size it was stretched to
 	public override void MakePixelPerfect() {
 		base.MakePixelPerfect();
-		if (mAtlas == null || mAtlas.spriteList == null) return;
+		if (this is UISlicedSprite || mAtlas == null || mAtlas.spriteList == null) return;
 		UIAtlas.Sprite s = mAtlas.spriteList.Find(x => x.name == mSpriteName);
 		if (s == null) return;
 		float w = s.outer.xMax - s.outer.xMin, h = s.outer.yMax - s.outer.yMin;
@@ -81,11 +78,6 @@ public class UISprite : UIWidget
 
 public class UISlicedSprite : UISprite
 {
-	// a sliced sprite keeps the size it was stretched to
-	public override void MakePixelPerfect() {
-		Vector3 p = cachedTransform.localPosition;
-		cachedTransform.localPosition = new Vector3((float)Math.Round(p.x), (float)Math.Round(p.y), p.z);
-	}
 }
 
 public class UIFilledSprite : UISprite
@@ -97,6 +89,9 @@ public class UIFilledSprite : UISprite
 
 public class UITexture : UIWidget
 {
+	[SerializeField] Material mMat;
+
+	public Material material { get { return mMat; } set { mMat = value; } }
 }
 
 public class UIAtlas : MonoBehaviour
@@ -112,7 +107,6 @@ public class UIAtlas : MonoBehaviour
 	{
 		public string name = "Unity Bug";
 		public Rect outer = new Rect(0f, 0f, 1f, 1f);
-		public Rect inner = new Rect(0f, 0f, 1f, 1f);
 	}
 
 	public Material spriteMaterial;

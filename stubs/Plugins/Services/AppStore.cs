@@ -9,30 +9,34 @@ public static class AppStore
 	public static event Action<string, string> purchaseFailedEvent;
 	public static event Action<List<string>> restoreFinishedEvent;
 
+	static List<string> _bought = new List<string>();
+
 	public static void MarkBoughtForTest(string productId) {
-		ServiceDispatcher.instance.bought.Add(productId);
+		if (!_bought.Contains(productId)) {
+			_bought.Add(productId);
+		}
 	}
 
 	public static void Purchase(string productId) {
 		Debug.Log("AppStore: purchase " + productId);
-		bool paid = ServiceDispatcher.instance.bought.Contains(productId);
+		bool paid = _bought.Contains(productId);
 		ServiceDispatcher.Later(delegate {
 			if (paid) {
 				Debug.Log("AppStore: purchase succeeded " + productId);
-				ServiceDispatcher.Raise(purchaseSucceededEvent, h => h(productId));
+				purchaseSucceededEvent?.Invoke(productId);
 			} else {
 				Debug.Log("AppStore: purchase failed " + productId + ": not paid");
-				ServiceDispatcher.Raise(purchaseFailedEvent, h => h(productId, "Payment not completed"));
+				purchaseFailedEvent?.Invoke(productId, "Payment not completed");
 			}
 		});
 	}
 
 	public static void RestoreCompletedTransactions() {
 		Debug.Log("AppStore: restore");
-		List<string> ids = new List<string>(ServiceDispatcher.instance.bought);
+		List<string> ids = new List<string>(_bought);
 		ServiceDispatcher.Later(delegate {
 			Debug.Log("AppStore: restored " + ids.Count + " products");
-			ServiceDispatcher.Raise(restoreFinishedEvent, h => h(ids));
+			restoreFinishedEvent?.Invoke(ids);
 		});
 	}
 }

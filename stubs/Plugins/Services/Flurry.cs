@@ -1,25 +1,13 @@
-// Plain stand-in of Flurry analytics: records the session calls and events it is sent.
-using System.Collections.Generic;
+// Plain stand-in of Flurry analytics: logs the session calls it is sent.
 using UnityEngine;
 
 public static class Flurry
 {
-	public static List<string> events = new List<string>();
-
 	public static void StartSession(string apiKey) {
-		Record("start session");
-	}
-
-	public static void LogEvent(string eventName) {
-		Record(eventName);
+		Debug.Log("Flurry: start session");
 	}
 
 	public static void EndSession() {
-		Record("end session");
-	}
-
-	static void Record(string entry) {
-		events.Add(entry);
-		Debug.Log("Flurry: " + entry);
+		Debug.Log("Flurry: end session");
 	}
 }

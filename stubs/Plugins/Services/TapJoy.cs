@@ -16,7 +16,7 @@ public static class TapJoy
 
 	public static void GetTapPoints() {
 		Debug.Log("TapJoy: get tap points");
-		ServiceDispatcher.Later(delegate { ServiceDispatcher.Raise(tapPointsReceivedEvent, h => h(0)); });
+		ServiceDispatcher.Later(delegate { tapPointsReceivedEvent?.Invoke(0); });
 	}
 
 	public static void SpendTapPoints(int points) {

@@ -5,34 +5,32 @@ using UnityEngine;
 
 public static class FacebookAndroid
 {
+	static bool _session;
+
 	public static void init(string appId) {
 		Debug.Log("Facebook: init " + appId);
 	}
 
 	public static bool isSessionValid() {
-		return ServiceDispatcher.instance.facebookSession;
+		return _session;
 	}
 
 	public static void loginWithRequestedPermissions(string[] permissions) {
 		Debug.Log("Facebook: login with " + string.Join(", ", permissions));
-		ServiceDispatcher.instance.facebookSession = true;
+		_session = true;
 		ServiceDispatcher.Later(FacebookManager.RaiseLoginSucceeded);
 	}
 
 	public static void logout() {
 		Debug.Log("Facebook: logout");
-		ServiceDispatcher.instance.facebookSession = false;
+		_session = false;
 	}
 }
 
 public class Facebook
 {
-	static Facebook _instance = new Facebook();
+	public static readonly Facebook instance = new Facebook();
 	public static List<string> posts = new List<string>();
-
-	public static Facebook instance {
-		get { return _instance; }
-	}
 
 	public void postImage(byte[] image, string message, Action<string, object> completionHandler) {
 		Post("image (" + image.Length + " bytes): " + message, completionHandler);
@@ -46,7 +44,7 @@ public class Facebook
 		posts.Add(post);
 		Debug.Log("Facebook: post " + post);
 		string id = "post" + posts.Count;
-		ServiceDispatcher.Later(delegate { ServiceDispatcher.Raise(completionHandler, h => h(null, new Dictionary<string, object> { { "id", id } })); });
+		ServiceDispatcher.Later(delegate { completionHandler?.Invoke(null, new Dictionary<string, object> { { "id", id } }); });
 	}
 }
 
@@ -60,6 +58,6 @@ public static class FacebookManager
 	public static event Action<bool> facebookComposerCompletedEvent;
 
 	internal static void RaiseLoginSucceeded() {
-		ServiceDispatcher.Raise(loginSucceededEvent, h => h());
+		loginSucceededEvent?.Invoke();
 	}
 }

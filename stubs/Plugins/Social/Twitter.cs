@@ -6,6 +6,7 @@ using UnityEngine;
 public static class TwitterAndroid
 {
 	public static List<string> posts = new List<string>();
+	static bool _loggedIn;
 
 	public static void init(string consumerKey, string consumerSecret) {
 		Debug.Log("Twitter: init " + consumerKey);
@@ -13,12 +14,12 @@ public static class TwitterAndroid
 	}
 
 	public static bool isLoggedIn() {
-		return ServiceDispatcher.instance.twitterLoggedIn;
+		return _loggedIn;
 	}
 
 	public static void showLoginDialog() {
 		Debug.Log("Twitter: login");
-		ServiceDispatcher.instance.twitterLoggedIn = true;
+		_loggedIn = true;
 		ServiceDispatcher.Later(TwitterAndroidManager.RaiseLoginSucceeded);
 	}
 
@@ -38,14 +39,14 @@ public static class TwitterAndroidManager
 	public static event Action<string> requestFailedEvent;
 
 	internal static void RaiseInitialized() {
-		ServiceDispatcher.Raise(twitterInitializedEvent, h => h());
+		twitterInitializedEvent?.Invoke();
 	}
 
 	internal static void RaiseLoginSucceeded() {
-		ServiceDispatcher.Raise(loginDidSucceedEvent, h => h("player"));
+		loginDidSucceedEvent?.Invoke("player");
 	}
 
 	internal static void RaiseRequestSucceeded(object result) {
-		ServiceDispatcher.Raise(requestSucceededEvent, h => h(result));
+		requestSucceededEvent?.Invoke(result);
 	}
 }

@@ -13,9 +13,7 @@ public class iTween : MonoBehaviour
 
 	public enum LoopType
 	{
-		none,
-		loop,
-		pingPong
+		none
 	}
 
 	Vector3 _from;
@@ -23,63 +21,40 @@ public class iTween : MonoBehaviour
 	float _time;
 	float _elapsed;
 	EaseType _ease;
-	LoopType _loop;
 	string _onComplete;
 	GameObject _onCompleteTarget;
-	bool _stopped;
 
 	public static void ScaleTo(GameObject target, Hashtable args) {
 		iTween tween = target.AddComponent<iTween>();
 		tween._from = target.transform.localScale;
-		tween._to = args.ContainsKey("scale") ? (Vector3)args["scale"] : tween._from;
-		tween._time = args.ContainsKey("time") ? Convert.ToSingle(args["time"]) : 1f;
-		object ease = args["easetype"];
-		tween._ease = ease is string ? (EaseType)Enum.Parse(typeof(EaseType), (string)ease, true) : ease != null ? (EaseType)ease : EaseType.linear;
-		tween._loop = args.ContainsKey("looptype") ? (LoopType)args["looptype"] : LoopType.none;
-		tween._onComplete = args["oncomplete"] as string;
-		tween._onCompleteTarget = args["oncompletetarget"] as GameObject;
-		if (tween._onCompleteTarget == null) {
-			tween._onCompleteTarget = target;
-		}
+		tween._to = (Vector3)args["scale"];
+		tween._time = Convert.ToSingle(args["time"]);
+		tween._ease = (EaseType)args["easetype"];
+		tween._onComplete = (string)args["oncomplete"];
+		tween._onCompleteTarget = (GameObject)args["oncompletetarget"];
 	}
 
 	public static void Stop(GameObject target) {
 		foreach (iTween tween in target.GetComponents<iTween>()) {
-			tween._stopped = true;
+			tween.enabled = false;
 			Destroy(tween);
 		}
 	}
 
 	void Update() {
-		if (_stopped) {
-			return;
-		}
 		_elapsed += Time.deltaTime;
 		float t = _time > 0f ? Mathf.Clamp01(_elapsed / _time) : 1f;
-		transform.localScale = _from + (_to - _from) * Ease(t);
-		if (t < 1f) {
-			return;
-		}
-		if (_loop == LoopType.none) {
-			_stopped = true;
+		transform.localScale = _from + (_to - _from) * (_ease == EaseType.linear ? t : Bounce(t));
+		if (t >= 1f) {
+			enabled = false;
 			Destroy(this);
-			if (!string.IsNullOrEmpty(_onComplete) && _onCompleteTarget != null) {
+			if (_onCompleteTarget != null) {
 				_onCompleteTarget.SendMessage(_onComplete, SendMessageOptions.DontRequireReceiver);
 			}
-			return;
-		}
-		_elapsed = 0f;
-		if (_loop == LoopType.pingPong) {
-			Vector3 from = _from;
-			_from = _to;
-			_to = from;
 		}
 	}
 
-	float Ease(float t) {
-		if (_ease == EaseType.linear) {
-			return t;
-		}
+	static float Bounce(float t) {
 		if (t < 1f / 2.75f) {
 			return 7.5625f * t * t;
 		}

@@ -1,4 +1,4 @@
-// Plain stand-in of 2D Toolkit's animated sprite: plays a clip's frames at its fps in game time, with the clip's wrap mode, events and completion.
+// Plain stand-in of 2D Toolkit's animated sprite: plays a clip's frames at its fps in game time, looping or once, with frame events and completion.
 using UnityEngine;
 
 public class tk2dAnimatedSprite : tk2dSprite
@@ -27,10 +27,7 @@ public class tk2dAnimatedSprite : tk2dSprite
 		tk2dAnimatedSprite sprite = go.AddComponent<tk2dAnimatedSprite>();
 		sprite.anim = anim;
 		sprite.clipId = clipId;
-		tk2dSpriteAnimationClip clip = sprite.ClipAt(clipId);
-		if (clip != null && clip.frames.Length > 0) {
-			sprite.ShowFrame(clip, 0, false);
-		}
+		sprite.Seek(0, false);
 		return sprite;
 	}
 
@@ -57,7 +54,7 @@ public class tk2dAnimatedSprite : tk2dSprite
 		_run++;
 		_paused = false;
 		_clip = ClipAt(clipId);
-		_playing = _clip != null && _clip.frames.Length > 0;
+		_playing = _clip != null;
 		if (_playing) {
 			_clipTime = frame;
 			_step = frame;
@@ -72,13 +69,7 @@ public class tk2dAnimatedSprite : tk2dSprite
 
 	public void StopAndResetFrame() {
 		Stop();
-		tk2dSpriteAnimationClip clip = ClipAt(clipId);
-		if (clip != null && clip.frames.Length > 0) {
-			_clip = clip;
-			_clipTime = 0f;
-			_step = 0;
-			ShowFrame(clip, 0, false);
-		}
+		Seek(0, false);
 	}
 
 	public void Pause() {
@@ -90,15 +81,7 @@ public class tk2dAnimatedSprite : tk2dSprite
 	}
 
 	public void SetFrame(int currFrame) {
-		tk2dSpriteAnimationClip clip = ClipAt(clipId);
-		if (clip == null || clip.frames.Length == 0) {
-			return;
-		}
-		_clip = clip;
-		int frame = currFrame % clip.frames.Length;
-		_clipTime = frame;
-		_step = frame;
-		ShowFrame(clip, frame, true);
+		Seek(currFrame, true);
 	}
 
 	protected virtual void Update() {
@@ -113,46 +96,39 @@ public class tk2dAnimatedSprite : tk2dSprite
 		}
 	}
 
+	// the clip of that id when it has frames
 	tk2dSpriteAnimationClip ClipAt(int id) {
 		if (anim == null || anim.clips == null || id < 0 || id >= anim.clips.Length) {
 			return null;
 		}
-		return anim.clips[id];
+		tk2dSpriteAnimationClip clip = anim.clips[id];
+		return clip != null && clip.frames.Length > 0 ? clip : null;
+	}
+
+	void Seek(int frame, bool fireEvent) {
+		tk2dSpriteAnimationClip clip = ClipAt(clipId);
+		if (clip == null) {
+			return;
+		}
+		_clip = clip;
+		frame %= clip.frames.Length;
+		_clipTime = frame;
+		_step = frame;
+		ShowFrame(clip, frame, fireEvent);
 	}
 
 	void Enter(int step) {
 		int count = _clip.frames.Length;
-		int frame = step;
-		switch (_clip.wrapMode) {
-		case tk2dSpriteAnimationClip.WrapMode.Loop:
-			frame = step % count;
-			break;
-		case tk2dSpriteAnimationClip.WrapMode.LoopSection:
-			int start = Mathf.Clamp(_clip.loopStart, 0, count - 1);
-			frame = step < count ? step : start + (step - start) % (count - start);
-			break;
-		case tk2dSpriteAnimationClip.WrapMode.PingPong:
-			int period = count < 2 ? 1 : 2 * count - 2;
-			frame = step % period;
-			if (frame >= count) {
-				frame = period - frame;
-			}
-			break;
-		case tk2dSpriteAnimationClip.WrapMode.Single:
-			frame = 0;
+		if (_clip.wrapMode == tk2dSpriteAnimationClip.WrapMode.Loop) {
+			ShowFrame(_clip, step % count, true);
+		} else if (step < count) {
+			ShowFrame(_clip, step, true);
+		} else {
 			_playing = false;
-			break;
-		default:
-			if (step >= count) {
-				_playing = false;
-				if (animationCompleteDelegate != null) {
-					animationCompleteDelegate(this, clipId);
-				}
-				return;
+			if (animationCompleteDelegate != null) {
+				animationCompleteDelegate(this, clipId);
 			}
-			break;
 		}
-		ShowFrame(_clip, frame, true);
 	}
 
 	void ShowFrame(tk2dSpriteAnimationClip clip, int frame, bool fireEvent) {
@@ -162,7 +138,7 @@ public class tk2dAnimatedSprite : tk2dSprite
 			_spriteId = -1;
 		}
 		spriteId = f.spriteId;
-		if (fireEvent && animationEventDelegate != null && (f.triggerEvent || !string.IsNullOrEmpty(f.eventInfo))) {
+		if (fireEvent && animationEventDelegate != null && !string.IsNullOrEmpty(f.eventInfo)) {
 			animationEventDelegate(this, clip, f, frame);
 		}
 	}

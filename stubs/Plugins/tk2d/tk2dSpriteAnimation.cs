@@ -22,16 +22,12 @@ public class tk2dSpriteAnimationClip
 	public enum WrapMode
 	{
 		Loop,
-		LoopSection,
-		Once,
-		PingPong,
-		Single
+		Once
 	}
 
 	public string name;
 	public tk2dSpriteAnimationFrame[] frames = new tk2dSpriteAnimationFrame[0];
 	public float fps = 30f;
-	public int loopStart;
 	public WrapMode wrapMode = WrapMode.Loop;
 }
 
@@ -40,6 +36,5 @@ public class tk2dSpriteAnimationFrame
 {
 	public tk2dSpriteCollectionData spriteCollection;
 	public int spriteId;
-	public bool triggerEvent;
 	public string eventInfo = "";
 }

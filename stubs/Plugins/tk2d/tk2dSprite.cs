@@ -1,13 +1,13 @@
-// Plain stand-in of 2D Toolkit's sprites: a collection, a sprite id and a scale; Build puts the sprite's material on the renderer (nothing is drawn).
+// Plain stand-in of 2D Toolkit's sprite: a collection, a sprite id and a scale; Build puts the sprite's material on the renderer (nothing is drawn).
 using UnityEngine;
 
-public abstract class tk2dBaseSprite : MonoBehaviour
+public class tk2dSprite : MonoBehaviour
 {
 	public tk2dSpriteCollectionData collection;
 	[SerializeField]
 	protected int _spriteId;
 	[SerializeField]
-	protected Vector3 _scale = new Vector3(1f, 1f, 1f);
+	Vector3 _scale = new Vector3(1f, 1f, 1f);
 
 	public int spriteId {
 		get { return _spriteId; }
@@ -21,21 +21,13 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 
 	public Vector3 scale {
 		get { return _scale; }
-		set {
-			_scale = value;
-			Build();
-		}
+		set { _scale = value; }
 	}
 
 	protected virtual void Awake() {
 		Build();
 	}
 
-	public abstract void Build();
-}
-
-public class tk2dSprite : tk2dBaseSprite
-{
 	public static tk2dSprite AddComponent(GameObject go, tk2dSpriteCollectionData spriteCollection, int spriteId) {
 		tk2dSprite sprite = go.AddComponent<tk2dSprite>();
 		sprite.collection = spriteCollection;
@@ -44,7 +36,7 @@ public class tk2dSprite : tk2dBaseSprite
 		return sprite;
 	}
 
-	public override void Build() {
+	public void Build() {
 		if (collection == null || _spriteId < 0 || _spriteId >= collection.spriteDefinitions.Length) {
 			return;
 		}
