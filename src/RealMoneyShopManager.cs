@@ -11,10 +11,6 @@ public class RealMoneyShopManager : BaseGameLogicManager
 	public static IdeasShop ideaShop;
 	public static StoreKidProgressDialog currentStoreKidProgressDialog;
 
-	private static string GetPrefsKey(RealMoneyShopItem item) {
-		return "purchased_" + item.googlePlayID.ToLower();
-	}
-
 	private List<RealMoneyShopItem> AllItems() {
 		List<RealMoneyShopItem> all = new List<RealMoneyShopItem>(items);
 		all.Add(kidMode);
@@ -22,13 +18,12 @@ public class RealMoneyShopManager : BaseGameLogicManager
 		return all;
 	}
 
+	// What was bought is asked of the store at every start; nothing is kept on the device.
 	public override void Activate() {
-		foreach (RealMoneyShopItem item in AllItems()) {
-			item.type.isBuy = PlayerPrefs.GetInt(GetPrefsKey(item), 0) == 1;
-		}
 		AppStore.purchaseSucceededEvent += PurchaseSucceeded;
 		AppStore.purchaseFailedEvent += PurchaseFailed;
 		AppStore.restoreFinishedEvent += RestoreFinished;
+		AppStore.RestoreCompletedTransactions();
 	}
 
 	public void PurchaseProduct(string productId) {
@@ -46,7 +41,6 @@ public class RealMoneyShopManager : BaseGameLogicManager
 		foreach (RealMoneyShopItem item in bought) {
 			if (item.type.type != RealMoneyShopItemType.ItemType.Thoughts) {
 				item.type.isBuy = true;
-				PlayerPrefs.SetInt(GetPrefsKey(item), 1);
 			}
 		}
 		if (isRestore || bought.Count == 0) {

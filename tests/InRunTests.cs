@@ -299,16 +299,24 @@ public class InRunTests
 	}
 
 	[Fact]
-	public void WithNoMedicineAtZeroEnergyTheShopSellsOneForThoughtsAndTheRunGoesOn() {
+	public void WithNoMedicineAtZeroEnergyTooFewThoughtsOpenTheIdeasShopThenEnoughBuyOneAndTheRunGoesOn() {
 		StartShortRun();
 		Player p = Game.player;
 		Assert.True(Fly(() => p.phase.phase == Game.instance.endPhase, 120f), "the end phase was not reached");
-		Game.TriggerPlayerChangeThought(Game.ChangeThoughtSource.Shop, 150);
 		Tap(() => GameManager.currentScreen == GameManager.UIScreenType.ScreenMedicine, 20f);
 		Assert.Equal(GameManager.UIScreenType.ScreenMedicine, GameManager.currentScreen);
 		Assert.Equal(0f, p.energy);
 		Assert.Equal(0f, Time.timeScale);
 		int thoughts = GameManager.userData.thoughts + GameManager.userData.currentGameThoughts;
+		GameHarness.Click(Panel + "BuyMedicine/medicine");
+		Host.RunFrames(60);
+		Assert.Null(GameObject.Find(Panel + "BuyMedicine"));
+		GameHarness.Click(Panel + "IdeasShop/btnClose");
+		Host.RunFrames(60);
+		Assert.Equal(thoughts, GameManager.userData.thoughts + GameManager.userData.currentGameThoughts);
+		Assert.True(!p.medicineUsed && Time.timeScale == 0f);
+		Game.TriggerPlayerChangeThought(Game.ChangeThoughtSource.Shop, 150);
+		thoughts += 150;
 		GameHarness.Click(Panel + "BuyMedicine/medicine");
 		Assert.Equal(GameManager.UIScreenType.ScreenPlayGame, GameManager.currentScreen);
 		Assert.Equal(1f, Time.timeScale);

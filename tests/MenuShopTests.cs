@@ -71,6 +71,8 @@ public class MenuShopTests
 		Tap(Panel + "screenGameOver/btnShop");
 		Tap(Panel + "ShopWindow/btnVehicles");
 		const string Garage = Panel + "GadgetryShopScreen/";
+		Assert.Equal(Localization.instance.Get("ttrlGadgetry"), GameHarness.Label(Garage + "cloudHelp/text"));
+		Assert.Contains("\"Gadgetry\":1", Saved("Tutorial/TutorialData.json"));
 		Tap(Garage + "btnNext");
 		Assert.Equal(Vector3.zero, GameHarness.Find(Garage + "MenuHover").transform.localPosition);
 		Tap(Garage + "btnPrev");
@@ -155,14 +157,13 @@ public class MenuShopTests
 		GameHarness.Click(Kid + "invoker");
 		Host.RunFrames(5);
 		Assert.False(GameManager.realMoneyShopManager.kidMode.type.isBuy);
-		Assert.Equal(0, PlayerPrefs.GetInt("purchased_kid_mode", 0));
 
 		AppStore.MarkBoughtForTest("kid_mode");
 		AppStore.MarkBoughtForTest("multy_idea");
 		GameHarness.Click(Kid + "invoker");
 		GameHarness.Click(Panel + "screenGameOver/leftBtn/btnTripleIdea");
 		Host.RunFrames(5);
-		Assert.Equal(1, PlayerPrefs.GetInt("purchased_kid_mode", 0));
+		Assert.True(GameManager.realMoneyShopManager.kidMode.type.isBuy);
 		GameHarness.Find(Panel + "screenGameOver/leftBtn/btnTripleIdea/lblActive");
 		GameHarness.Click(Kid + "invoker");
 		Assert.True(GameManager.isActiveKidMode);

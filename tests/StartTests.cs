@@ -10,15 +10,25 @@ public class StartTests
 	}
 
 	[Fact]
-	public void BootPlaysLogosAndTheIntroMovieWhenItIsOnThenShowsTheMenuWithTheThoughts() {
+	public void BootPlaysLogosWhichAClickSkipsAndTheIntroMovieWhenItIsOnThenShowsTheMenuWithTheThoughts() {
 		GameHarness.Boot(showIntroMovie: true);
 		Assert.True(GameHarness.RunUntil(() => Application.loadedLevel == 1, 30f));
 		Assert.Contains(Host.log, line => line.Contains("intro_before_menu"));
 		Host.RunFrames(5);
 		Assert.Equal("0", Menu().cashIdea.text);
 
-		GameHarness.BootToMenu();
+		GameHarness.Boot();
+		Assert.True(GameHarness.RunUntil(() => Application.loadedLevel == 1, 30f));
 		Assert.DoesNotContain(Host.log, line => line.Contains("intro_before_menu"));
+		float unclicked = Time.time;
+
+		GameHarness.Boot();
+		Host.RunFrames(3);
+		GameHarness.Click("logo");
+		Assert.Null(GameObject.Find("logo"));
+		GameHarness.Find("loading");
+		Assert.True(GameHarness.RunUntil(() => Application.loadedLevel == 1, 30f));
+		Assert.True(Time.time < unclicked - 1f, Time.time + " vs " + unclicked);
 	}
 
 	[Fact]
