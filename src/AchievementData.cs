@@ -506,6 +506,7 @@ public class AchievementData : ScriptableObject
     /// </summary>
     public void SubscibleToEvents()
     {
+      Game.GameOver += GameOver;
       switch (type)
       {
         case AchievementType.Universal:
@@ -637,6 +638,7 @@ public class AchievementData : ScriptableObject
 
     public void UnSubscribleToEvents()
     {
+      Game.GameOver -= GameOver;
       switch (type)
       {
         case AchievementType.Universal:

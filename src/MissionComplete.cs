@@ -280,8 +280,8 @@ public class MissionComplete : MonoBehaviour
 	public void Skip()
 	{
 		// _toPos is still zero until LateUpdate has measured the layout, so Skip before that does
-		// nothing.
-		if(_toPos != Vector3.zero)
+		// nothing; nor does it once the window is hidden, as no count is left to skip.
+		if(_toPos != Vector3.zero && gameObject.active)
 		{
 			StopAllCoroutines();
 			

@@ -337,11 +337,20 @@ public class InRunTests
 		Assert.Equal(Game.instance.endPhase, p.phase.phase);
 		Assert.True(GameHarness.RunUntil(() => p.died, 20f), "no landing");
 		Assert.True(GameManager.scoresManager.completeGameScore > 0);
-		// the missions done in the run are listed first, then Continue goes on
+		// the missions done in the run are counted, then listed on screen, then Continue goes on
 		UIButtonMessage next = null;
-		Assert.True(GameHarness.RunUntil(() => (next = GameObject.Find(Panel + "CurrentMissions/btnContinue")?.GetComponent<UIButtonMessage>()) != null && next.enabled, 30f), "no missions list");
+		Assert.True(GameHarness.RunUntil(() => (next = GameObject.Find(Panel + "CurrentMissions/btnContinue")?.GetComponent<UIButtonMessage>()) != null && next.enabled && next.transform.parent.localPosition.x > -1000f && GameObject.Find(Panel + "MissionComplete") == null, 30f), "no missions list");
 		GameHarness.Click(Panel + "CurrentMissions/btnContinue");
-		Assert.True(GameHarness.RunUntil(() => Host.log.Any(line => line.Contains("play outro_menu")), 10f), "no outro");
+		Assert.True(GameHarness.RunUntil(() => GameObject.Find("skipBtn") != null, 10f), "no outro");
+		GameHarness.Click("videoPlayer");
+		Assert.True(GameHarness.RunUntil(() => GameObject.Find("skipBtn").GetComponent<BoxCollider>().enabled, 2f));
+		GameHarness.Click("skipBtn");
+		// the menu, where the won run's score is entered first
+		Assert.True(GameHarness.RunUntil(() => GameObject.Find("btnSubmit") != null, 5f), "no menu");
+		Host.RunFrames(300);
+		Assert.Single(Host.log, line => line.Contains("play outro_menu"));
+		Assert.Null(GameObject.Find("videoPlayer"));
+		Assert.DoesNotContain(Host.log, line => line.StartsWith("Error: "));
 		NoErrors();
 	}
 

@@ -153,14 +153,35 @@ public class ProgressTests
 		Assert.Contains("\"Armor\":false", Saved("Achievements/AchievementsData14.json"));
 	}
 
+	// J37, real runs: what a game over leaves unfinished is saved and reported, and the next start counts on from it
+	[Fact]
+	public void AchievementProgressIsSavedAndReportedAtEachGameOver() {
+		GameHarness.BootToMenu();
+		// a table full of better scores: the run ends on the results, whose main-menu button leads back
+		Save("ScoresData/ScoresData.json", "{\"table\":[" + string.Join(",", Enumerable.Repeat("{\"name\":\"Ace\",\"count\":99999999}", 10)) + "]}");
+		GameHarness.BootToMenu(GameHarness.dataPath);
+		PlayRun();
+		Assert.Contains(GameCenter.reports, report => report.StartsWith("progress Persistent 10"));
+		Assert.True(GameHarness.RunUntil(() => GameObject.Find("btnMainmenu") != null, 30f));
+		GameHarness.Click("btnMainmenu");
+		Assert.True(GameHarness.RunUntil(() => GameObject.Find("btnPlay") != null, 10f));
+		PlayRun();
+		Assert.Contains(GameCenter.reports, report => report.StartsWith("progress Persistent 20"));
+		GameHarness.BootToMenu(GameHarness.dataPath);
+		PlayRun();
+		Assert.Contains(GameCenter.reports, report => report.StartsWith("progress Persistent 30"));
+		Assert.Contains("\"currentCount\":3", Saved("Achievements/AchievementsData3.json"));
+	}
+
 	// a real run from the menu's play button; `during` acts while it goes on, then it runs until the game over
 	static float PlayRun(System.Action during = null) {
 		int attempts = GameManager.statistics.attempts;
 		GameHarness.Click("btnPlay");
 		Assert.True(GameHarness.RunUntil(() => Game.player != null && GameManager.currentScreen == GameManager.UIScreenType.ScreenPlayGame, 30f), "the run did not start");
-		// past the start's tutorial tip, and its mascot animation, which takes the mission tip's place
-		Assert.True(GameHarness.RunUntil(() => GameObject.Find("btnResume") != null, 5f));
-		GameHarness.Click("btnResume");
+		// past the first run's tutorial tip, and its mascot animation, which takes the mission tip's place
+		if (GameHarness.RunUntil(() => GameObject.Find("btnResume") != null, 5f)) {
+			GameHarness.Click("btnResume");
+		}
 		Host.RunFrames(150);
 		if (during != null) {
 			during();

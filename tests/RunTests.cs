@@ -179,6 +179,15 @@ public class RunTests
 		Assert.Equal(0, GameManager.userData.numberOfDeaths);
 		Assert.Equal("0", ((GameOverManager)Object.FindObjectOfType(typeof(GameOverManager))).cashIdea.text);
 
+		// the next run shows its HUD again
+		GameHarness.Click("btnPlay");
+		Assert.True(GameHarness.RunUntil(() => Game.player != null && Time.timeScale == 1f, 10f));
+		Assert.True(Screen().energyBars[0].gameObject.active);
+
+		GameHarness.Click("btnPause");
+		GameHarness.Click("btnQuit");
+		GameHarness.Click("btnAccept");
+		Assert.True(GameHarness.RunUntil(() => GameObject.Find("btnPlay") != null, 10f));
 		Host.platform = RuntimePlatform.Android;
 		Host.RunFrames(15);
 		Input.PressKey(KeyCode.Escape);

@@ -43,6 +43,7 @@ namespace UnityEngine
 				return true;
 			}
 		}
+		public bool activeSelf { get { return activeSelfFlag; } }
 		public bool active {
 			get { return activeInHierarchy; }
 			set {

@@ -39,6 +39,8 @@ namespace UnityEngine
 		}
 
 		public static void Frame() {
+			// what the host did between frames (an input event) counts as the last frame's, so its destroys are done first
+			DestroyQueued();
 			Input.NewFrame();
 			Time.frameCount++;
 			Time.realNow += frameTime;
@@ -65,12 +67,7 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.done);
 			foreach (MonoBehaviour b in behaviours.ToArray())
 				if (b.isLive && b.started && b.lateUpdateCall != null) MonoBehaviour.SafeCall(b.lateUpdateCall);
-			while (destroyQueue.Count > 0) {
-				Object o = destroyQueue[0];
-				destroyQueue.RemoveAt(0);
-				DestroyNow(o);
-			}
-			Compact();
+			DestroyQueued();
 			if (Application.pendingLevel >= 0) {
 				int level = Application.pendingLevel;
 				Application.pendingLevel = -1;
@@ -80,6 +77,15 @@ namespace UnityEngine
 				quitSent = true;
 				SendToAll("OnApplicationQuit", null, false);
 			}
+		}
+
+		static void DestroyQueued() {
+			while (destroyQueue.Count > 0) {
+				Object o = destroyQueue[0];
+				destroyQueue.RemoveAt(0);
+				DestroyNow(o);
+			}
+			Compact();
 		}
 
 		public static void SetPause(bool paused) { SendToAll("OnApplicationPause", paused, true); }

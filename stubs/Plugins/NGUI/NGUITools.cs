@@ -42,9 +42,18 @@ public static class NGUITools
 		return go;
 	}
 
-	// the object and all of its children
+	// as under Unity 4's nested activation: off clears the object's own flag and leaves its children's;
+	// on sets it, and its children's too where all of them are off (as a Unity 3.5 scene leaves them)
 	public static void SetActive(GameObject go, bool state) {
-		if (go != null) go.SetActiveRecursively(state);
+		if (go == null) return;
+		if (state) Activate(go.transform);
+		else go.active = false;
+	}
+
+	static void Activate(Transform t) {
+		t.gameObject.active = true;
+		foreach (Transform child in t) if (child.gameObject.activeSelf) return;
+		foreach (Transform child in t) Activate(child);
 	}
 }
 
