@@ -24,6 +24,8 @@ public class TutorialManager : BaseGameLogicManager
 	public override void Activate() {
 		tutorialData.Load();
 		Game.GameStart += GameStart;
+		// a tip still waiting when the run ends would freeze the menu
+		Game.GameOver += Disactivate;
 	}
 
 	private void GameStart() {

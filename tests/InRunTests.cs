@@ -30,7 +30,7 @@ public class InRunTests
 	}
 
 	// frames until the game has made a physics step
-	static void Step() {
+	internal static void Step() {
 		float t = Time.fixedTime;
 		while (Time.fixedTime == t) {
 			Frame();
@@ -38,7 +38,7 @@ public class InRunTests
 	}
 
 	// taps to keep the vehicle near a height (a tap when it sinks below it), and to break free
-	static bool Fly(Func<bool> done, float seconds, float height = 12f) {
+	internal static bool Fly(Func<bool> done, float seconds, float height = 12f) {
 		bool touched = false;
 		for (int i = 0; i < seconds / Host.frameTime; i++) {
 			Player p = Game.player;
@@ -64,7 +64,7 @@ public class InRunTests
 	}
 
 	// the game's own prefab put where the player is; a pickup is in reach 3 units above him
-	static Entity Place(string prefab, float dx = 0f, float dy = 3f) {
+	internal static Entity Place(string prefab, float dx = 0f, float dy = 3f) {
 		GameObject go = (GameObject)Resources.Load("Prefabs/Levels/" + prefab);
 		return Game.instance.AddPrefabToPlayLayer(go, Game.player.transform.position + new Vector3(dx, dy, 0f));
 	}
@@ -79,10 +79,10 @@ public class InRunTests
 	}
 
 	// meets obstacles of a kind, each in the player's way, until one has the effect (each hit is a roll)
-	static int Meet(string prefab, Func<bool> effect) {
+	internal static int Meet(string prefab, Func<bool> effect, float dx = 2f, float dy = 0f) {
 		int hits = 0;
 		while (!effect() && hits < 10) {
-			Place(prefab, 2f, 0f);
+			Place(prefab, dx, dy);
 			Step();
 			hits++;
 		}
@@ -143,6 +143,7 @@ public class InRunTests
 		Place("Tropic/thought");
 		Step();
 		Assert.Equal(3, GameManager.userData.currentGameThoughts);
+		Assert.Equal("3", GameHarness.Label(Panel + "cash/lbl"));
 		Assert.True(Tap(() => p.energy < 60f, 10f), "taps cost energy");
 
 		TakeObjectCluster cluster = null;
@@ -355,11 +356,41 @@ public class InRunTests
 	}
 
 	[Fact]
+	public void OnARockStageTheGyroBouncesOnItsPogo() {
+		GameHarness.BootToMenu();
+		GameManager.gadgetryStorage.gyro.parts[9].isEquip = true;
+		LayerGenerated.MaxRepeatsOn = true;
+		LayerGenerated.MaxRepeats = 1;
+		Play();
+		Player p = Game.player;
+		int bounces = 0;
+		Game.PlayerJumpAtPogo += () => bounces++;
+		Assert.True(Fly(() => p.stageType == StageType.Rock, 120f), "no rock stage");
+		Assert.Equal(p.vehicle.chassisPogo, p.vehicle.chassis);
+		Assert.True(Fly(() => bounces > 0, 10f, 0f), "no bounce");
+		Assert.True(p.verticalVelocity > 0f);
+		NoErrors();
+	}
+
+	[Fact]
 	public void ANewPhaseScoresChangesTheSkyAndPlaysItsMusic() {
 		StartShortRun();
 		Player p = Game.player;
 		Phase end = Game.instance.endPhase;
-		Assert.True(Fly(() => p.phase.phase == end, 120f), "the end phase was not reached");
+		var passed = new System.Collections.Generic.List<Phase>();
+		Assert.True(Fly(() => {
+			if (passed.LastOrDefault() != p.phase.phase) {
+				passed.Add(p.phase.phase);
+			}
+			return p.phase.phase == end;
+		}, 150f), "the end phase was not reached");
+		// the five phases, one of each kind, in the run's shuffled order, marked on the progress bar as they end
+		// (unless a mascot or a mission tip is showing just then)
+		Assert.Equal(Game.instance.runtimePhases, passed);
+		Assert.Equal(5, passed.Take(5).Select(phase => phase.uiPhaseType).Distinct().Count());
+		Assert.NotEqual(new[] { "Tropic", "Desert", "Sea", "Mountains", "Ice" }, passed.Take(5).Select(phase => phase.name));
+		GameObject[] places = GameHarness.Find(Panel + "PlayGameScreen").GetComponent<PlayGameScreen>().places;
+		Assert.InRange(places.Count(place => !place.GetComponent<UISprite>().color.Equals(new Color(69 / 255f, 79 / 255f, 117 / 255f, 255f))), 2, 5);
 		Assert.True(GameManager.scoresManager.completeStageScore > 0);
 		Assert.Contains(GameManager.musicManager.noiseAudioSources, source => source.clip == end.music && source.isPlaying);
 		Assert.True(GameHarness.RunUntil(() => Game.backgroundManager.skyObject.renderer.sharedMaterial.mainTexture == end.stages[0].skyTexture, 10f), "the sky did not change");

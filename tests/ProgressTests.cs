@@ -151,6 +151,15 @@ public class ProgressTests
 		GameManager.ActivateKidMode();
 		Game.TriggerPlayerUseConsumableItem("Armor");
 		Assert.Contains("\"Armor\":false", Saved("Achievements/AchievementsData14.json"));
+
+		// each consumable used once finishes Tester
+		GameManager.DisactivateKidMode();
+		foreach (string item in new[] { "DoublePepper", "HalfRocket", "MedicineChest", "LightingConductor", "Armor" }) {
+			Game.TriggerPlayerUseConsumableItem(item);
+		}
+		Assert.DoesNotContain("progress Tester 100", GameCenter.reports);
+		Game.TriggerPlayerUseConsumableItem("FlavorEnhancer");
+		Assert.Contains("progress Tester 100", GameCenter.reports);
 	}
 
 	// J37, real runs: what a game over leaves unfinished is saved and reported, and the next start counts on from it
@@ -186,15 +195,19 @@ public class ProgressTests
 		if (during != null) {
 			during();
 		}
-		// tips that pause the run are closed as the player would
-		for (int i = 0; i < 18000 && GameManager.statistics.attempts == attempts; i++) {
+		Assert.True(Play(() => GameManager.statistics.attempts > attempts, 18000), "the run did not end");
+		return Game.player.distanceTraveled;
+	}
+
+	// frames of a run until done: tips that pause it are closed as the player would
+	static bool Play(System.Func<bool> done, int frames) {
+		for (int i = 0; i < frames && !done(); i++) {
 			if (GameObject.Find("btnResume") != null) {
 				GameHarness.Click("btnResume");
 			}
 			Host.Frame();
 		}
-		Assert.True(GameManager.statistics.attempts > attempts, "the run did not end");
-		return Game.player.distanceTraveled;
+		return done();
 	}
 
 	// what a run fires when the player flies 1000 m and repairs the vehicle: the first mission of the three current groups
@@ -218,13 +231,23 @@ public class ProgressTests
 			Game.TriggerPlayerChangeTravelDistance(600f);
 			Game.TriggerPlayerChangeTravelDistance(400f);
 			Host.RunFrames(30);
-			Assert.Equal("Travel 1000 m", ((MissionTip)Object.FindObjectOfType(typeof(MissionTip))).label.GetComponent<UILabel>().text);
+			MissionTip tip = (MissionTip)Object.FindObjectOfType(typeof(MissionTip));
+			Assert.Equal("Travel 1000 m", tip.label.GetComponent<UILabel>().text);
 			Assert.False(File.Exists(MissionManager.GetFilePath(0)));
+			// the next mission done shows its own tip, and once the tips are gone a phase shows the progress bar
+			Assert.True(Play(() => !tip.isShowing, 150));
+			Game.TriggerPlayerRepairVehicle();
+			Host.RunFrames(30);
+			Assert.Equal("Repair your vehicle in flight", tip.label.GetComponent<UILabel>().text);
+			Assert.True(Play(() => !tip.isShowing, 150));
+			Game.TriggerPlayerCompletePhase(Phase.UIPhaseType.Tropic);
+			Assert.NotNull(GameObject.Find("UI Root/Camera/Panel/PlayGameScreen/progress"));
 		});
 		JsonData group = JsonMapper.ToObject(Saved("Missions/MissionGroup0.json"));
 		Assert.Equal(1, (int)group["currentMissionIndex"]);
 		Assert.True((bool)group["missionsData"][0]["isDone"]);
-		Assert.False((bool)JsonMapper.ToObject(Saved("Missions/MissionGroup1.json"))["missionsData"][0]["isDone"]);
+		Assert.True((bool)JsonMapper.ToObject(Saved("Missions/MissionGroup1.json"))["missionsData"][0]["isDone"]);
+		Assert.False((bool)JsonMapper.ToObject(Saved("Missions/MissionGroup2.json"))["missionsData"][0]["isDone"]);
 	}
 
 	// J29, a real run
@@ -293,6 +316,8 @@ public class ProgressTests
 		// a table already full of better scores: the run goes straight to the results
 		Save("ScoresData/ScoresData.json", "{\"table\":[" + string.Join(",", Enumerable.Repeat("{\"name\":\"Ace\",\"count\":99999999}", 10)) + "]}");
 		GameHarness.BootToMenu(GameHarness.dataPath);
+		// the phases in their given order, where the run takes no thoughts of its own
+		((GameManager)Object.FindObjectOfType(typeof(GameManager))).notRandom = true;
 		float distance = PlayRun(() => Game.TriggerPlayerChangeThought(Game.ChangeThoughtSource.ThoughtObject, 7));
 		Assert.True(GameHarness.RunUntil(() => GameObject.Find("ResultsGameWindow") != null, 30f));
 		ScoresManager scores = GameManager.scoresManager;

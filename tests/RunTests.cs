@@ -96,6 +96,8 @@ public class RunTests
 	public void WheelsRideTheGroundAndALostChassisMeansTumbleThenTheDocFalls() {
 		GameHarness.BootToMenu();
 		GameManager.gadgetryStorage.gyro.parts[3].isEquip = true;
+		// the phases in their given order: the run opens on the ground of the tropics
+		((GameManager)Object.FindObjectOfType(typeof(GameManager))).notRandom = true;
 		int rides = 0;
 		Game.PlayerRide += () => rides++;
 		GameHarness.Click("btnPlay");

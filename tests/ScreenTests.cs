@@ -130,6 +130,43 @@ public class ScreenTests
 		Assert.Equal("1", ((GameOverManager)Object.FindObjectOfType(typeof(GameOverManager))).cashIdea.text);
 	}
 
+	// the obstacle that ended the last run, flying or standing on the menu: a tap gives ten thoughts
+	static void TapTheLastObstacleOnTheMenu(string prefab) {
+		GameObject template = (GameObject)Resources.Load("Prefabs/Levels/" + prefab);
+		Entity shown = null;
+		Assert.True(GameHarness.RunUntil(() => (shown = System.Array.Find((Entity[])Object.FindObjectsOfType(typeof(Entity)), e => e.Prefab == template && e.transform.parent.name == "MenuBackground")) != null, 30f), "no " + prefab + " on the menu");
+		int thoughts = GameManager.userData.thoughts;
+		shown.gameObject.SendMessage("OnClick");
+		Assert.Equal(thoughts + 10, GameManager.userData.thoughts);
+		Assert.Contains("\"thoughts\":" + (thoughts + 10), Saved("UserData", "UserData.json"));
+	}
+
+	[Fact]
+	public void ARunThatEndsOnABeastOrABirdShowsItOnTheMenuForTenThoughtsATap() {
+		GameHarness.BootToMenu();
+		// a table full of better scores: each run ends on the results, whose button plays again
+		Directory.CreateDirectory(Path.Combine(GameHarness.dataPath, "ScoresData"));
+		File.WriteAllText(Path.Combine(GameHarness.dataPath, "ScoresData", "ScoresData.json"), "{\"table\":[" + string.Join(",", System.Linq.Enumerable.Repeat("{\"name\":\"Ace\",\"count\":99999999}", 10)) + "]}");
+		GameHarness.BootToMenu(GameHarness.dataPath);
+		GameHarness.Click("btnPlay");
+		foreach (string obstacle in new[] { "Tropic/ob_beast_penguin", "Tropic/ob_fly_parrot" }) {
+			float dy = obstacle.Contains("beast") ? -1.5f : 0f;
+			Assert.True(GameHarness.RunUntil(() => Game.player != null && GameManager.currentScreen == GameManager.UIScreenType.ScreenPlayGame && Time.timeScale == 1f, 30f), "the run did not start");
+			bool hit = false;
+			System.Action<BaseObstacle> onHit = o => hit = true;
+			Game.PlayerGroundObstacleCollision += onHit;
+			Game.PlayerFlyObstacleCollision += onHit;
+			// up to speed, where a hit is a roll and not a sure smash
+			Assert.True(InRunTests.Fly(() => Game.player.horizontalVelocity > Game.player.vehicle.param.minVelocity, 10f));
+			InRunTests.Meet(obstacle, () => hit, 1f, dy);
+			InRunTests.Place("Sea/killer_beast", 1f, -2f);
+			InRunTests.Step();
+			TapTheLastObstacleOnTheMenu(obstacle);
+			Assert.True(GameHarness.RunUntil(() => GameObject.Find("btnAgain") != null, 30f));
+			GameHarness.Click("btnAgain");
+		}
+	}
+
 	[Fact]
 	public void TheHudShowsTheFrameRateAndThePlayerDuringARun() {
 		GameHarness.StartRun();
