@@ -80,11 +80,11 @@ public abstract class LastOFlybstDeathMenuSpawnItem : FlyEntityMenuSpawnItemBase
         return false;
     }
 
+    public override GameObject Entity { get { return _prefab; } }
+
     /// <summary>
     /// Returns nulls once the prefab is cleared; callers treat a null entity as nothing to spawn.
     /// </summary>
-    public override GameObject Entity { get { return _prefab; } }
-
     public override void GetInstance(out Entity entity, out GameObject prefab, out Entity entityPrefab)
     {
         if (!_prefab)

@@ -19,7 +19,6 @@ public class RateAppManager : BaseGameLogicManager
 	}
 
 	public override void Activate() {
-		isAddScore = false;
 		Game.GameOver += GameOver;
 		Game.RateWindowOnClickRate += OnClickRate;
 		Game.RateWindowOnClickRemindMeLater += OnClickRemindMeLater;

@@ -2,12 +2,23 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// a class of tests that start the game: each test's data folders go when it ends
+public abstract class GameTest : IDisposable
+{
+	public void Dispose() {
+		if (Directory.Exists(GameHarness.dataRoot)) {
+			Directory.Delete(GameHarness.dataRoot, true);
+		}
+	}
+}
 
 // Starts the game the way the example does, in a fresh data folder, and plays it as a player would.
 public static class GameHarness
@@ -17,9 +28,12 @@ public static class GameHarness
 
 	public static string dataPath;
 
+	// the data folders of the running test, removed when it ends (GameTest)
+	internal static readonly string dataRoot = Path.Combine(Path.GetTempPath(), "game-test-" + Environment.ProcessId);
+
 	public static void Boot(bool showIntroMovie = false, string reuseDataPath = null) {
 		RestoreStatics();
-		dataPath = reuseDataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		dataPath = reuseDataPath ?? Path.Combine(dataRoot, Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
 		Host.echo = false;
 		Host.Reset(dataPath);
@@ -64,6 +78,12 @@ public static class GameHarness
 	public static void Click(string name) {
 		Find(name).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		Host.Frame();
+	}
+
+	// no script failed or logged an error along the way
+	public static void NoErrors() {
+		string errors = string.Join("\n", Host.log.Where(line => line.StartsWith("Exception: ") || line.StartsWith("Error: ")));
+		Assert.True(errors == "", errors);
 	}
 
 	public static string Label(string name) {

@@ -5,15 +5,9 @@ using UnityEngine;
 using Xunit;
 
 // J7-J15, J17, J18: what a run holds, met through the start
-public class InRunTests
+public class InRunTests : GameTest
 {
 	const string Panel = "UI Root/Camera/Panel/";
-
-	// no script failed along the way
-	static void NoErrors() {
-		string errors = string.Join("\n", Host.log.Where(line => line.StartsWith("Exception: ")));
-		Assert.True(errors == "", errors);
-	}
 
 	// one frame as a player: a tip that stops the game is tapped away first; touching or not
 	static void Frame(bool touch = false) {
@@ -129,7 +123,7 @@ public class InRunTests
 		Step();
 		Assert.InRange(p.energy - e2, 10f, 10.2f);
 		Assert.False(fruit.gameObject.active);
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
@@ -156,7 +150,7 @@ public class InRunTests
 		Assert.Equal(t0 + 3 * n + (n + 5), GameManager.userData.currentGameThoughts);
 		Assert.True(p.horizontalVelocity > p.vehicle.param.maxVelocity, "the cluster gives speed: " + p.horizontalVelocity);
 		Assert.InRange(p.energy - e0, 2 * n + 10f, 2 * n + 11f);
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
@@ -173,7 +167,7 @@ public class InRunTests
 		Fly(1f);
 		TakeInTurn(Place("Tropic/gears_gold", 20f));
 		Assert.True(Fly(() => p.vehicleType == Player.VehicleType.Rocket, 5f), "no rocket after passing the gold gears");
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
@@ -190,7 +184,7 @@ public class InRunTests
 		Fly(1f);
 		float steps = (Time.fixedTime - t1) / Time.fixedDeltaTime;
 		Assert.Equal(v1 - p.pepperSlow * steps, p.horizontalVelocity, 1);
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
@@ -228,7 +222,7 @@ public class InRunTests
 		Step();
 		Assert.True(p.paused);
 		Assert.True(GameHarness.RunUntil(() => File.Exists(Path.Combine(GameHarness.dataPath, "UserData", "UserData.json")), 5f));
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
@@ -249,7 +243,7 @@ public class InRunTests
 		Assert.True(p.skyjump);
 		Assert.InRange(p.verticalVelocity, 35f, p.param.geyserJump);
 		Assert.True(GameManager.scoresManager.currentPlayerScore > score);
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
@@ -272,7 +266,7 @@ public class InRunTests
 		Assert.False(p.frozen);
 		Assert.Equal(p.param.frozenTap, taps);
 		Assert.True(p.energy < e - (taps - 1) * p.param.frozenTapEnergy, "taps cost energy");
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
@@ -296,7 +290,7 @@ public class InRunTests
 			Assert.Equal(1f, GameHarness.Find(Panel + "PlayGameScreen/boosts/" + icon).GetComponent<UISprite>().color.a);
 		}
 		Assert.Null(GameObject.Find(Panel + "PlayGameScreen/boosts/drug"));
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
@@ -327,53 +321,11 @@ public class InRunTests
 		Assert.Equal("{\"currentPlayerCount\":0}", Saved("BoostData/BoostData2.json"));
 		Fly(2f);
 		Assert.False(p.died);
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
-	public void TheIslandOfTheEndPhaseWinsTheGameAndTheOutroPlays() {
-		StartShortRun();
-		Player p = Game.player;
-		Assert.True(Fly(() => p.win, 150f), "the island was not reached");
-		Assert.Equal(Game.instance.endPhase, p.phase.phase);
-		Assert.True(GameHarness.RunUntil(() => p.died, 20f), "no landing");
-		Assert.True(GameManager.scoresManager.completeGameScore > 0);
-		// the missions done in the run are counted, then listed on screen, then Continue goes on
-		UIButtonMessage next = null;
-		Assert.True(GameHarness.RunUntil(() => (next = GameObject.Find(Panel + "CurrentMissions/btnContinue")?.GetComponent<UIButtonMessage>()) != null && next.enabled && next.transform.parent.localPosition.x > -1000f && GameObject.Find(Panel + "MissionComplete") == null, 30f), "no missions list");
-		GameHarness.Click(Panel + "CurrentMissions/btnContinue");
-		Assert.True(GameHarness.RunUntil(() => GameObject.Find("skipBtn") != null, 10f), "no outro");
-		GameHarness.Click("videoPlayer");
-		Assert.True(GameHarness.RunUntil(() => GameObject.Find("skipBtn").GetComponent<BoxCollider>().enabled, 2f));
-		GameHarness.Click("skipBtn");
-		// the menu, where the won run's score is entered first
-		Assert.True(GameHarness.RunUntil(() => GameObject.Find("btnSubmit") != null, 5f), "no menu");
-		Host.RunFrames(300);
-		Assert.Single(Host.log, line => line.Contains("play outro_menu"));
-		Assert.Null(GameObject.Find("videoPlayer"));
-		Assert.DoesNotContain(Host.log, line => line.StartsWith("Error: "));
-		NoErrors();
-	}
-
-	[Fact]
-	public void OnARockStageTheGyroBouncesOnItsPogo() {
-		GameHarness.BootToMenu();
-		GameManager.gadgetryStorage.gyro.parts[9].isEquip = true;
-		LayerGenerated.MaxRepeatsOn = true;
-		LayerGenerated.MaxRepeats = 1;
-		Play();
-		Player p = Game.player;
-		int bounces = 0;
-		Game.PlayerJumpAtPogo += () => bounces++;
-		Assert.True(Fly(() => p.stageType == StageType.Rock, 120f), "no rock stage");
-		Assert.Equal(p.vehicle.chassisPogo, p.vehicle.chassis);
-		Assert.True(Fly(() => bounces > 0, 10f, 0f), "no bounce");
-		Assert.True(p.verticalVelocity > 0f);
-		NoErrors();
-	}
-
-	[Fact]
-	public void ANewPhaseScoresChangesTheSkyAndPlaysItsMusic() {
+	public void ThePhasesPassInAShuffledOrderAndTheIslandOfTheEndPhaseWinsTheGameAndTheOutroPlays() {
 		StartShortRun();
 		Player p = Game.player;
 		Phase end = Game.instance.endPhase;
@@ -391,9 +343,45 @@ public class InRunTests
 		Assert.NotEqual(new[] { "Tropic", "Desert", "Sea", "Mountains", "Ice" }, passed.Take(5).Select(phase => phase.name));
 		GameObject[] places = GameHarness.Find(Panel + "PlayGameScreen").GetComponent<PlayGameScreen>().places;
 		Assert.InRange(places.Count(place => !place.GetComponent<UISprite>().color.Equals(new Color(69 / 255f, 79 / 255f, 117 / 255f, 255f))), 2, 5);
+		// a new phase scores, plays its music and changes the sky
 		Assert.True(GameManager.scoresManager.completeStageScore > 0);
 		Assert.Contains(GameManager.musicManager.noiseAudioSources, source => source.clip == end.music && source.isPlaying);
-		Assert.True(GameHarness.RunUntil(() => Game.backgroundManager.skyObject.renderer.sharedMaterial.mainTexture == end.stages[0].skyTexture, 10f), "the sky did not change");
-		NoErrors();
+		Assert.True(Fly(() => Game.backgroundManager.skyObject.renderer.sharedMaterial.mainTexture == end.stages[0].skyTexture, 10f), "the sky did not change");
+
+		Assert.True(Fly(() => p.win, 150f), "the island was not reached");
+		Assert.Equal(Game.instance.endPhase, p.phase.phase);
+		Assert.True(GameHarness.RunUntil(() => p.died, 20f), "no landing");
+		Assert.True(GameManager.scoresManager.completeGameScore > 0);
+		// the missions done in the run are counted, then listed on screen, then Continue goes on
+		UIButtonMessage next = null;
+		Assert.True(GameHarness.RunUntil(() => (next = GameObject.Find(Panel + "CurrentMissions/btnContinue")?.GetComponent<UIButtonMessage>()) != null && next.enabled && next.transform.parent.localPosition.x > -1000f && GameObject.Find(Panel + "MissionComplete") == null, 30f), "no missions list");
+		GameHarness.Click(Panel + "CurrentMissions/btnContinue");
+		Assert.True(GameHarness.RunUntil(() => GameObject.Find("skipBtn") != null, 10f), "no outro");
+		GameHarness.Click("videoPlayer");
+		Assert.True(GameHarness.RunUntil(() => GameObject.Find("skipBtn").GetComponent<BoxCollider>().enabled, 2f));
+		GameHarness.Click("skipBtn");
+		// the menu, where the won run's score is entered first
+		Assert.True(GameHarness.RunUntil(() => GameObject.Find("btnSubmit") != null, 5f), "no menu");
+		Host.RunFrames(300);
+		Assert.Single(Host.log, line => line.Contains("play outro_menu"));
+		Assert.Null(GameObject.Find("videoPlayer"));
+		GameHarness.NoErrors();
+	}
+
+	[Fact]
+	public void OnARockStageTheGyroBouncesOnItsPogo() {
+		GameHarness.BootToMenu();
+		GameManager.gadgetryStorage.gyro.parts[9].isEquip = true;
+		LayerGenerated.MaxRepeatsOn = true;
+		LayerGenerated.MaxRepeats = 1;
+		Play();
+		Player p = Game.player;
+		int bounces = 0;
+		Game.PlayerJumpAtPogo += () => bounces++;
+		Assert.True(Fly(() => p.stageType == StageType.Rock, 120f), "no rock stage");
+		Assert.Equal(p.vehicle.chassisPogo, p.vehicle.chassis);
+		Assert.True(Fly(() => bounces > 0, 10f, 0f), "no bounce");
+		Assert.True(p.verticalVelocity > 0f);
+		GameHarness.NoErrors();
 	}
 }

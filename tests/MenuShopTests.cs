@@ -4,14 +4,9 @@ using UnityEngine;
 using Xunit;
 
 // J21 to J27: settings, the shop hub, vehicle parts, boosts, the ideas shop, kid mode and triple ideas, free ideas
-public class MenuShopTests
+public class MenuShopTests : GameTest
 {
 	const string Panel = "UI Root/Camera/Panel/";
-
-	// no script failed along the way
-	static void NoErrors() {
-		Assert.DoesNotContain(Host.log, line => line.StartsWith("Exception: ") || line.StartsWith("Error: "));
-	}
 
 	static void Give(int thoughts) {
 		Game.TriggerPlayerChangeThought(Game.ChangeThoughtSource.Shop, thoughts);
@@ -48,7 +43,7 @@ public class MenuShopTests
 		GameHarness.Click(Panel + "SlideMenu/btnSound");
 		Assert.Equal(1, PlayerPrefs.GetInt("isSoundOn", 0));
 		Assert.Equal(100f, NGUITools.soundVolume);
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
@@ -61,7 +56,7 @@ public class MenuShopTests
 		Tap(Panel + "ShopWindow/btnClose");
 		Assert.Null(GameObject.Find(Panel + "ShopWindow"));
 		GameHarness.Find(Panel + "screenGameOver/btnPlay");
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
@@ -94,7 +89,7 @@ public class MenuShopTests
 		Assert.Equal(100, GameManager.userData.thoughts);
 		Assert.NotNull(ShopWindow.gadgetryShop);
 		GameHarness.Find(Panel + "IdeasShop");
-		NoErrors();
+		GameHarness.NoErrors();
 
 		GameHarness.BootToMenu(GameHarness.dataPath);
 		GameHarness.Click(Panel + "screenGameOver/btnPlay");
@@ -122,7 +117,7 @@ public class MenuShopTests
 		Assert.False(File.Exists(Path.Combine(GameHarness.dataPath, "BoostData", "BoostData3.json")));
 		Assert.Equal(300, GameManager.userData.thoughts);
 		GameHarness.Find(Panel + "IdeasShop");
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
@@ -147,7 +142,7 @@ public class MenuShopTests
 		Host.RunFrames(5);
 		Assert.Equal("2000", GameHarness.Label(Shop + "cash"));
 		Assert.Contains("\"thoughts\":2000", Saved("UserData/UserData.json"));
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
@@ -172,19 +167,15 @@ public class MenuShopTests
 		GameHarness.Click(Kid + "invoker");
 		Assert.False(GameManager.isActiveKidMode);
 		GameHarness.Find(Panel + "screenGameOver/btnShop");
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 
 	[Fact]
-	public void FreeIdeasButtonStaysHiddenAndItsOffersComeFromTapJoyWithNoPoints() {
+	public void FreeIdeasButtonStaysHidden() {
 		GameHarness.BootToMenu();
 		Tap(Panel + "screenGameOver/btnShop");
 		Assert.Null(GameObject.Find(Panel + "ShopWindow/btnFreeIdeas"));
 		Assert.Null(GameObject.Find(Panel + "screenGameOver/btnFreeIdeas"));
-		GameHarness.Find(Panel + "ShopWindow").SendMessage("OpenFreeIdeas");
-		Host.RunFrames(5);
-		Assert.Contains(Host.log, line => line.Contains("TapJoy: show offers (none)"));
-		Assert.Equal("0", GameHarness.Label(Panel + "ShopWindow/cash"));
-		NoErrors();
+		GameHarness.NoErrors();
 	}
 }

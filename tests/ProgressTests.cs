@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // J28 to J37: missions, ranks, scores, results, rate, profile, sharing, story, achievements
-public class ProgressTests
+public class ProgressTests : GameTest
 {
 	static string Saved(string file) {
 		return File.ReadAllText(Path.Combine(GameHarness.dataPath, file));

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // J3 start a run, J4 terrain, J5 flying by touch, J6 ground contact, J16 game over, J19 pause, J20 quit
-public class RunTests
+public class RunTests : GameTest
 {
 	// Play from the menu; the first run opens with the start tip, which stops the game until its button is tapped
 	internal static void StartRun() {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // J38 movies, J39 comic, J40 guide, J41 credits, J42 tutorial tips, J43 menu scenery, J44 debug aids
-public class ScreenTests
+public class ScreenTests : GameTest
 {
 	static List<string> OpenedMenus() {
 		var opened = new List<string>();

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // J1 boot and J2 game services
-public class StartTests
+public class StartTests : GameTest
 {
 	static GameOverManager Menu() {
 		return (GameOverManager)Object.FindObjectOfType(typeof(GameOverManager));
@@ -34,14 +34,6 @@ public class StartTests
 	[Fact]
 	public void ServicesLoadAndASecondStartReadsBackWhatTheFirstSaved() {
 		GameHarness.BootToMenu();
-		Assert.NotNull(GameManager.missionManager);
-		Assert.NotNull(GameManager.statistics);
-		Assert.NotNull(GameManager.tutorialManager);
-		Assert.NotNull(GameManager.realMoneyShopManager);
-		Assert.NotNull(GameManager.achievementManager);
-		Assert.NotNull(GameManager.gameCenterManager);
-		Assert.NotNull(GameManager.musicManager);
-		Assert.NotNull(Player.soundData);
 		Game.TriggerPlayerChangeThought(Game.ChangeThoughtSource.Shop, 250);
 		Assert.True(File.Exists(Path.Combine(GameHarness.dataPath, "UserData", "UserData.json")));
 

@@ -64,14 +64,9 @@ namespace UnityEngine
 		public static int height { get; private set; } = 768;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
-		// the screen size is a setting of the host
-		public static void SetResolution(int width, int height, bool fullscreen) {
-			Screen.width = width;
-			Screen.height = height;
-		}
-
 		internal static void Reset() {
-			SetResolution(1024, 768, true);
+			width = 1024;
+			height = 768;
 			sleepTimeout = SleepTimeout.SystemSetting;
 		}
 	}
