@@ -80,6 +80,12 @@ public static class GameHarness
 		Host.Frame();
 	}
 
+	// a score table full of better scores: a run's end goes straight to the results
+	public static void SaveBetterScores() {
+		Directory.CreateDirectory(Path.Combine(dataPath, "ScoresData"));
+		File.WriteAllText(Path.Combine(dataPath, "ScoresData", "ScoresData.json"), "{\"table\":[" + string.Join(",", Enumerable.Repeat("{\"name\":\"Ace\",\"count\":99999999}", 10)) + "]}");
+	}
+
 	// no script failed or logged an error along the way
 	public static void NoErrors() {
 		string errors = string.Join("\n", Host.log.Where(line => line.StartsWith("Exception: ") || line.StartsWith("Error: ")));

@@ -167,7 +167,7 @@ public class ProgressTests : GameTest
 	public void AchievementProgressIsSavedAndReportedAtEachGameOver() {
 		GameHarness.BootToMenu();
 		// a table full of better scores: the run ends on the results, whose main-menu button leads back
-		Save("ScoresData/ScoresData.json", "{\"table\":[" + string.Join(",", Enumerable.Repeat("{\"name\":\"Ace\",\"count\":99999999}", 10)) + "]}");
+		GameHarness.SaveBetterScores();
 		GameHarness.BootToMenu(GameHarness.dataPath);
 		PlayRun();
 		Assert.Contains(GameCenter.reports, report => report.StartsWith("progress Persistent 10"));
@@ -314,7 +314,7 @@ public class ProgressTests : GameTest
 	public void ResultsShowWhatTheRunScored() {
 		GameHarness.BootToMenu();
 		// a table already full of better scores: the run goes straight to the results
-		Save("ScoresData/ScoresData.json", "{\"table\":[" + string.Join(",", Enumerable.Repeat("{\"name\":\"Ace\",\"count\":99999999}", 10)) + "]}");
+		GameHarness.SaveBetterScores();
 		GameHarness.BootToMenu(GameHarness.dataPath);
 		// the phases in their given order, where the run takes no thoughts of its own
 		((GameManager)Object.FindObjectOfType(typeof(GameManager))).notRandom = true;

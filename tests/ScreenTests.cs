@@ -145,8 +145,7 @@ public class ScreenTests : GameTest
 	public void ARunThatEndsOnABeastOrABirdShowsItOnTheMenuForTenThoughtsATap() {
 		GameHarness.BootToMenu();
 		// a table full of better scores: each run ends on the results, whose button plays again
-		Directory.CreateDirectory(Path.Combine(GameHarness.dataPath, "ScoresData"));
-		File.WriteAllText(Path.Combine(GameHarness.dataPath, "ScoresData", "ScoresData.json"), "{\"table\":[" + string.Join(",", System.Linq.Enumerable.Repeat("{\"name\":\"Ace\",\"count\":99999999}", 10)) + "]}");
+		GameHarness.SaveBetterScores();
 		GameHarness.BootToMenu(GameHarness.dataPath);
 		GameHarness.Click("btnPlay");
 		foreach (string obstacle in new[] { "Tropic/ob_beast_penguin", "Tropic/ob_fly_parrot" }) {
