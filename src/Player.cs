@@ -47,6 +47,7 @@ public class Player : MonoBehaviour {
 	public Vehicle[] vehicles = new Vehicle[8];
 	public float startDistance;
 	public bool paused = true;
+	bool gameOvered;
 	private bool _touched;
 	public float lastTouch;
 	public float prevTouchDelta;
@@ -1678,8 +1679,13 @@ public class Player : MonoBehaviour {
             vehicle.thrower.Strike();
     }
 	
+	/// <summary>
+	/// Ends the run once: whichever of a killer beast, Doc's landing or Doc's timer comes first.
+	/// </summary>
 	public void GameOver()
 	{
+		if (gameOvered) return;
+		gameOvered = true;
 		paused = true;
         Game.TriggerPlayerDeadInPhase(phase.phase.uiPhaseType);
 

@@ -218,10 +218,24 @@ public class InRunTests : GameTest
 		Assert.InRange(v - p.horizontalVelocity, 10f, 11f);
 		Assert.False(p.tumbling);
 
+		Place("Tropic/thought");
+		int results = 0;
+		Game.ResultScreenShow += () => results++;
+		// a mission done keeps its results up while Doc comes down
+		Assert.True(Fly(() => p.distanceTraveled > 1000f, 40f), "1000 m not flown");
+		Meet("Tropic/ob_cloud", () => p.tumbling);
+		Assert.True(GameHarness.RunUntil(() => p.vehicleType == Player.VehicleType.None, 10f), "the gyro was not lost");
 		Place("Sea/killer_beast", 1f, -2f);
 		Step();
 		Assert.True(p.paused);
-		Assert.True(GameHarness.RunUntil(() => File.Exists(Path.Combine(GameHarness.dataPath, "UserData", "UserData.json")), 5f));
+		// a second beast and Doc's landing come after the end: the run ends once
+		Place("Sea/killer_beast", 1f, -2f);
+		Assert.True(GameHarness.RunUntil(() => p.died, 10f), "Doc did not land");
+		GameHarness.RunUntil(() => false, 2f);
+		Assert.Equal(1, results);
+		Assert.Equal(Mathf.Max(600, GameManager.userData.currentGameThoughts), GameManager.userData.thoughts);
+		Assert.Contains("\"numberOfDeaths\":1", Saved("UserData/UserData.json"));
+		Assert.Equal(1, GameManager.statistics.attempts);
 		GameHarness.NoErrors();
 	}
 
