@@ -86,6 +86,11 @@ public static class GameHarness
 		File.WriteAllText(Path.Combine(dataPath, "ScoresData", "ScoresData.json"), "{\"table\":[" + string.Join(",", Enumerable.Repeat("{\"name\":\"Ace\",\"count\":99999999}", 10)) + "]}");
 	}
 
+	// what the game saved under its data folder
+	public static string Saved(params string[] path) {
+		return File.ReadAllText(Path.Combine(dataPath, Path.Combine(path)));
+	}
+
 	// no script failed or logged an error along the way
 	public static void NoErrors() {
 		string errors = string.Join("\n", Host.log.Where(line => line.StartsWith("Exception: ") || line.StartsWith("Error: ")));

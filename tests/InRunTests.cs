@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -96,10 +95,6 @@ public class InRunTests : GameTest
 		LayerGenerated.MaxRepeatsOn = true;
 		LayerGenerated.MaxRepeats = 1;
 		Play();
-	}
-
-	static string Saved(string file) {
-		return File.ReadAllText(Path.Combine(GameHarness.dataPath, file));
 	}
 
 	[Fact]
@@ -234,7 +229,7 @@ public class InRunTests : GameTest
 		GameHarness.RunUntil(() => false, 2f);
 		Assert.Equal(1, results);
 		Assert.Equal(Mathf.Max(600, GameManager.userData.currentGameThoughts), GameManager.userData.thoughts);
-		Assert.Contains("\"numberOfDeaths\":1", Saved("UserData/UserData.json"));
+		Assert.Contains("\"numberOfDeaths\":1", GameHarness.Saved("UserData/UserData.json"));
 		Assert.Equal(1, GameManager.statistics.attempts);
 		GameHarness.NoErrors();
 	}
@@ -298,7 +293,7 @@ public class InRunTests : GameTest
 		Assert.Equal(p.param.boostSlow * 0.5f, p.pepperSlow);
 		int[] left = { 0, 0, 1, 1, 0, 0, 0 };
 		for (int i = 0; i < left.Length; i++) {
-			Assert.Equal("{\"currentPlayerCount\":" + left[i] + "}", Saved("BoostData/BoostData" + i + ".json"));
+			Assert.Equal("{\"currentPlayerCount\":" + left[i] + "}", GameHarness.Saved("BoostData/BoostData" + i + ".json"));
 		}
 		foreach (string icon in new[] { "armor", "firstAid", "pepper", "vitamins", "arrester" }) {
 			Assert.Equal(1f, GameHarness.Find(Panel + "PlayGameScreen/boosts/" + icon).GetComponent<UISprite>().color.a);
@@ -332,7 +327,7 @@ public class InRunTests : GameTest
 		Assert.Equal(p.param.medicine * p.maxEnergy, p.energy, 0);
 		Assert.True(p.medicineUsed && !p.dying);
 		Assert.Equal(thoughts - 150, GameManager.userData.thoughts + GameManager.userData.currentGameThoughts);
-		Assert.Equal("{\"currentPlayerCount\":0}", Saved("BoostData/BoostData2.json"));
+		Assert.Equal("{\"currentPlayerCount\":0}", GameHarness.Saved("BoostData/BoostData2.json"));
 		Fly(2f);
 		Assert.False(p.died);
 		GameHarness.NoErrors();

@@ -12,10 +12,6 @@ public class MenuShopTests : GameTest
 		Game.TriggerPlayerChangeThought(Game.ChangeThoughtSource.Shop, thoughts);
 	}
 
-	static string Saved(string file) {
-		return File.ReadAllText(Path.Combine(GameHarness.dataPath, file));
-	}
-
 	// taps a button and runs until the loading screen has faded in and out again
 	static void Tap(string path) {
 		GameHarness.Click(path);
@@ -67,7 +63,7 @@ public class MenuShopTests : GameTest
 		Tap(Panel + "ShopWindow/btnVehicles");
 		const string Garage = Panel + "GadgetryShopScreen/";
 		Assert.Equal(Localization.instance.Get("ttrlGadgetry"), GameHarness.Label(Garage + "cloudHelp/text"));
-		Assert.Contains("\"Gadgetry\":1", Saved("Tutorial/TutorialData.json"));
+		Assert.Contains("\"Gadgetry\":1", GameHarness.Saved("Tutorial/TutorialData.json"));
 		Tap(Garage + "btnNext");
 		Assert.Equal(Vector3.zero, GameHarness.Find(Garage + "MenuHover").transform.localPosition);
 		Tap(Garage + "btnPrev");
@@ -79,8 +75,8 @@ public class MenuShopTests : GameTest
 		GameHarness.Click(Garage + "WindowSale/btnBuy");
 		Assert.Equal("100", GameHarness.Label(Garage + "cash"));
 		Assert.Equal("Upgrades: 2/21", GameHarness.Label(Garage + "MenuGyro/upgrades"));
-		Assert.Contains("\"thoughts\":100", Saved("UserData/UserData.json"));
-		bool[] saved = LitJson.JsonMapper.ToObject<Dictionary<string, bool[]>>(Saved("VehicleShop/Gyro.json"))["partsData"];
+		Assert.Contains("\"thoughts\":100", GameHarness.Saved("UserData/UserData.json"));
+		bool[] saved = LitJson.JsonMapper.ToObject<Dictionary<string, bool[]>>(GameHarness.Saved("VehicleShop/Gyro.json"))["partsData"];
 		Assert.True(saved[0] && saved[12] && !saved[3]);
 		Assert.Equal(1, GameManager.gadgetryStorage.gyro.GetBuyParts()[3].level);
 
@@ -109,7 +105,7 @@ public class MenuShopTests : GameTest
 		Assert.Equal("You bought Double pepper for 200 thoughts.", GameHarness.Label(Panel + "BuyNotice/text"));
 		Assert.Equal("1 left", GameHarness.Label(Grid + "boost1/left"));
 		Assert.Equal("300", GameHarness.Label(Panel + "BoostsShop/cash"));
-		Assert.Equal("{\"currentPlayerCount\":1}", Saved("BoostData/BoostData0.json"));
+		Assert.Equal("{\"currentPlayerCount\":1}", GameHarness.Saved("BoostData/BoostData0.json"));
 		Host.RunFrames(40);
 		Assert.Null(GameObject.Find(Panel + "BuyNotice"));
 
@@ -141,7 +137,7 @@ public class MenuShopTests : GameTest
 		GameHarness.Click(Shop + "clip/grid/item1/btnBuy");
 		Host.RunFrames(5);
 		Assert.Equal("2000", GameHarness.Label(Shop + "cash"));
-		Assert.Contains("\"thoughts\":2000", Saved("UserData/UserData.json"));
+		Assert.Contains("\"thoughts\":2000", GameHarness.Saved("UserData/UserData.json"));
 		GameHarness.NoErrors();
 	}
 

@@ -7,10 +7,6 @@ using Xunit;
 // J28 to J37: missions, ranks, scores, results, rate, profile, sharing, story, achievements
 public class ProgressTests : GameTest
 {
-	static string Saved(string file) {
-		return File.ReadAllText(Path.Combine(GameHarness.dataPath, file));
-	}
-
 	static void Save(string file, string json) {
 		Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(GameHarness.dataPath, file)));
 		File.WriteAllText(Path.Combine(GameHarness.dataPath, file), json);
@@ -62,7 +58,7 @@ public class ProgressTests : GameTest
 		Assert.Equal("4", GameHarness.Label("attemps"));
 		Assert.Equal("Tinkerer", GameHarness.Label("rank"));
 		Assert.Equal("x1.4", GameHarness.Label("multipler"));
-		Assert.Contains("\"overalScore\":53000", Saved("Statistics/Statistics.json"));
+		Assert.Contains("\"overalScore\":53000", GameHarness.Saved("Statistics/Statistics.json"));
 	}
 
 	// J35
@@ -114,9 +110,9 @@ public class ProgressTests : GameTest
 		Host.log.Clear();
 		GameHarness.Click("btnAccept");
 		Assert.True(GameHarness.RunUntil(() => Host.log.Any(l => l.Contains("intro_before_menu")), 10f));
-		Assert.Contains("\"numberOfDeaths\":0", Saved("UserData/UserData.json"));
-		Assert.Contains("\"thoughts\":700", Saved("UserData/UserData.json"));
-		Assert.Contains("\"currentStory\":0", Saved("MenuBackgroundData/MenuBackgroundData.json"));
+		Assert.Contains("\"numberOfDeaths\":0", GameHarness.Saved("UserData/UserData.json"));
+		Assert.Contains("\"thoughts\":700", GameHarness.Saved("UserData/UserData.json"));
+		Assert.Contains("\"currentStory\":0", GameHarness.Saved("MenuBackgroundData/MenuBackgroundData.json"));
 		Assert.Equal("Start", story.GetCurrentBackgroundData().name);
 		Assert.Equal(1, PlayerPrefs.GetInt("isShowIntroMovie"));
 	}
@@ -141,16 +137,16 @@ public class ProgressTests : GameTest
 	public void AchievementsCountAndSaveAndStopInKidMode() {
 		GameHarness.BootToMenu();
 		GameHarness.Click("btnProfile");
-		Assert.Contains("\"profile\":true", Saved("Achievements/AchievementsData1.json"));
+		Assert.Contains("\"profile\":true", GameHarness.Saved("Achievements/AchievementsData1.json"));
 
 		Game.TriggerPlayerUseConsumableItem("Medicine");
-		Assert.Contains("\"isDone\":true", Saved("Achievements/AchievementsData13.json"));
+		Assert.Contains("\"isDone\":true", GameHarness.Saved("Achievements/AchievementsData13.json"));
 		Assert.Contains("progress SecondWind 100", GameCenter.reports);
-		Assert.Contains("\"Medicine\":true", Saved("Achievements/AchievementsData14.json"));
+		Assert.Contains("\"Medicine\":true", GameHarness.Saved("Achievements/AchievementsData14.json"));
 
 		GameManager.ActivateKidMode();
 		Game.TriggerPlayerUseConsumableItem("Armor");
-		Assert.Contains("\"Armor\":false", Saved("Achievements/AchievementsData14.json"));
+		Assert.Contains("\"Armor\":false", GameHarness.Saved("Achievements/AchievementsData14.json"));
 
 		// each consumable used once finishes Tester
 		GameManager.DisactivateKidMode();
@@ -179,7 +175,7 @@ public class ProgressTests : GameTest
 		GameHarness.BootToMenu(GameHarness.dataPath);
 		PlayRun();
 		Assert.Contains(GameCenter.reports, report => report.StartsWith("progress Persistent 30"));
-		Assert.Contains("\"currentCount\":3", Saved("Achievements/AchievementsData3.json"));
+		Assert.Contains("\"currentCount\":3", GameHarness.Saved("Achievements/AchievementsData3.json"));
 	}
 
 	// a real run from the menu's play button; `during` acts while it goes on, then it runs until the game over
@@ -243,11 +239,11 @@ public class ProgressTests : GameTest
 			Game.TriggerPlayerCompletePhase(Phase.UIPhaseType.Tropic);
 			Assert.NotNull(GameObject.Find("UI Root/Camera/Panel/PlayGameScreen/progress"));
 		});
-		JsonData group = JsonMapper.ToObject(Saved("Missions/MissionGroup0.json"));
+		JsonData group = JsonMapper.ToObject(GameHarness.Saved("Missions/MissionGroup0.json"));
 		Assert.Equal(1, (int)group["currentMissionIndex"]);
 		Assert.True((bool)group["missionsData"][0]["isDone"]);
-		Assert.True((bool)JsonMapper.ToObject(Saved("Missions/MissionGroup1.json"))["missionsData"][0]["isDone"]);
-		Assert.False((bool)JsonMapper.ToObject(Saved("Missions/MissionGroup2.json"))["missionsData"][0]["isDone"]);
+		Assert.True((bool)JsonMapper.ToObject(GameHarness.Saved("Missions/MissionGroup1.json"))["missionsData"][0]["isDone"]);
+		Assert.False((bool)JsonMapper.ToObject(GameHarness.Saved("Missions/MissionGroup2.json"))["missionsData"][0]["isDone"]);
 	}
 
 	// J29, a real run
@@ -303,7 +299,7 @@ public class ProgressTests : GameTest
 		GameHarness.Click("btnSubmit");
 		int score = GameManager.scoresManager.overalPlayerScore;
 		Assert.True(score > 0);
-		Assert.Equal("{\"table\":[{\"name\":\"Twelve chars\",\"count\":" + score + "}]}", Saved("ScoresData/ScoresData.json"));
+		Assert.Equal("{\"table\":[{\"name\":\"Twelve chars\",\"count\":" + score + "}]}", GameHarness.Saved("ScoresData/ScoresData.json"));
 		Assert.Equal("Twelve chars", PlayerPrefs.GetString("userNameString"));
 		Assert.Contains("score BestScores " + score, GameCenter.reports);
 		Assert.Equal("Twelve chars", GameHarness.Find("HighScoresTable").transform.Find("table/item0/name").GetComponent<UILabel>().text);

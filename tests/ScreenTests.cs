@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -11,10 +10,6 @@ public class ScreenTests : GameTest
 		var opened = new List<string>();
 		Game.PlayerOpenMenu += name => opened.Add(name);
 		return opened;
-	}
-
-	static string Saved(params string[] path) {
-		return File.ReadAllText(Path.Combine(GameHarness.dataPath, Path.Combine(path)));
 	}
 
 	[Fact]
@@ -115,7 +110,7 @@ public class ScreenTests : GameTest
 		DismissTip("ttrlStart");
 		GameManager.tutorialManager.ShowTutorialMessage(TutorialData.TutorialItem.TutorialTypes.Fruit);
 		DismissTip("ttrlFruit");
-		Assert.Contains("{\"Start\":1,\"Fruit\":1,\"Gadgetry\":0", Saved("Tutorial", "TutorialData.json"));
+		Assert.Contains("{\"Start\":1,\"Fruit\":1,\"Gadgetry\":0", GameHarness.Saved("Tutorial", "TutorialData.json"));
 	}
 
 	[Fact]
@@ -126,7 +121,7 @@ public class ScreenTests : GameTest
 		bird.gameObject.SendMessage("OnClick");
 		bird.gameObject.SendMessage("OnClick");
 		Assert.Equal(1, GameManager.userData.thoughts);
-		Assert.Contains("\"thoughts\":1", Saved("UserData", "UserData.json"));
+		Assert.Contains("\"thoughts\":1", GameHarness.Saved("UserData", "UserData.json"));
 		Assert.Equal("1", ((GameOverManager)Object.FindObjectOfType(typeof(GameOverManager))).cashIdea.text);
 	}
 
@@ -138,7 +133,7 @@ public class ScreenTests : GameTest
 		int thoughts = GameManager.userData.thoughts;
 		shown.gameObject.SendMessage("OnClick");
 		Assert.Equal(thoughts + 10, GameManager.userData.thoughts);
-		Assert.Contains("\"thoughts\":" + (thoughts + 10), Saved("UserData", "UserData.json"));
+		Assert.Contains("\"thoughts\":" + (thoughts + 10), GameHarness.Saved("UserData", "UserData.json"));
 	}
 
 	[Fact]
