@@ -24,7 +24,7 @@ public class AchievementData : ScriptableObject
   public void SetAchievementProgress(string achivID, double progress)
   {
     foreach (Achievement a in achievements)
-      if (a.gameCenterGroupSuffix + a.type.ToString() == achivID && a.boolsData != null)
+      if (a.gameCenterGroupSuffix + a.type.ToString() == achivID && a.boolsData == null)
       {
         // At 100 or more the achievement is closed the same way ChangeCurrentValue closes it. It
         // is marked done, its count is pinned to needCount, it leaves its events and it is saved.
@@ -526,7 +526,7 @@ public class AchievementData : ScriptableObject
           Game.PlayerTakeFood += PlayerTakeFood;
           break;
         case AchievementType.Albatross:
-          Game.PlayerCompleteGame += PlayerCompleteGame;
+          Game.PlayerCompletePhase += PlayerCompletePhase;
           break;
         case AchievementType.FasaterCamels:
           Game.PlayerCompletePhase += PlayerCompletePhase;
@@ -608,6 +608,7 @@ public class AchievementData : ScriptableObject
           break;
         case AchievementType.TheNewRoad:
           Game.PlayerDestroyGroundObstacle += PlayerDestroyGroundObstacle;
+          Game.PlayerDestroyFlyObstacle += PlayerDestroyFlyObstacle;
           break;
         case AchievementType.HighFlyingBird:
           Game.PlayerGoingToStratosphere += PlayerGoingToStratosphere;
@@ -658,7 +659,7 @@ public class AchievementData : ScriptableObject
           Game.PlayerTakeFood -= PlayerTakeFood;
           break;
         case AchievementType.Albatross:
-          Game.PlayerCompleteGame -= PlayerCompleteGame;
+          Game.PlayerCompletePhase -= PlayerCompletePhase;
           break;
         case AchievementType.FasaterCamels:
           Game.PlayerCompletePhase -= PlayerCompletePhase;
@@ -740,6 +741,7 @@ public class AchievementData : ScriptableObject
           break;
         case AchievementType.TheNewRoad:
           Game.PlayerDestroyGroundObstacle -= PlayerDestroyGroundObstacle;
+          Game.PlayerDestroyFlyObstacle -= PlayerDestroyFlyObstacle;
           break;
         case AchievementType.HighFlyingBird:
           Game.PlayerGoingToStratosphere -= PlayerGoingToStratosphere;

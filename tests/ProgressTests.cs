@@ -156,6 +156,12 @@ public class ProgressTests : GameTest
 		Assert.DoesNotContain("progress Tester 100", GameCenter.reports);
 		Game.TriggerPlayerUseConsumableItem("FlavorEnhancer");
 		Assert.Contains("progress Tester 100", GameCenter.reports);
+
+		// Albatross is won over the sea, not by any finished game
+		Game.TriggerPlayerCompleteGame();
+		Assert.DoesNotContain("progress Albatross 100", GameCenter.reports);
+		Game.TriggerPlayerCompletePhase(Phase.UIPhaseType.Sea);
+		Assert.Contains("progress Albatross 100", GameCenter.reports);
 	}
 
 	// J37, real runs: what a game over leaves unfinished is saved and reported, and the next start counts on from it
