@@ -287,6 +287,7 @@ public class BackgroundManager : MonoBehaviour {
 					// the new start before transitionTexture is overwritten, so this order
 					// matters.
 					_startTransition(transitionTexture, _transitionStage.skyTexture, skyObject.renderer.sharedMaterial);
+					_currentTexture = transitionTexture;
 					transitionTexture = _transitionStage.skyTexture;
 					_startCelestialTransition(_transitionStage);
 				} else {
