@@ -107,6 +107,7 @@ public class BoostsShop : ShopBase
 					}
 						
 					GameObject item = NGUITools.AddChild(itemTransform.parent.gameObject,itemTransform.gameObject);
+					NGUITools.SetActive(item,true);
 					// UpdateBtnBuy finds rows by this name, boost1 and up.
 					item.name = "boost" + (i+1).ToString();
 					boostsShopItems[i] = item.GetComponent<BoostsShopItem>();
