@@ -35,6 +35,11 @@ public class BuyMedicine : MonoBehaviour
 		Game.PlayerChangeThought += PlayerChangeThought;
 	}
 	
+	void OnDestroy()
+	{
+		Game.PlayerChangeThought -= PlayerChangeThought;
+	}
+	
 	/// <summary>
 	/// Relies on the LateUpdate setup having set the tween endpoints before the first call.
 	/// </summary>
