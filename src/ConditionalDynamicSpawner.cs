@@ -119,7 +119,13 @@ public class ConditionalDynamicSpawner : DynamicSpawner
 	{  
 		// The editor generates everything up to the end of the last ground piece at once.
 		while (layerGenerated.LastGround.EndMarkPoint.x > _predictedSpawnX && !_endSpawn && !IsDisabled)
+		{
+			var previousSpawnX = _predictedSpawnX;
 			_spawn(layerGenerated);
+			// A call that does not move the predicted x cannot make progress, so generation stops.
+			if (_predictedSpawnX == previousSpawnX)
+				break;
+		}
 	}
 
 	private bool _inPregeneration()
