@@ -70,7 +70,10 @@ public class CurrentMissionPanel : MonoBehaviour
     public void ShowCurrentMissions()
     {
         transPanel = transform;
-        missionsList = new BetterList<GameObject>();
+        if (missionsList == null)
+        {
+            missionsList = new BetterList<GameObject>();
+        }
         allMissionComplete.enabled = false;
 		items = GameManager.missionManager.GetCurrentMissions();
         itemPlace = 1;
@@ -130,6 +133,7 @@ public class CurrentMissionPanel : MonoBehaviour
                 }
 
                 GameObject newMission = NGUITools.AddChild(table, item);
+                NGUITools.SetActive(newMission, true);
 
                 missionsList.Add(newMission);
 
