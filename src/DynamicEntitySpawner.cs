@@ -78,9 +78,9 @@ public class DynamicEntitySpawner : DynamicSpawner
 			return;
 		
 		_elapsedTime = 0;
-		// The wait grows by timeGap plus a random part of timeDelta, scaled by coefficient and
+		// The wait is timeGap plus a random part of timeDelta, scaled by coefficient and
 		// divided by difficulty.
-		_waitTime += Random.Range(_nextEntityData.timeGap, _nextEntityData.timeGap + _nextEntityData.timeDelta)*coefficient/Difficulty;
+		_waitTime = Random.Range(_nextEntityData.timeGap, _nextEntityData.timeGap + _nextEntityData.timeDelta)*coefficient/Difficulty;
 	}
 	
 	public override void UpdateSpawner(LayerGenerated layerGenerated)
@@ -144,7 +144,7 @@ public class DynamicEntitySpawner : DynamicSpawner
 		PhaseGenerated phase;
 		StageGenerated stage;
 		Game.instance.GetGroundPositionAndNormalAt(xPos, ref pos, ref normal, out phase, out stage, false, false);
-		if (PlayerInLayer && stage.PlayLayer != layerGenerated)
+		if (PlayerInLayer && (stage == null || stage.PlayLayer != layerGenerated))
 		{
 			return;
 		}

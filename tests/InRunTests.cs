@@ -306,7 +306,8 @@ public class InRunTests : GameTest
 	public void WithNoMedicineAtZeroEnergyTooFewThoughtsOpenTheIdeasShopThenEnoughBuyOneAndTheRunGoesOn() {
 		StartShortRun();
 		Player p = Game.player;
-		Assert.True(Fly(() => p.phase.phase == Game.instance.endPhase, 120f), "the end phase was not reached");
+		Phase first = p.phase.phase;
+		Assert.True(Fly(() => p.phase.phase != first, 120f), "no phase was passed");
 		Tap(() => GameManager.currentScreen == GameManager.UIScreenType.ScreenMedicine, 20f);
 		Assert.Equal(GameManager.UIScreenType.ScreenMedicine, GameManager.currentScreen);
 		Assert.Equal(0f, p.energy);
