@@ -23,9 +23,15 @@ public class FruitBonusTip : MonoBehaviour {
 		SubscrideToEvents();
 	}
 	
+	void OnDestroy() {
+		SameFoodObjectTakeSequence.Taken -= this.Taken;
+		SameFoodObjectTakeSequence.Failure -= this.Failure;
+		BonusEffect.Received -= this.Received;
+	}
+	
 	private void SubscrideToEvents() {
-		// Static events are subscribed without a matching unsubscribe, so handlers stay registered
-		// for the life of these statics.
+		// Static events are subscribed here and unsubscribed in OnDestroy, so handlers stay
+		// registered for the life of this object.
 		SameFoodObjectTakeSequence.Taken += this.Taken;
 		SameFoodObjectTakeSequence.Failure += this.Failure;
 		BonusEffect.Received += this.Received;		
