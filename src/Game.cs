@@ -456,7 +456,7 @@ public partial class Game : MonoBehaviour
 			Vector3 delta = position - cameraPosition;
 			
 			float startTime = Time.time;
-			position += new Vector3(delta.x * cameraDampTime * 10 , delta.y + cameraDampTime * 10, 0);
+			position += new Vector3(delta.x * cameraDampTime * 10 , delta.y * cameraDampTime * 10, 0);
 			// Differences under 0.001 squared are applied directly, so SmoothDamp is not run on a
 			// position that has already settled.
 			if ((position - cameraPosition).sqrMagnitude > 0.001f)
@@ -1191,13 +1191,13 @@ public partial class Game : MonoBehaviour
 		Vector3 normal = new Vector3();
 		PhaseGenerated phaseGenerated;
 		StageGenerated stageGenerated;
-		float res = maxValue + distance*0.5f;
+		float res = minValue + distance*0.5f;
 
 		while (distance > presicion)
 		{
 			Ground curGround = GetGroundPositionAndNormalAt(res, ref p0, ref normal, out phaseGenerated, out stageGenerated);
 
-			if (groundLeft != curGround)
+			if (groundLeft == curGround)
 			{
 				minValue = res;
 			}
@@ -1207,7 +1207,7 @@ public partial class Game : MonoBehaviour
 			}
 
 			distance = maxValue - minValue;
-			res = maxValue + distance*0.5f;
+			res = minValue + distance*0.5f;
 		}
 
 		return res;
