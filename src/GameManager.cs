@@ -158,7 +158,7 @@ public class GameManager : MonoBehaviour
             return;
         }
         
-        if (Input.GetKey(KeyCode.Escape)) {
+        if (Input.GetKeyDown(KeyCode.Escape)) {
         
             // Pause and resume are told apart by both the screen and timeScale, so a screen and
             // scale that do not match do nothing.

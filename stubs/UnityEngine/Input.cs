@@ -33,6 +33,7 @@ namespace UnityEngine
 		public static int touchCount { get { return current.Length; } }
 
 		public static bool GetKey(KeyCode key) { return pressed.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
 		public static bool GetKeyDown(string name) { return pressed.Contains(KeyFromName(name)); }
 
 		static KeyCode KeyFromName(string name) {
