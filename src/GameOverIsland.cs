@@ -31,6 +31,7 @@ public class GameOverIsland : Entity {
         winFall = false;
         winNoFirework = false;
         _winBird = false;
+        _win = false;
         Game.PlayerFlyObstacleCollision += PlayerFlyObstacleCollision;
         Game.PlayerGroundObstacleCollision += PlayerGroundObstacleCollision;
         base.Activate();
