@@ -78,8 +78,7 @@ public class GameOverManager : MonoBehaviour
 		if(Screen.width > 1136)
 			cashIdea.cachedTransform.localPosition = new Vector3(cashIdea.cachedTransform.localPosition.x, cashIdea.cachedTransform.localPosition.y * 2, cashIdea.cachedTransform.localPosition.z);
 		
-		// The handler stays subscribed to the static event; no unsubscribe is shown, so the event
-		// keeps a reference to this object.
+		// The handler stays subscribed to the static event until OnDestroy removes it.
 		Game.PlayerChangeThought += PlayerChangeThought;
 		
 		CheckFreeIdeasButton();
@@ -87,6 +86,11 @@ public class GameOverManager : MonoBehaviour
 		// Called directly, so startup goes through the same menu setup that a finished intro video
 		// uses.
 		OnFinishPlayIntroBeforeMenuMovie();
+	}
+
+	void OnDestroy()
+	{
+		Game.PlayerChangeThought -= PlayerChangeThought;
 	}
 
 	void OnFinishPlayIntroBeforeMenuMovie()
