@@ -130,4 +130,8 @@ public sealed class GearCluster : Entity, ITakeEntity {
         Game.PlayerChangeVehicle -= GamePlayerChangeVehicle;
     }
 
+    private void OnDestroy() {
+        Destroy();
+    }
+
 }
