@@ -202,6 +202,7 @@ public sealed class Ground : GroundNode
 						break;
 					case GroundPosition.End:
 						middlePoint = new Vector3();
+						count = 0;
 						int pointsCount = _groundGenerator.GroundPointsCount;
 						float y = startPoint.y;
 						
@@ -215,12 +216,13 @@ public sealed class Ground : GroundNode
 							}
 							var v2 = v;
 							v2.y -= y;
+							count++;
 							middlePoint = middlePoint + v2;
 							return false;
 						});	
-						// Divides by the full point count even when the loop stopped early at the
-						// stage end.
-						_middlePoint = transform.position + (middlePoint + customSection.stageEndPoint) * (1.0f / pointsCount);
+						// Average of the key points up to the stage end plus the end mark itself,
+						// hence count + 1.
+						_middlePoint = transform.position + (middlePoint + customSection.stageEndPoint) * (1.0f / (count + 1));
 						_middlePoint.y += y;
 						break;
 					default:
