@@ -56,8 +56,8 @@ public class GroundSpawner : GroundSpawnerBase
         // Gap scales with coefficient and shrinks as difficulty grows; e.g. minimumGap 10,
         // maximumDelta 20, coefficient 1, difficulty 2 gives a gap between 5 and 15.
         float nextEntityGap = Random.Range(nextEntityData.minimumGap, nextEntityData.minimumGap + nextEntityData.maximumDelta) * coefficient / _difficulty;
-        if (nextEntityData.gapStyle == SpawnData.GapStyle.Edges)
-            nextEntityGap += new Bounds().extents.x;
+        if (nextEntityData.gapStyle == SpawnData.GapStyle.Edges && nextEntityData._entityPrefab != null)
+            nextEntityGap += nextEntityData._entityPrefab.Bounds.extents.x;
         localPosX += nextEntityGap;
         return nextEntityData;
     }
