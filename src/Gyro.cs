@@ -278,6 +278,7 @@ public class Gyro : Vehicle
 			AddPart<SkiFrame>(ref skiFrame,"Ski Frame",vehi);
 			AddPart<Ski1>(ref ski1,"Ski 1",skiFrame);
 			chassisSki = skiFrame;
+			ski = ski1;
 			AddPart<Ski2>(ref ski2,"Ski 2",skiFrame);
 			AddPart<Ski3>(ref ski3,"Ski 3",skiFrame);
 			
