@@ -351,6 +351,8 @@ public sealed class HillGenerator : LayeredGenerator<HillGenerator.MaterialLayer
         Vector3[] layerVerts;
 
         _generateMesh(materialLayer1, meshFilter, out mesh, out layerVerts);
+        if(layerVerts == null)
+            return;
 
         // Channel 0 is left free when the first layer has no UVs of its own, so the first combined
         // layer takes it instead.
