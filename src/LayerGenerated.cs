@@ -126,6 +126,8 @@ public sealed class LayerGenerated : GroundNode {
         // Starts at -1 so the first call to _getNextSection increments it to 0, the first entry of
         // sectionDatas.
         _currentGroundIndex = -1;
+        _currentSectionRepeatCount = 0;
+        _lastGround = null;
 
         _lastSectionData = null;
         _nextSection = null;
@@ -140,7 +142,7 @@ public sealed class LayerGenerated : GroundNode {
             // CalculateLastPoint relies on this to skip the repeat lookup for it.
             name = GroundPrefix + _currentGroundIndex + "| Start";
         } else {
-            section = _getNextSection(layer, ref _lastSectionData, ref _currentGroundIndex);
+            section = _getNextSection(layer, ref _lastSectionData, ref _currentSectionRepeatCount);
             name = string.Concat(GroundPrefix, _currentGroundIndex, "|", _generatedGroundCount);
         }
 
