@@ -39,6 +39,8 @@ public abstract class LayeredGenerator<T> : GroundGenerator where T : MatLayer
     protected void _generateMultipleLayerGeometry(Ground ground)
     {
         var gPos = ground.transform.position;
+        var min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+        var max = new Vector3(float.MinValue, float.MinValue, float.MinValue);
         for(int i = 0; i < materialLayers.Length; i++)
         {
             T materialLayer = materialLayers[i];
@@ -77,21 +79,15 @@ public abstract class LayeredGenerator<T> : GroundGenerator where T : MatLayer
                 }
             }
 
-            var min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-            var max = new Vector3(float.MinValue, float.MinValue, float.MinValue);
-
-
             // Geometry generators run for every layer, including layers with no material and
             // layers merged above.
             if(materialLayer.geometryGenerators != null)
                 foreach(var generator in materialLayer.geometryGenerators)
                     if(generator != null && !generator.IsDisabled)
                         generator.GenerateGeometry(ground, materialLayerWorldPosition + generator.position, ref min, ref max);
-
-            // Each pass overwrites this value, so only the last layer's bounds are kept; if it has
-            // no active generator, the value is float.MinValue.
-            ground.GeometryEndPoint = max;
         }
+        // The bounds are gathered over all layers.
+        ground.GeometryEndPoint = max;
     }
 
     private void _generateMaterialGameObject(T materialLayer, GameObject materialLayerObject, int i)
@@ -191,8 +187,9 @@ public abstract class LayeredGenerator<T> : GroundGenerator where T : MatLayer
     public override void ProcessGenerators(System.Action<GeometryGenerator> callback)
     {
         foreach(var layer in materialLayers)
-            foreach(var generator in layer.geometryGenerators)
-                callback(generator);
+            if(layer.geometryGenerators != null)
+                foreach(var generator in layer.geometryGenerators)
+                    callback(generator);
     }
 }
 
