@@ -36,6 +36,7 @@ public class LoadingScreen : MonoBehaviour
         else
         {
             boxColider.enabled = true;
+            tweenHide.enabled = false;
             sprite.alpha = 1f;
         }
     }
@@ -54,6 +55,7 @@ public class LoadingScreen : MonoBehaviour
         }
         else
         {
+            tweenShow.enabled = false;
             sprite.alpha = 0f;
             boxColider.enabled = false;
         }
