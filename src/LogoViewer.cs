@@ -25,9 +25,9 @@ public class LogoViewer : MonoBehaviour
 
     void OnClick()
     {
-        // A click stops the hold countdown, but the running alpha tween goes on and can call
-        // onFinished a second time.
+        // A click stops the hold countdown and the running alpha tween, then finishes the viewer.
         _isShow = false;
+        alphaTween.enabled = false;
         if (onFinished != null)
         {
             onFinished();
