@@ -1,6 +1,6 @@
 using UnityEngine;
 
-[ContextMenu("AroundTheWorld/Animations/MaterialAnimationManager")]
+[AddComponentMenu("AroundTheWorld/Animations/MaterialAnimationManager")]
 public class MaterialAnimationManager : MonoBehaviour {
     [System.Serializable]
     public sealed class MaterialData{

@@ -24,7 +24,7 @@ namespace UnityEngine
 	{
 	}
 
-	[AttributeUsage(AttributeTargets.Method | AttributeTargets.Class, AllowMultiple = true)]
+	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute
 	{
 		public ContextMenu(string name) { }
