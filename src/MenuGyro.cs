@@ -39,6 +39,7 @@ public class MenuGyro : MonoBehaviour, IGadgetry {
 	
 	public float footShowDeltaTime = 2f;
 	private int _footDeviceCount;
+	private int[] _footTypes = new int[3];
 	
 	void Awake() {	  		
 		NGUITools.SetActive(attrCloud, false);
@@ -74,9 +75,8 @@ public class MenuGyro : MonoBehaviour, IGadgetry {
 		skis.GetComponent<UISprite>().enabled = false;		
 		pogo.GetComponent<UISprite>().enabled = false;
 		
-		// Index order assumes wheels, skis, pogo were all bought; with only skis and pogo owned,
-		// index 0 selects wheels, whose sprite stays hidden.
-		switch (_currentFoot) {
+		// Index refers to the owned foot devices in the order they were found.
+		switch (_footTypes[_currentFoot]) {
 			case 0: wheels.GetComponent<UISprite>().enabled = true; break;
 			case 1: skis.GetComponent<UISprite>().enabled = true; break;
 			case 2: pogo.GetComponent<UISprite>().enabled = true; break;
@@ -119,11 +119,11 @@ public class MenuGyro : MonoBehaviour, IGadgetry {
 			if (part != null) {
 				if (part.type == VehicleShop.Part.partType.Gyro_wheels) {
 					EnableUpgCloud(wheels, part);
-					_footDeviceCount++;
+					_footTypes[_footDeviceCount++] = 0;
 				}
 				if (part.type == VehicleShop.Part.partType.Gyro_skis) {
 					EnableUpgCloud(skis, part);
-					_footDeviceCount++;
+					_footTypes[_footDeviceCount++] = 1;
 				}
 				if (part.type == VehicleShop.Part.partType.Gyro_box) {
 					EnableUpgCloud(box, part);
@@ -139,7 +139,7 @@ public class MenuGyro : MonoBehaviour, IGadgetry {
 				}
 				if (part.type == VehicleShop.Part.partType.Gyro_pogo) {
 					EnableUpgCloud(pogo, part);
-					_footDeviceCount++;
+					_footTypes[_footDeviceCount++] = 2;
 				}				
 			}							
 		}
@@ -167,8 +167,8 @@ public class MenuGyro : MonoBehaviour, IGadgetry {
 			    UILabel price 	= curCloud.transform.FindChild("price").gameObject.GetComponent<UILabel>();
 			    price.text 		= part.cost.ToString();
 			    GameObject cloud = curCloud.transform.FindChild("cloud").gameObject;			    
-			    // The click handler is added on each show, so repeated shows add duplicate
-			    // handlers and open the sale window several times.
+			    // The click handler is re-attached on each show, keeping a single subscription.
+			    UIEventListener.Get(cloud).onClick -= onClickCloud;
 			    UIEventListener.Get(cloud).onClick += onClickCloud;
 			    VehiclePartClaster claster = cloud.GetComponent<VehiclePartClaster>();
 			    claster.part = part;
