@@ -87,8 +87,8 @@ public class MenuHover : MonoBehaviour, IGadgetry {
 			    UILabel price 	= curCloud.transform.FindChild("price").gameObject.GetComponent<UILabel>();
 			    price.text 		= part.cost.ToString();
 			    GameObject cloud = curCloud.transform.FindChild("cloud").gameObject;
-			    // Each show adds another click handler, so repeated shows open the sale window
-			    // more than once.
+			    // Any earlier handler is removed first, so repeated shows keep a single click handler.
+			    UIEventListener.Get(cloud).onClick -= onClickCloud;
 			    UIEventListener.Get(cloud).onClick += onClickCloud;
 			    VehiclePartClaster claster = cloud.GetComponent<VehiclePartClaster>();
 			    claster.part = part;
