@@ -159,8 +159,8 @@ public class MenuOrn : MonoBehaviour, IGadgetry
 	}
     
 	/// <summary>
-	/// Each call with showed true adds onClickCloud again to the same cloud, so repeated calls give
-	/// repeated handlers per click.
+	/// Each call with showed true keeps onClickCloud on the cloud only once, so repeated calls give
+	/// one handler per click.
 	/// </summary>
 	private void ShowPart(VehicleShop.Part part, GameObject curCloud, bool showed)
     {
@@ -178,6 +178,7 @@ public class MenuOrn : MonoBehaviour, IGadgetry
             price.text = part.cost.ToString();
 
             GameObject cloud = curCloud.transform.FindChild("cloud").gameObject;
+            UIEventListener.Get(cloud).onClick -= onClickCloud;
             UIEventListener.Get(cloud).onClick += onClickCloud;
             VehiclePartClaster claster = cloud.GetComponent<VehiclePartClaster>();
             // The clicked cloud carries its part here; onClickCloud reads it back.
