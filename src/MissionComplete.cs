@@ -195,7 +195,7 @@ public class MissionComplete : MonoBehaviour
 		
 		// Promotion rule. Example: rank needs 5, 3 held, mission gives 4: earnStars 7 becomes 2
 		// carried into the next rank.
-		if(earnStars >= Game.missionManager.rankHelper.GetRank(indexRank).starsCount)
+		if(Game.missionManager.rankHelper.GetRank(indexRank) != null && earnStars >= Game.missionManager.rankHelper.GetRank(indexRank).starsCount)
 		{
             if(GameManager.currentScreen != GameManager.UIScreenType.ScreenStartGame)
             {
