@@ -88,6 +88,9 @@ public class MissionGroup: ScriptableObject {
       SetIsRide(false);
       _isRocketFly = false;
       var mission = GetCurrentMission();
+      if (mission == null) {
+          return;
+      }
       switch (mission.type) {
           case Mission.MissionType.DontTouchGround:
           case Mission.MissionType.CollectScoreByGame:
@@ -137,11 +140,11 @@ public class MissionGroup: ScriptableObject {
       // Completion is checked only here, at the end of a run: a mission whose count reached
       // needCount during play was already flagged done by ChangeCurrentValue, and the index only
       // moves on here.
-      if (mission.currentCount >= mission.needCount) {
+      if (mission != null && mission.currentCount >= mission.needCount) {
           // Sets isDone and moves to the next mission; the count is not reset, so it stays at or
           // above needCount for the finished mission.
           SetCurrentMissionDone();
-      } else {
+      } else if (mission != null) {
           //если проиграл, то данные игрока обнуляем
           switch (mission.type) {
               case Mission.MissionType.DontTouchGround:
@@ -218,6 +221,8 @@ public class MissionGroup: ScriptableObject {
               Game.PlayerChangeTravelDistance += PlayerChangeTravelDistance;
               break;
           case Mission.MissionType.GroundObstacle:
+              Game.PlayerFlyObstacleCollision += PlayerFlyObstacleCollision;
+              Game.PlayerGroundObstacleCollision += PlayerGroundObstacleCollision;
               Game.PlayerFly += PlayerFly;
               Game.PlayerRide += PlayerRide;
               Game.PlayerChangeTravelDistance += PlayerChangeTravelDistance;
@@ -267,9 +272,8 @@ public class MissionGroup: ScriptableObject {
               Game.PlayerRepairVehicle -= PlayerRepairVehicle;
               break;
           case Mission.MissionType.FlyObstacle:
-              // Unlike the subscribe side, this branch leaves the obstacle collision handlers
-              // attached, and the GroundObstacle branch removes collision handlers it never added;
-              // removing a handler that is not attached does nothing.
+              Game.PlayerFlyObstacleCollision -= PlayerFlyObstacleCollision;
+              Game.PlayerGroundObstacleCollision -= PlayerGroundObstacleCollision;
               Game.PlayerFly -= PlayerFly;
               Game.PlayerRide -= PlayerRide;
               Game.PlayerChangeTravelDistance -= PlayerChangeTravelDistance;

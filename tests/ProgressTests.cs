@@ -252,6 +252,20 @@ public class ProgressTests : GameTest
 		Assert.False((bool)JsonMapper.ToObject(GameHarness.Saved("Missions/MissionGroup2.json"))["missionsData"][0]["isDone"]);
 	}
 
+	// J28, a real run on wheels: a ground obstacle met while riding fails "Ride 500 m without hitting an obstacle"
+	[Fact]
+	public void RidingIntoAnObstacleFailsTheRideMission() {
+		GameHarness.BootToMenu();
+		SaveMissions(2, 1);
+		GameHarness.BootToMenu(GameHarness.dataPath);
+		GameManager.gadgetryStorage.gyro.parts[3].isEquip = true;
+		PlayRun(() => {
+			MissionGroup.Mission ride = GameManager.missionManager.GetCurrentMissions().Single(m => m.type == MissionGroup.Mission.MissionType.GroundObstacle);
+			Assert.True(Play(() => ride.currentCount > 100f, 1800), "no ride was counted");
+			InRunTests.Meet("Tropic/ob_ground_stone", () => ride.currentCount < 100f);
+		});
+	}
+
 	// J29, a real run
 	[Fact]
 	public void EndOfRunCountsTheStarsIntoTheRankThenListsTheNewMissions() {
