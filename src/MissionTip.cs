@@ -160,6 +160,7 @@ public class MissionTip : MonoBehaviour
     {
         // Skipped until all three rest positions are known; a real rest position of exactly zero
         // also blocks the reset.
+        isShowing = false;
         if (_missionIconPos == Vector3.zero 
             || _doneIconPos == Vector3.zero 
             || _labelPos == Vector3.zero)
