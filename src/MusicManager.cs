@@ -98,6 +98,14 @@ public class MusicManager : BaseGameLogicManager
             if (isPlayNow == true)
             {
                 noiseAudioSources[_currenNoiseIndex].volume = soundData.noiseVolume;
+                for (int i = 0; i < noiseAudioSources.Length; i++)
+                {
+                    if (i != _currenNoiseIndex)
+                    {
+                        noiseAudioSources[i].Stop();
+                    }
+                }
+                _isChangeNoise = false;
             }
             else
             {
@@ -150,6 +158,14 @@ public class MusicManager : BaseGameLogicManager
             if (isPlayNow == true)
             {
                 musicAudioSources[_currentMusicIndex].volume = soundData.musicVolume;
+                for (int i = 0; i < musicAudioSources.Length; i++)
+                {
+                    if (i != _currentMusicIndex)
+                    {
+                        musicAudioSources[i].Stop();
+                    }
+                }
+                _isChangeMusic = false;
             }
             else
             {
