@@ -185,7 +185,14 @@ public class Part : MonoBehaviour
 		
 		// Children detach first, each removing its own modifier while vehicle and player are still
 		// set.
-		foreach (Transform t in transform)
+		Transform[] children = new Transform[transform.childCount];
+		int n = 0;
+		foreach (Transform c in transform)
+		{
+			children[n++] = c;
+		}
+		
+		foreach (Transform t in children)
 		{
 			Part child = t.gameObject.GetComponent<Part>();
 
