@@ -20,7 +20,7 @@ public sealed class PositionLoopAnimation : TimedAnimation
 	public override void UpdateAnimation()
 	{
 		// Sampled before advancing, so each leg starts exactly at its endpoint.
-		transform.position = Vector3.Slerp(_worldPositionA, _worldPositionB, _elapsed / time);
+		transform.position = Vector3.Lerp(_worldPositionA, _worldPositionB, _elapsed / time);
 
 		_elapsed += Time.deltaTime;
 

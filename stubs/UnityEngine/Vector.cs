@@ -48,18 +48,6 @@ namespace UnityEngine
 		public static Vector3 ClampMagnitude(Vector3 v, float maxLength) {
 			return v.sqrMagnitude > maxLength * maxLength ? v.normalized * maxLength : v;
 		}
-		public static Vector3 Slerp(Vector3 a, Vector3 b, float t) {
-			t = Mathf.Clamp01(t);
-			float ma = a.magnitude, mb = b.magnitude;
-			if (ma < kEpsilon || mb < kEpsilon) return Lerp(a, b, t);
-			Vector3 axis = Cross(a, b);
-			float angle = Angle(a, b);
-			if (axis.sqrMagnitude < 1E-12f) {
-				if (angle < 90f) return Lerp(a, b, t);
-				axis = Cross(a, Math.Abs(a.x) < 0.9f * ma ? right : up);
-			}
-			return Quaternion.AngleAxis(angle * t, axis) * (a / ma) * Mathf.Lerp(ma, mb, t);
-		}
 		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed) {
 			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
 		}
