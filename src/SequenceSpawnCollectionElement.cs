@@ -87,13 +87,15 @@ public sealed class SequenceSpawnCollectionElement : ConditionalSpawnData
         // The choice is fixed here; the later calls all use this item until the next preparation.
         _predictedEntityItem = Spawners.SpawnerUtil.GetNextObject(_chance, _candidates);
 
-        // If no candidate passes its conditions, the chosen item may be null and this call would
-        // fail.
-        _predictedEntityItem.spawnData.PrepareRandomValues();
+        // If no candidate passes its conditions, the chosen item may be null and nothing is prepared.
+        if (_predictedEntityItem != null)
+            _predictedEntityItem.spawnData.PrepareRandomValues();
     }
 
     public override void CalculatePredictedPositions(Vector3 offset, float posX)
     {
+        if (_predictedEntityItem == null)
+            return;
         _predictedEntityItem.spawnData.CalculatePredictedPositions(offset, posX);
     }
 
@@ -101,12 +103,16 @@ public sealed class SequenceSpawnCollectionElement : ConditionalSpawnData
     {
         // Positions are recomputed from the spawn item's X, since it may differ from the value
         // used in the prediction.
+        if (_predictedEntityItem == null)
+            return false;
         _predictedEntityItem.spawnData.CalculatePredictedPositions(offset, spawnItem.predictedX);
         return _predictedEntityItem.spawnData.FindPrecisePlaceForSpawn(offset, spawnItem, ref endSpawn);
     }
 
     public override bool CheckBeforeSpawn(ConditionalDynamicSpawner.SpawnItem spawnItem)
     {
+        if (_predictedEntityItem == null)
+            return false;
         return _predictedEntityItem.spawnData.CheckBeforeSpawn(spawnItem);
     }
 
