@@ -229,12 +229,11 @@ public sealed class SequenceSpawnElement : ConditionalSpawnData{
 				Game.instance.GetGroundPositionAndNormalAt(posXtmp, ref pos3, ref normal3, out phaseGenerated, out stageGenerated, false, Application.isPlaying);
 			}
 			else {
-				pos3 = new Vector3(pos3.x, Game.instance.GetPlayHeight(posXtmp), 0);
+				pos3 = new Vector3(posXtmp, Game.instance.GetPlayHeight(posXtmp), 0);
 			}
 
-			// entity.transform.position is added twice: once directly and once inside
-			// spawnPositionOffset.
-			pos3 += entity.transform.position + spawnPositionOffset;
+			// entity.transform.position is added once, inside spawnPositionOffset.
+			pos3 += spawnPositionOffset;
 			pos3.y += _predictedY;
 
 			_predictedPositions.Add(ref pos3);
