@@ -88,7 +88,12 @@ public class SequenceSpawner : DynamicSpawner
         // mark.
         while (layerGenerated.LastGround.EndMarkPoint.x > _predictedSpawnX && !_endSpawn)
         {
+            var previousSpawnX = _predictedSpawnX;
             _spawn(layerGenerated);
+            if (!_endSpawn && _predictedSpawnX == previousSpawnX)
+            {
+                break;
+            }
         }
     }
 
