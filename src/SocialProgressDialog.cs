@@ -39,16 +39,20 @@ public class SocialProgressDialog : MonoBehaviour
 	{
 		SocialNetworkManager.currentSocialProgressDialog = this;
 		this.EnableDialog(true);
+		bool wasShown = this.isShowDialog;
 		if (!this.isShowDialog)
 		{
 			this.isShowDialog = true;
 		}
-		_prevTintBgPosition = Vector3.zero;
+		if (!wasShown)
+		{
+			_prevTintBgPosition = Vector3.zero;
+		}
 		if (!tintbg.enabled)
 		{
 			tintbg.enabled = true;
 		}
-		else
+		else if (!wasShown)
 		{
 			// A nonzero saved position means another dialog already had the tint up; Close puts it
 			// back there instead of hiding it.
