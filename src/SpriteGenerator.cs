@@ -250,6 +250,10 @@ public sealed class SpriteGenerator : GeometryGenerator
     private SpriteData _getNextSpriteData(ref float localPosX)
     {
         var nextEntityData = SpawnerUtil.GetNextObjectDifferent(_chance, spriteDatas, ref _lastIndex);
+        if (nextEntityData == null)
+        {
+            return null;
+        }
 
         float delta = UnityEngine.Random.Range(nextEntityData.minimumGap, nextEntityData.minimumGap + nextEntityData.maximumDelta) * coefficient;
         if (nextEntityData.gapStyle == GroundSpawner.SpawnData.GapStyle.Edges)
