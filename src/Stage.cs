@@ -93,7 +93,7 @@ public sealed class Stage : Activatable {
 	}
 
 	private float _calculatePlayLength() {
-		return _playerLevel.PlayLength;
+		return _playerLevel != null ? _playerLevel.PlayLength : 0f;
 	}
 
 	/// <summary>
