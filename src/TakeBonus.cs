@@ -24,6 +24,7 @@ public class TakeBonus : TakeObject
 
 	protected override void OnObjectTaken()
 	{
+		base.OnObjectTaken();
 		// The pickup event always fires, but its effects only apply when the player is not frozen,
 		// tumbling or sky jumping.
 		Game.TriggerPlayerTakePowerupEvent(this.bonusType);
