@@ -35,7 +35,6 @@ public sealed class TextureOffsetAcceleratedMaterialAnimation : MonoBehaviour
 	public void OnEnable()
 	{
 		currentSpeed = speed;
-		acceleration = Vector2.zero;
 	}
 
 	public void Update()
