@@ -172,9 +172,9 @@ public static class UIManager {
 				twitterGiftLbl.gameObject.SetActiveRecursively(false);
 			}
 			
-			// These lines run even when the labels are null, unlike the hide checks above.
-			facebookGiftLbl.text = (isReceivedFacebook == 0) ? "+500" : "+250";
-			twitterGiftLbl.text = (isReceivedTwitter == 0) ? "+500" : "+250";						
+			// These lines skip labels that are null, like the hide checks above.
+			if (facebookGiftLbl != null) facebookGiftLbl.text = (isReceivedFacebook == 0) ? "+500" : "+250";
+			if (twitterGiftLbl != null) twitterGiftLbl.text = (isReceivedTwitter == 0) ? "+500" : "+250";						
 			
 			ResultsGameWindow resultWindow = topPanel.startGameManager.resultWindow;
 			if (resultWindow  != null && resultWindow.gameObject.active)
