@@ -247,9 +247,9 @@ public class VehicleShop : ScriptableObject
         {
             var json = File.ReadAllText(GetFilePath());
             var javaScriptObject = JsonMapper.ToObject(json);
-            // A saved file with more entries than parts throws; with fewer, the remaining parts
+            // Saved entries beyond the end of parts are ignored; with fewer, the remaining parts
             // keep their current state.
-            for (int i = 0; i < javaScriptObject["partsData"].Count; i++)
+            for (int i = 0; i < javaScriptObject["partsData"].Count && i < parts.Length; i++)
             {
                 bool isEdip = (bool)javaScriptObject["partsData"][i];
                 parts[i].isEquip = isEdip;
