@@ -89,8 +89,8 @@ public class MenuPlane : MonoBehaviour, IGadgetry
     }
         
     /// <summary>
-    /// Each call with Showed true adds onClickCloud again, so repeated calls stack handlers on the
-    /// same cloud.
+    /// Each call with Showed true keeps onClickCloud on the cloud only once, so repeated calls give
+    /// one handler per click.
     /// </summary>
     private void ShowPart(VehicleShop.Part part, GameObject curCloud, bool Showed)
     {
@@ -108,6 +108,7 @@ public class MenuPlane : MonoBehaviour, IGadgetry
             price.text = part.cost.ToString();
 
             GameObject cloud = curCloud.transform.FindChild("cloud").gameObject;
+            UIEventListener.Get(cloud).onClick -= onClickCloud;
             UIEventListener.Get(cloud).onClick += onClickCloud;
             VehiclePartClaster claster = cloud.GetComponent<VehiclePartClaster>();
             claster.part = part;
