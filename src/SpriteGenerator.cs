@@ -256,9 +256,10 @@ public sealed class SpriteGenerator : GeometryGenerator
         }
 
         float delta = UnityEngine.Random.Range(nextEntityData.minimumGap, nextEntityData.minimumGap + nextEntityData.maximumDelta) * coefficient;
-        if (nextEntityData.gapStyle == GroundSpawner.SpawnData.GapStyle.Edges)
+        if (nextEntityData.gapStyle == GroundSpawner.SpawnData.GapStyle.Edges && nextEntityData.spriteId >= 0)
         {
-             var bounds = new Bounds();
+             var scale = Vector3.one;
+             var bounds = GetBounds(nextEntityData.spriteId, ref scale);
              delta += bounds.extents.x;
         }
         localPosX += delta;

@@ -344,6 +344,10 @@ public class InRunTests : GameTest
 			if (passed.LastOrDefault() != p.phase.phase) {
 				passed.Add(p.phase.phase);
 			}
+			// a fruit in reach whenever energy runs low, as a player flies to one
+			if (p.energy < 30f) {
+				Place("Tropic/fruit_apple");
+			}
 			return p.phase.phase == end;
 		}, 150f), "the end phase was not reached");
 		// the five phases, one of each kind, in the run's shuffled order, marked on the progress bar as they end

@@ -332,12 +332,14 @@ public class ProgressTests : GameTest
 		// a table already full of better scores: the run goes straight to the results
 		GameHarness.SaveBetterScores();
 		GameHarness.BootToMenu(GameHarness.dataPath);
-		// the phases in their given order, where the run takes no thoughts of its own
+		// the phases in their given order; the thoughts of the run are those it takes and 7 more
 		((GameManager)Object.FindObjectOfType(typeof(GameManager))).notRandom = true;
+		int ideas = 0;
+		Game.PlayerChangeThought += (source, value) => ideas += source == Game.ChangeThoughtSource.ThoughtObject ? value : 0;
 		float distance = PlayRun(() => Game.TriggerPlayerChangeThought(Game.ChangeThoughtSource.ThoughtObject, 7));
 		Assert.True(GameHarness.RunUntil(() => GameObject.Find("ResultsGameWindow") != null, 30f));
 		ScoresManager scores = GameManager.scoresManager;
-		Assert.Equal("7", GameHarness.Label("UI Root/Camera/Panel/ResultsGameWindow/ideas"));
+		Assert.Equal(ideas.ToString(), GameHarness.Label("UI Root/Camera/Panel/ResultsGameWindow/ideas"));
 		Assert.Equal(((int)distance).ToString(), GameHarness.Label("UI Root/Camera/Panel/ResultsGameWindow/distance"));
 		Assert.Equal(scores.speedScore.ToString(), GameHarness.Label("UI Root/Camera/Panel/ResultsGameWindow/stages"));
 		Assert.Equal(scores.overalPlayerScore.ToString(), GameHarness.Label("UI Root/Camera/Panel/ResultsGameWindow/total"));

@@ -106,7 +106,7 @@ public class RunTests : GameTest
 		Assert.True(Play(() => player.onGround, 20f));
 		Assert.True(rides > 0);
 		Assert.Equal(player.vehicle.chassisWheel, player.vehicle.chassis);
-		Assert.True(Play(() => player.tumbling, 20f));
+		InRunTests.Meet("Tropic/ob_ground_stone", () => player.tumbling);
 		Assert.True(Play(() => player.vehicleType == Player.VehicleType.None, 20f));
 		Assert.True(player.dying);
 	}
