@@ -46,6 +46,11 @@ public class MissionComplete : MonoBehaviour
         Game.ResultScreenShow += WaitAndShowComplete;
 	}
 	
+	void OnDestroy()
+	{
+        Game.ResultScreenShow -= WaitAndShowComplete;
+	}
+	
 	
 	/// <summary>
 	/// Layout is read on the second LateUpdate so the anchor has placed the panel first; the anchor

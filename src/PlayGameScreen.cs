@@ -742,6 +742,21 @@ public class PlayGameScreen : MonoBehaviour
         }
         _currentPanelType = UIPanelTypes.None;
     }
+
+    void OnDestroy()
+    {
+        Game.PlayerChangeScore -= PlayerChangeScore;
+        Game.PlayerChangeEnergy -= HandleGamePlayerChangeEnergy;
+        Game.TipScreenShow -= ShowHelpTip;
+        Game.PlayerCompletePhase -= PlayerCompletePhase;
+        Game.PlayerNearDeath -= ShowDogAnimDeathPlayer;
+        Game.PlayerRepairVehicle -= PlayerRepairVehicle;
+        Game.PlayerTakeRocket -= PlayerTakeRocket;
+        Game.PlayerUseVerticalAccelerator -= PlayerUseVerticalAccelerator;
+        Game.PlayerCompleteMission -= ShowMissionTip;
+        Game.PlayerGetFruitBonus -= PlayerGetFruitBonus;
+        Game.MedicineShopShow -= MedicineShopShow;
+    }
     #region UIPanels
     void SubscribeToUIPanelEvents()
     {

@@ -37,8 +37,13 @@ public class ShopWindow : ShopBase
         // its background.
         shopWindow = this;
         _background = background;
-        // This subscription is never removed in the code shown.
+        // OnDestroy removes this subscription.
         Game.PlayerChangeThought += PlayerChangeThought;
+    }
+    
+    private void OnDestroy()
+    {
+        Game.PlayerChangeThought -= PlayerChangeThought;
     }
     
     private void Start () 

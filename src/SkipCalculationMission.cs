@@ -28,6 +28,11 @@ public class SkipCalculationMission : MonoBehaviour
 		gameObject.SetActiveRecursively(false);
 	}
 	
+	void OnDestroy()
+	{
+        Game.ResultScreenShow -= Activate;
+	}
+	
 	public void Activate()
 	{
 		gameObject.SetActiveRecursively(true);
