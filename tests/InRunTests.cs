@@ -340,15 +340,18 @@ public class InRunTests : GameTest
 		Player p = Game.player;
 		Phase end = Game.instance.endPhase;
 		var passed = new System.Collections.Generic.List<Phase>();
+		// a fruit in reach whenever energy runs low, as a player flies to one
+		Func<bool, bool> fed = done => {
+			if (Game.player.energy < 30f) {
+				Place("Tropic/fruit_apple");
+			}
+			return done;
+		};
 		Assert.True(Fly(() => {
 			if (passed.LastOrDefault() != p.phase.phase) {
 				passed.Add(p.phase.phase);
 			}
-			// a fruit in reach whenever energy runs low, as a player flies to one
-			if (p.energy < 30f) {
-				Place("Tropic/fruit_apple");
-			}
-			return p.phase.phase == end;
+			return fed(p.phase.phase == end);
 		}, 150f), "the end phase was not reached");
 		// the five phases, one of each kind, in the run's shuffled order, marked on the progress bar as they end
 		// (unless a mascot or a mission tip is showing just then)
@@ -362,7 +365,7 @@ public class InRunTests : GameTest
 		Assert.Contains(GameManager.musicManager.noiseAudioSources, source => source.clip == end.music && source.isPlaying);
 		Assert.True(Fly(() => Game.backgroundManager.skyObject.renderer.sharedMaterial.mainTexture == end.stages[0].skyTexture, 10f), "the sky did not change");
 
-		Assert.True(Fly(() => p.win, 150f), "the island was not reached");
+		Assert.True(Fly(() => fed(p.win), 150f), "the island was not reached");
 		Assert.Equal(Game.instance.endPhase, p.phase.phase);
 		Assert.True(GameHarness.RunUntil(() => p.died, 20f), "no landing");
 		Assert.True(GameManager.scoresManager.completeGameScore > 0);
@@ -380,6 +383,15 @@ public class InRunTests : GameTest
 		Assert.Single(Host.log, line => line.Contains("play outro_menu"));
 		Assert.Null(GameObject.Find("videoPlayer"));
 		GameHarness.NoErrors();
+
+		// the next game takes its island from the same pool, and it waits there for the player again
+		GameHarness.Click("btnSubmit");
+		GameHarness.Click(Panel + "HighScoresTable/btnClose");
+		GameHarness.Click("btnMainmenu");
+		Play();
+		p = Game.player;
+		Assert.True(Fly(() => fed(p.win), 300f), "the next island was not reached");
+		Assert.True(GameHarness.RunUntil(() => p.died, 20f), "no landing in the next game");
 	}
 
 	[Fact]
