@@ -53,14 +53,13 @@ public class BaseObstacle : MonoBehaviour
 	{
 		if (Game.player.vehicleType == Player.VehicleType.Hover)
 		{
-			// Slot 2 of the hover upgrades picks the ram sound for levels 1 to 3; any other value
-			// plays nothing.
-			int num = Game.player.vehicle.upgrade[2];
-			if (num != 1)
+			// The ram level picks the ram sound for levels 1 to 3; any other value plays nothing.
+			int ramLevel = Game.player.vehicle.upgrade[(int)Hover.Upgrade.Ram];
+			if (ramLevel != 1)
 			{
-				if (num != 2)
+				if (ramLevel != 2)
 				{
-					if (num == 3)
+					if (ramLevel == 3)
 					{
 						Game.player.PlayClipOnce(Player.soundData.hover_ram3, Player.soundData.hover_ram3Volume);
 					}

@@ -96,7 +96,7 @@ public sealed class FlyObstacle : BaseObstacle
 			{
 				Game.TriggerPlayerDestroyFlyObstacle();
 				Game.player.PlayEffect(Player.crushEffectInAirWithoutLoseVehicle, base.gameObject);
-				if (Game.player.vehicleType == Player.VehicleType.Gyro && Game.player.vehicle.upgrade[1] > 0)
+				if (Game.player.vehicleType == Player.VehicleType.Gyro && Game.player.vehicle.upgrade[(int)Gyro.Upgrade.Thrower] > 0)
 				{
 					Game.player.PlayClipOnce(Player.soundData.gyro_birdthrower, Player.soundData.gyro_birdthrowerVolume);
 				}

@@ -49,15 +49,15 @@ public class Gyro : Vehicle
 			{
 				VehicleShop.Part [] cars = Game.gadgetryStorage.gyro.GetBuyParts();
 				for (int i=0;i<(int)Upgrade.count;i++)
-					switch (i+3)
+					switch (i+(int)VehicleShop.Part.partType.Gyro_wheels)
 					{
-						case 3:upgrade[2] = (cars[i] == null?0:cars[i].level);break;
-						case 4:upgrade[3] = (cars[i] == null?0:cars[i].level);break;
-						case 5:upgrade[4] = (cars[i] == null?0:cars[i].level);break;
-						case 6:upgrade[5] = (cars[i] == null?0:cars[i].level);break;
-						case 7:upgrade[6] = (cars[i] == null?0:cars[i].level);break;
-						case 8:upgrade[0] = (cars[i] == null?0:cars[i].level);break;
-						case 9:upgrade[1] = (cars[i] == null?0:cars[i].level);break;
+						case (int)VehicleShop.Part.partType.Gyro_wheels:upgrade[(int)Upgrade.Wheel] = (cars[i] == null?0:cars[i].level);break;
+						case (int)VehicleShop.Part.partType.Gyro_skis:upgrade[(int)Upgrade.Ski] = (cars[i] == null?0:cars[i].level);break;
+						case (int)VehicleShop.Part.partType.Gyro_pogo:upgrade[(int)Upgrade.Pogo] = (cars[i] == null?0:cars[i].level);break;
+						case (int)VehicleShop.Part.partType.Gyro_box:upgrade[(int)Upgrade.Box] = (cars[i] == null?0:cars[i].level);break;
+						case (int)VehicleShop.Part.partType.Gyro_attractor:upgrade[(int)Upgrade.Attractor] = (cars[i] == null?0:cars[i].level);break;
+						case (int)VehicleShop.Part.partType.Gyro_propeller:upgrade[(int)Upgrade.Rotor] = (cars[i] == null?0:cars[i].level);break;
+						case (int)VehicleShop.Part.partType.Gyro_birdthrower:upgrade[(int)Upgrade.Thrower] = (cars[i] == null?0:cars[i].level);break;
 					}
 				upgrade[(int)Upgrade.Light] = (player.isLightDefender?1:0);
 				// shopUpgrade holds the best levels owned. Fix restores toward these values, and

@@ -683,15 +683,15 @@ public class Player : MonoBehaviour {
 		{
 			if (isWheel)
 			{
-				int skiLevel = Game.player.vehicle.upgrade[2];
+				int wheelLevel = Game.player.vehicle.upgrade[(int)Gyro.Upgrade.Wheel];
 				
-				if (skiLevel > 0) {
+				if (wheelLevel > 0) {
 					return true;
 				}
 			}
 			else
 			{
-				int skiLevel = Game.player.vehicle.upgrade[3];
+				int skiLevel = Game.player.vehicle.upgrade[(int)Gyro.Upgrade.Ski];
 				
 				if (skiLevel > 0) {
 					return true;
