@@ -133,7 +133,7 @@ public class DynamicEntitySpawner : DynamicSpawner
 		}
 	}
 
-	public override void GenerateForEditor(LayerGenerated missing_name)
+	public override void GenerateForEditor(LayerGenerated layerGenerated)
 	{
 	}
 

@@ -22,7 +22,7 @@ public class KillerBeast : MonoBehaviour
 	{
 		// The wait is uniform between 0 and timeForNewIdle seconds, so an inspector value of 0
 		// makes idles play back to back.
-		this._timeForNewIdle = global::UnityEngine.Random.Range(0f, this.timeForNewIdle);
+		this._timeForNewIdle = UnityEngine.Random.Range(0f, this.timeForNewIdle);
 	}
 
 	private void Start()
@@ -43,10 +43,10 @@ public class KillerBeast : MonoBehaviour
 			if (this._curTimeForNewIdle >= this._timeForNewIdle)
 			{
 				this._isIdlePlay = true;
-				int num = this.idleAnimation.anim.clips.Length;
+				int clipCount = this.idleAnimation.anim.clips.Length;
 				// The int overload of Range excludes the maximum, so every clip index can be
 				// picked.
-				this.idleAnimation.Play(global::UnityEngine.Random.Range(0, num));
+				this.idleAnimation.Play(UnityEngine.Random.Range(0, clipCount));
 			}
 		}
 	}
