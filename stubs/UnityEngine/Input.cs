@@ -32,7 +32,6 @@ namespace UnityEngine
 
 		public static int touchCount { get { return current.Length; } }
 
-		public static bool GetKey(KeyCode key) { return pressed.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
 		public static bool GetKeyDown(string name) { return pressed.Contains(KeyFromName(name)); }
 
@@ -46,7 +45,7 @@ namespace UnityEngine
 		// touches stay as set until the next call; no arguments lifts every finger
 		public static void SetTouches(params Touch[] touches) { current = touches ?? new Touch[0]; }
 
-		// the key is down (GetKeyDown and GetKey) for the next frame only
+		// the key is down (GetKeyDown) for the next frame only
 		public static void PressKey(KeyCode key) { pending.Add(key); }
 
 		internal static void NewFrame() {
