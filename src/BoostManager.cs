@@ -17,7 +17,7 @@ public class BoostManager : BaseGameLogicManager
     {
         // The array holds seven slots indexed by the BoostType value, so every type in the shop
         // data must cast to 0..6; a type shared by two shop items keeps the last one.
-        boostTypes = new BoostItem[7];
+        boostTypes = new BoostItem[(int)BoostItem.BoostType.max];
         // Static fields are overwritten on every activation, so they always reflect the most
         // recent shop data.
         foreach (var boostShopItem in boostShopData.shopItems)

@@ -40,9 +40,9 @@ public sealed class PepperObject : TakeObject {
 
     internal override void Activate() {
         base.Activate();
-        // Clip 4 after usedBoost[0], otherwise clip 2. The sprite is reset first so both start on
+        // Clip 4 after a DoublePepper boost, otherwise clip 2. The sprite is reset first so both start on
         // frame 0.
-        if (Game.player.usedBoost[0]) {
+        if (Game.player.usedBoost[(int)BoostItem.BoostType.DoublePepper]) {
             if (pepperSpriteAnimation != null) {
                 pepperSpriteAnimation.StopAndResetFrame();
                 pepperSpriteAnimation.clipId = 4;

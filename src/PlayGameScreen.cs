@@ -403,15 +403,16 @@ public class PlayGameScreen : MonoBehaviour
             switch(boostsIcon[i].name)
             {
                 case "armor":
-                    if (Game.player.usedBoost[5]) boostsIcon[i].color = new Color(1, 1, 1, 1);
+                    if (Game.player.usedBoost[(int)BoostItem.BoostType.Armor]) boostsIcon[i].color = new Color(1, 1, 1, 1);
                     else boostsIcon[i].color = new Color(1, 1, 1, 0.3f);
                     break;
                 case "drug":
                     drugIcon = boostsIcon[i];
-                    // The drug icon lights up only when boost 2 was used and boost 3 was not. In
-                    // that case it hides the firstAid icon. Otherwise hadFirstAid is set, and the
-                    // firstAid case hides the drug icon, so only one of the two stays visible.
-                    if (Game.player.usedBoost[2] && !Game.player.usedBoost[3])
+                    // The drug icon lights up only when Medicine was used and MedicineChest was
+                    // not. In that case it hides the firstAid icon. Otherwise hadFirstAid is set,
+                    // and the firstAid case hides the drug icon, so only one of the two stays
+                    // visible.
+                    if (Game.player.usedBoost[(int)BoostItem.BoostType.Medicine] && !Game.player.usedBoost[(int)BoostItem.BoostType.MedicineChest])
                     {
                         boostsIcon[i].color = new Color(1, 1, 1, 1);
                         boostsIcon[i].cachedTransform.parent.FindChild("firstAid").gameObject.active = false;
@@ -430,19 +431,19 @@ public class PlayGameScreen : MonoBehaviour
                         boostsIcon[i].cachedTransform.parent.FindChild("drug").gameObject.active = false;
                     }
                     medicineIcon = boostsIcon[i];
-                    if (Game.player.usedBoost[3]) boostsIcon[i].color = new Color(1, 1, 1, 1);                    
+                    if (Game.player.usedBoost[(int)BoostItem.BoostType.MedicineChest]) boostsIcon[i].color = new Color(1, 1, 1, 1);                    
                     else boostsIcon[i].color = new Color(1, 1, 1, 0.3f);
                     break;
                 case "pepper":
-                    if (Game.player.usedBoost[0]) boostsIcon[i].color = new Color(1, 1, 1, 1);
+                    if (Game.player.usedBoost[(int)BoostItem.BoostType.DoublePepper]) boostsIcon[i].color = new Color(1, 1, 1, 1);
                     else boostsIcon[i].color = new Color(1, 1, 1, 0.3f);
                     break;
                 case "vitamins":
-                    if (Game.player.usedBoost[6]) boostsIcon[i].color = new Color(1, 1, 1, 1);
+                    if (Game.player.usedBoost[(int)BoostItem.BoostType.FlavorEnhancer]) boostsIcon[i].color = new Color(1, 1, 1, 1);
                     else boostsIcon[i].color = new Color(1, 1, 1, 0.3f);
                     break;
                 case "arrester":
-                    if (Game.player.usedBoost[4]) boostsIcon[i].color = new Color(1, 1, 1, 1);
+                    if (Game.player.usedBoost[(int)BoostItem.BoostType.LightingConductor]) boostsIcon[i].color = new Color(1, 1, 1, 1);
                     else boostsIcon[i].color = new Color(1, 1, 1, 0.3f);
                     break;
                 default:
