@@ -199,8 +199,8 @@ public class MenuBackgroundManager : MonoBehaviour {
             var pos = guiCamera.WorldToViewportPoint(entityData.entity.transform.position);
             //                   crash into water
             if (pos.y < waterScreenY && !entityData.crashed) {
-                // Every splash uses entry 2, so Player.waterCrashes needs at least three items.
-                Player.CacheData waterCrashCache = _waterCrashesAndScale[2].A;
+                // Every splash is the Big one, so Player.waterCrashes needs at least three items.
+                Player.CacheData waterCrashCache = _waterCrashesAndScale[(int)Player.CrushSize.Big].A;
                 GameObject gameObjectWaterCrash = waterCrashCache.GameObject;
 
                 waterCrashCache.SetActive(true);

@@ -155,9 +155,9 @@ public class PlayGameScreen : MonoBehaviour
             NGUITools.SetActive(energyBar.gameObject, false);
 
         #region Item Logic
-        // Slot 3 of the purchased gyro parts decides which energy bar is used. gyroParts must hold
-        // at least four entries.
-        int itemIndex = 3;
+        // The box slot of the purchased gyro parts decides which energy bar is used. gyroParts must
+        // hold at least four entries.
+        int itemIndex = (int)VehicleShop.Part.partType.Gyro_box - (int)VehicleShop.Part.partType.Gyro_wheels;
         if(gyroParts[itemIndex] != null ||  GameManager.isActiveKidMode)
         {
                 

@@ -150,9 +150,9 @@ public class VehicleShop : ScriptableObject
                     {
                         // Gyro types start at 3, e.g. Gyro_box (6) lands in slot 3; Airplane uses
                         // Flyer types 0..2 unshifted.
-                        case Player.VehicleType.Gyro: { index -= 3; break; }
-                        case Player.VehicleType.Hover: { index -= 12; break; }
-                        case Player.VehicleType.Orni: { index -= 10; break; }
+                        case Player.VehicleType.Gyro: { index -= (int)Part.partType.Gyro_wheels; break; }
+                        case Player.VehicleType.Hover: { index -= (int)Part.partType.Hover_turbine; break; }
+                        case Player.VehicleType.Orni: { index -= (int)Part.partType.Orn_wing; break; }
                         case Player.VehicleType.Airplane: break;
                     }
                     if (buyParts[index] == null)
