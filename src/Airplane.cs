@@ -226,9 +226,9 @@ public class Airplane : Vehicle {
     /// </summary>
     public override void Touch(float prevTouchDelta) {
         motor.liftForce  = param.forceOnJump;
-        body.clip = 1;
+        body.clip = (int)Body.State.jump;
         if (!player.cold && !player.frozen) {
-            head.clip = 1;
+            head.clip = (int)Head.State.evil;
         }
         if (verticalVelocity < 0f) {
             AddVerticalVelocity(-verticalVelocity * param.cutOut, false);
@@ -239,7 +239,7 @@ public class Airplane : Vehicle {
     public override void Touched(float prevTouchDelta, float thisTouchLen) {
         // The head frame 2 shows only in a 0.05 s window just past tapTime.
         if (thisTouchLen > param.tapTime && thisTouchLen < param.tapTime + 0.05f && !player.cold && !player.frozen) {
-            head.clip = 2;
+            head.clip = (int)Head.State.happy;
         }
         // Both exponents at zero select the linear tap model; otherwise the exponent model
         // applies.
@@ -270,9 +270,9 @@ public class Airplane : Vehicle {
     /// </summary>
     public override void Untouch(float prevTouchDelta, float thisTouchLen) {
         motor.liftForce  = param.forceOnIdle;
-        body.clip = 0;
+        body.clip = (int)Body.State.idle;
         if (!player.cold && !player.frozen) {
-            head.clip = 0;
+            head.clip = (int)Head.State.normal;
         }
         if (verticalVelocity > 0f) {
             AddVerticalVelocity(-verticalVelocity * param.cutOutDown, false);

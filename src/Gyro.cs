@@ -485,9 +485,9 @@ public class Gyro : Vehicle
 		motor.liftForce = param.forceOnJump;
 		if (rotor !=null)
 			rotor.animSpeed = param.animOnTouch;
-		body.clip = 1;
+		body.clip = (int)Body.State.jump;
 		if (!player.cold && !player.frozen)
-			head.clip = 1;
+			head.clip = (int)Head.State.evil;
 		if (verticalVelocity < 0)
 			AddVerticalVelocity(-verticalVelocity*param.cutOut);
 		AddVerticalVelocity(param.speedOnTouch);
@@ -497,7 +497,7 @@ public class Gyro : Vehicle
 	{
 		//Моргаем
 		if (thisTouchLen > param.tapTime && thisTouchLen < param.tapTime + 0.05f && !player.cold && !player.frozen)
-			head.clip = 2;
+			head.clip = (int)Head.State.happy;
 		//Летим вверх
 		if (param.exponent == 0 && param.exponentDown == 0)
 		{
@@ -534,9 +534,9 @@ public class Gyro : Vehicle
 		motor.liftForce = param.forceOnIdle;
 		if (rotor !=null)
 			rotor.animSpeed = param.animOnIdle;
-		body.clip = 0;
+		body.clip = (int)Body.State.idle;
 		if (!player.cold && !player.frozen)
-			head.clip = 0;
+			head.clip = (int)Head.State.normal;
 		if (verticalVelocity > 0)
 			AddVerticalVelocity(-verticalVelocity*param.cutOutDown);
 		AddVerticalVelocity(-param.speedOnUntouch);

@@ -811,7 +811,7 @@ public class Player : MonoBehaviour {
 			else if (value == VehicleType.Rocket)
 			{
 				((Rocket)vehicle).crushCount = 0; 
-				((Rocket)vehicle).rocketRest.clip = 0; 
+				((Rocket)vehicle).rocketRest.clip = (int)RocketRest.State.idle; 
 			}
 		}
 	}
