@@ -265,9 +265,9 @@ public class AchievementData : ScriptableObject
             ChangeCurrentValue(1, true);
             break;
           case AchievementType.GhostOfStarvationDeath:
-            // The cast avoids integer division. For example, energy 4 of 100 gives 0.04, which is
-            // at or below the 5% threshold and counts.
-            float e = (float)Game.player.energy / Game.player.maxEnergy;
+            // For example, energy 4 of 100 gives 0.04, which is at or below the 5% threshold and
+            // counts.
+            float e = Game.player.energy / Game.player.maxEnergy;
             if (e <= 0.05f)
               ChangeCurrentValue(1, true);
             break;

@@ -284,7 +284,7 @@ public class GameManager : MonoBehaviour
 		ManagerControlled = true;
 		
 		GameObject gameObject = new GameObject();
-		this.game = (Game)gameObject.AddComponent<Game>();
+		this.game = gameObject.AddComponent<Game>();
 		
 		// A new array is filled so the order stored in phases is never changed.
 		Phase[] normalPhases = new Phase[this.phases.Length];

@@ -163,7 +163,7 @@ public class GyroRest : Part
 	{
 		player.onGround = _onGround;
 		// The wheel collider only counts while its object is active.
-		if((bool)vehicle.wheelCol && vehicle.wheelCol.gameObject.active)
+		if(vehicle.wheelCol && vehicle.wheelCol.gameObject.active)
 			player.onGround |= vehicle.wheelCol.wheel.isGrounded;
 
 		_onGround = false;

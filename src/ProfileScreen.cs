@@ -80,7 +80,7 @@ public class ProfileScreen : MonoBehaviour
         
         /// gc      
         UISprite[] allgcSprites = btnGC.GetComponentsInChildren<UISprite>();
-        BoxCollider gcbox = (BoxCollider)btnGC.GetComponentInChildren<BoxCollider>();
+        BoxCollider gcbox = btnGC.GetComponentInChildren<BoxCollider>();
         UILabel gclabel = btnGC.GetComponentInChildren<UILabel>();
         // With no game center manager the player counts as not authenticated, so the button is
         // dimmed and its collider disabled.

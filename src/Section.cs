@@ -42,7 +42,7 @@ public abstract class Section : Activatable
 	internal static float CalculateStartPlayLength(Section section)
 	{
 		var custom = section as CustomSection;
-		return (bool)custom ? (custom.Length - custom.stageStartPoint.x) :  section.Length;
+		return custom ? (custom.Length - custom.stageStartPoint.x) :  section.Length;
 	}
 
 	/// <summary>
@@ -51,7 +51,7 @@ public abstract class Section : Activatable
 	internal static float CalculateEndPlayLength(Section section)
 	{
 		var custom = section as CustomSection;
-		return (bool)custom ? custom.stageEndPoint.x : section.Length;
+		return custom ? custom.stageEndPoint.x : section.Length;
 	}
 	
 	protected Section()

@@ -18,10 +18,10 @@ public class VehicleGyroCondition : Condition
 		if (this.logicOperator == LogicOperator.OR)
 		{
 			// OR skips parts whose flag is cleared; no flags set gives false.
-			return (this.gyroChassis & VehicleGyroCondition.GyroChassis.GyroWheels) != (VehicleGyroCondition.GyroChassis)0 && this._getFlagInversed(gyro.GetPartLevel(Gyro.Upgrade.Wheel) > 0) || ((this.gyroChassis & VehicleGyroCondition.GyroChassis.GyroSkis) != (VehicleGyroCondition.GyroChassis)0 && this._getFlagInversed(gyro.GetPartLevel(Gyro.Upgrade.Ski) > 0)) || ((this.gyroChassis & VehicleGyroCondition.GyroChassis.GyroPogo) != (VehicleGyroCondition.GyroChassis)0 && this._getFlagInversed(gyro.GetPartLevel(Gyro.Upgrade.Pogo) > 0));
+			return (this.gyroChassis & VehicleGyroCondition.GyroChassis.GyroWheels) != 0 && this._getFlagInversed(gyro.GetPartLevel(Gyro.Upgrade.Wheel) > 0) || ((this.gyroChassis & VehicleGyroCondition.GyroChassis.GyroSkis) != 0 && this._getFlagInversed(gyro.GetPartLevel(Gyro.Upgrade.Ski) > 0)) || ((this.gyroChassis & VehicleGyroCondition.GyroChassis.GyroPogo) != 0 && this._getFlagInversed(gyro.GetPartLevel(Gyro.Upgrade.Pogo) > 0));
 		}
 		// AND needs every chassis flag set; with any flag cleared the whole check is false.
-		return (this.gyroChassis & VehicleGyroCondition.GyroChassis.GyroWheels) != (VehicleGyroCondition.GyroChassis)0 && this._getFlagInversed(gyro.GetPartLevel(Gyro.Upgrade.Wheel) > 0) && (this.gyroChassis & VehicleGyroCondition.GyroChassis.GyroSkis) != (VehicleGyroCondition.GyroChassis)0 && this._getFlagInversed(gyro.GetPartLevel(Gyro.Upgrade.Ski) > 0) && ((this.gyroChassis & VehicleGyroCondition.GyroChassis.GyroPogo) != (VehicleGyroCondition.GyroChassis)0 && this._getFlagInversed(gyro.GetPartLevel(Gyro.Upgrade.Pogo) > 0));
+		return (this.gyroChassis & VehicleGyroCondition.GyroChassis.GyroWheels) != 0 && this._getFlagInversed(gyro.GetPartLevel(Gyro.Upgrade.Wheel) > 0) && (this.gyroChassis & VehicleGyroCondition.GyroChassis.GyroSkis) != 0 && this._getFlagInversed(gyro.GetPartLevel(Gyro.Upgrade.Ski) > 0) && ((this.gyroChassis & VehicleGyroCondition.GyroChassis.GyroPogo) != 0 && this._getFlagInversed(gyro.GetPartLevel(Gyro.Upgrade.Pogo) > 0));
 	}
 
 	/// <summary>
