@@ -98,8 +98,8 @@ public class CurrentMissions : MonoBehaviour
 				table.GetComponent<UITable>().Reposition();
 				newItem.name = "mission"+(i+1);
 				
-				GameObject starNum = newItem.transform.FindChild("stars").gameObject;
-				starNum.SendMessage("ShowStars", items[i].starsCount);
+				GameObject starsObject = newItem.transform.FindChild("stars").gameObject;
+				starsObject.SendMessage("ShowStars", items[i].starsCount);
 				missions.Add(newItem.name);
 				table.GetComponent<UITable>().Reposition();
 				itemPlace++;

@@ -47,10 +47,10 @@ public abstract class FlyEntityMenuSpawnItemBase : EntityMenuSpawnItemBase
 
         float scale = Random.Range(minScale, maxScale);
         instanceTransform.parent = menuBackgroundManager.transform;
-        Vector3 menuBackgroundParentTransform = menuBackgroundManager.transform.localScale;
+        Vector3 menuBackgroundScale = menuBackgroundManager.transform.localScale;
         // Dividing by the parent's x/y scale ratio keeps the object's shape under a non-uniform
         // parent.
-        float ratio = menuBackgroundParentTransform.y / menuBackgroundParentTransform.x;
+        float ratio = menuBackgroundScale.y / menuBackgroundScale.x;
         var targetScale = Vector3.Scale(prefabEntity.gameObject.transform.localScale, new Vector3(scale * ratio, scale, scale));
         instanceTransform.localScale = targetScale;
         position.z = menuBackgroundManager.transform.position.z;
@@ -58,6 +58,6 @@ public abstract class FlyEntityMenuSpawnItemBase : EntityMenuSpawnItemBase
 
         var offset = new Vector3(Random.Range(offsetMin.x, offsetMax.x), Random.Range(offsetMin.y, offsetMax.y), Random.Range(offsetMin.z, offsetMax.z));
         // Moves right by the scaled left bound so the object starts just beyond the edge.
-        instanceTransform.localPosition += new Vector3(offset.x - prefabEntity.Bounds.min.x * scale*menuBackgroundParentTransform.y, offset.y, offset.z - 0.001f);
+        instanceTransform.localPosition += new Vector3(offset.x - prefabEntity.Bounds.min.x * scale*menuBackgroundScale.y, offset.y, offset.z - 0.001f);
     }
 }

@@ -440,7 +440,7 @@ public class GameManager : MonoBehaviour
 	/// gives 1 and 2.
 	/// </summary>
 	private static Array<Player.VehicleType> GetVehicles(bool isBadVehicle) {
-		Array<Player.VehicleType> badVehicles = new Array<Player.VehicleType>(16);
+		Array<Player.VehicleType> vehicles = new Array<Player.VehicleType>(16);
 		int minCount;
 		int currentVehicle = (int)Game.player.vehicleType;
 		int minValue;
@@ -464,10 +464,10 @@ public class GameManager : MonoBehaviour
 		
 		for (int i = minValue; i < maxValue; i++) {
 			if (i != currentVehicle) {
-				badVehicles.Add((Player.VehicleType)i);
+				vehicles.Add((Player.VehicleType)i);
 			}
 		}
-		return badVehicles;
+		return vehicles;
 	}
 
 	private static Array<Player.VehicleType> GetBadVehicles() {

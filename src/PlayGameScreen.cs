@@ -105,7 +105,7 @@ public class PlayGameScreen : MonoBehaviour
         }
     }
 
-    Color GetProgressLevelSpriteName(Phase.UIPhaseType phaseType)
+    Color GetProgressLevelColor(Phase.UIPhaseType phaseType)
     {
         
         switch (phaseType)
@@ -290,7 +290,7 @@ public class PlayGameScreen : MonoBehaviour
             var phase = Game.instance.runtimePhases[i];
             // The call has a side effect: it also sets currStage to the localized name of the
             // phase. After the loop, currStage holds the name of the latest completed stage.
-            places[i].gameObject.GetComponent<UISprite>().color = GetProgressLevelSpriteName(phase.uiPhaseType);
+            places[i].gameObject.GetComponent<UISprite>().color = GetProgressLevelColor(phase.uiPhaseType);
         }
         NGUITools.SetActive(progressLevel, enable);
         if (sumLevelComplete == 4)

@@ -114,8 +114,8 @@ public class StageGenerated : MonoBehaviour {
 					// Layers with positive z start at the screen's right edge at that depth,
 					// relative to this stage.
 					if (layer.position.z > 0) {
-						var viewPortPoint = Util.ViewportPointToWorld(1, 0, layer.position.z);
-						localPosition = new Vector3(viewPortPoint - transform.position.x, 0, 0) + layer.position;
+						var screenRightX = Util.ViewportPointToWorld(1, 0, layer.position.z);
+						localPosition = new Vector3(screenRightX - transform.position.x, 0, 0) + layer.position;
 					} else {
 						localPosition = layer.position;
 					} _activateLayer(layer, ref localPosition);

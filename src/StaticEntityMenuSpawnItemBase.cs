@@ -66,10 +66,10 @@ public abstract class StaticEntityMenuSpawnItemBase : EntityMenuSpawnItemBase
 
         float scale = Random.Range(minScale, maxScale);
         instanceTransform.parent = menuBackgroundManager.transform;
-        Vector3 menuBackgroundParentTransform = menuBackgroundManager.transform.localScale;
+        Vector3 menuBackgroundScale = menuBackgroundManager.transform.localScale;
         // Dividing by the parent's x/y scale ratio keeps the object's shape under a non-uniform
         // parent.
-        float ratio = menuBackgroundParentTransform.y / menuBackgroundParentTransform.x;
+        float ratio = menuBackgroundScale.y / menuBackgroundScale.x;
         var prefabTransform = prefabEntity.gameObject.transform;
         var targetScale = Vector3.Scale(prefabTransform.localScale, new Vector3(scale * ratio, scale, scale));
         instanceTransform.localScale = targetScale;
