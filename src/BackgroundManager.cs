@@ -437,8 +437,8 @@ public class BackgroundManager : MonoBehaviour {
 		// incoming stage by _transitionCoef.
 		if (_transitionStage && index < _transitionStage.celectials.Length) {
 			var transitionInfo = _transitionStage.celectials[index];
-			var trsanDay = Color.Lerp(transitionInfo.DownColor, transitionInfo.ZenithColor, y);
-			dayColored = Color.Lerp(dayColored, trsanDay, _transitionCoef);
+			var transDayColored = Color.Lerp(transitionInfo.DownColor, transitionInfo.ZenithColor, y);
+			dayColored = Color.Lerp(dayColored, transDayColored, _transitionCoef);
 
 			var transSpaced = Color.Lerp(transitionInfo.normalColor, transitionInfo.spaceColor, _spaceCoef);
 			spaced = Color.Lerp(spaced, transSpaced, _transitionCoef);

@@ -171,11 +171,11 @@ public class GameOverManager : MonoBehaviour
 	{
 		if(gadgetryWarning)
 		{
-			int upg = GameManager.gadgetryStorage.Check4AvaibleUpgrades(GameManager.userData.thoughts);
-			lblUpgradeCount.text = upg.ToString();
+			int upgradeCount = GameManager.gadgetryStorage.Check4AvaibleUpgrades(GameManager.userData.thoughts);
+			lblUpgradeCount.text = upgradeCount.ToString();
 			// The warning shows only when at least one upgrade is affordable; a count of 0 hides
 			// it.
-			NGUITools.SetActive(gadgetryWarning, upg > 0 ? true : false);
+			NGUITools.SetActive(gadgetryWarning, upgradeCount > 0 ? true : false);
 		}
 		UIManager.CheckFacebookAndTwitterForGift();
 	}
@@ -221,17 +221,17 @@ public class GameOverManager : MonoBehaviour
 
 		// A value above -1 means the score made the table, and 0 is shown with the new-record
 		// title. -2 goes straight to the results window. Other values show only the menu.
-		int val = Game.scoresManager.IsPlayerScoreHitToTop();
+		int tablePlace = Game.scoresManager.IsPlayerScoreHitToTop();
 		
 		// After a new story is accepted, neither the score entry nor the results window opens.
-		if (val > -1 && AcceptWindow.isNewStory == false)
+		if (tablePlace > -1 && AcceptWindow.isNewStory == false)
 		{		
 			if (btnPlay != null && btnPlay.active == true)
 				NGUITools.SetActive(btnPlay, false);
 
-			newScores.ShowNewHighScore(val == 0 ? true : false);
+			newScores.ShowNewHighScore(tablePlace == 0 ? true : false);
 		}
-		else if (val == -2 && AcceptWindow.isNewStory == false)
+		else if (tablePlace == -2 && AcceptWindow.isNewStory == false)
 		{
 			if (btnPlay != null && btnPlay.active == true)
 				NGUITools.SetActive(btnPlay, false);

@@ -112,13 +112,13 @@ public class GameInfo : MonoBehaviour
 
         _stringBuilder.Append("Sky: ");
 
-        var managerManager = Game.backgroundManager;
-        var renderer = managerManager.skyObject.renderer;
+        var backgroundManager = Game.backgroundManager;
+        var renderer = backgroundManager.skyObject.renderer;
         // renderer.material gives this renderer its own material instance on first access.
         var material = renderer.material;
 
         _stringBuilder.Append(material.mainTexture.name);
-        if (!managerManager.InTransition)
+        if (!backgroundManager.InTransition)
         {
             _stringBuilder.AppendLine();
         }
@@ -127,19 +127,19 @@ public class GameInfo : MonoBehaviour
             // Second texture and blend values are read only while a transition runs.
             var texture = material.GetTexture("_MainTex2");
             _stringBuilder.Append(" - ").
-                Append(managerManager.ElapsedTransitionTime).Append("/").
-                Append(managerManager.transitionTime)
+                Append(backgroundManager.ElapsedTransitionTime).Append("/").
+                Append(backgroundManager.transitionTime)
                 .Append(" | ").Append(material.GetFloat("_Coef"))
                 .Append(" - ").Append(texture.name).
                 AppendLine();
         }
 
-        if (managerManager.IsInSpace)
+        if (backgroundManager.IsInSpace)
         {
             float delta = Game.player.refAltitude - Game.player.refMaxAltitude;
             // The fraction is capped at 1 once delta reaches spaceAltitude: 1500 over 1000 shows
             // 1.
-            _stringBuilder.Append("            space:").Append(Mathf.Min(delta, managerManager.spaceAltitude)/managerManager.spaceAltitude).Append(" | ").Append(material.GetFloat("_SpaceCoef")).
+            _stringBuilder.Append("            space:").Append(Mathf.Min(delta, backgroundManager.spaceAltitude)/backgroundManager.spaceAltitude).Append(" | ").Append(material.GetFloat("_SpaceCoef")).
                 AppendLine();
         }
 

@@ -245,10 +245,10 @@ public sealed class HillGenerator : LayeredGenerator<HillGenerator.MaterialLayer
                 float diff = (prev.y - next.y) * 0.5f;
 
 
-                var ddd = posX - prev.x;
-                var segment = ddd / dx;
+                var offsetInSpan = posX - prev.x;
+                var segment = offsetInSpan / dx;
 
-                var sectorIndex = (int)(ddd / partialSegmentWidth);
+                var sectorIndex = (int)(offsetInSpan / partialSegmentWidth);
 
                 // The height follows the smooth cosine curve, but the normal is taken from the
                 // straight chord of the mesh piece under posX.

@@ -69,7 +69,7 @@ public class IdeasShop : ShopBase
         atlasBase = icon.atlas;
         // Template description position, captured once; each entry offsets from it so offsets
         // don't pile up between entries.
-        Vector3 res = desc.cachedTransform.localPosition;
+        Vector3 descPosition = desc.cachedTransform.localPosition;
 
         Game.TriggerPlayerOpenMenu("ideaShop");
         cashIdea.text = Game.userData.thoughts.ToString();
@@ -136,7 +136,7 @@ public class IdeasShop : ShopBase
                             title.enabled = false;
                             // The kids mode card has no title, so the description moves by the y
                             // offset times -1.5; a y of 10 becomes -15.
-                            desc.cachedTransform.localPosition = new Vector3(res.x, res.y * (-1.5f), res.z);
+                            desc.cachedTransform.localPosition = new Vector3(descPosition.x, descPosition.y * (-1.5f), descPosition.z);
                             icon.atlas = idea3x.atlas;
                             icon.spriteName = ideas[i].spriteName;
                             isKidsModeItem = true;
@@ -146,7 +146,7 @@ public class IdeasShop : ShopBase
                             title.enabled = true;
                             // Other cards shift the description 6 units down from the template
                             // position.
-                            desc.cachedTransform.localPosition = res - new Vector3(0, 6, 0);
+                            desc.cachedTransform.localPosition = descPosition - new Vector3(0, 6, 0);
                             icon.atlas = atlasBase;
                             icon.spriteName = ideas[i].spriteName;
                         }

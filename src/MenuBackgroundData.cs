@@ -207,10 +207,10 @@ public class MenuBackgroundData : ScriptableObject {
         jsonData.Add("dogStartClaster", dogStartClaster.GetSaveData());
         jsonData.Add("dogEndClaster", dogEndClaster.GetSaveData());
 
-        int cou = 0;
+        int middleIndex = 0;
         foreach (BackgroundClasterData data in dogMiddleClaster) {
-            jsonData.Add("dogMiddleClaster" + cou, data.GetSaveData());
-            cou++;
+            jsonData.Add("dogMiddleClaster" + middleIndex, data.GetSaveData());
+            middleIndex++;
         }
 
         string jsonDataString = JsonMapper.ToJson(jsonData);

@@ -216,28 +216,28 @@ public sealed class SequenceSpawnElement : ConditionalSpawnData{
 
 		var spawnPositionOffset = entity.transform.position + offset;
 
-		var posXtmp = posX;
+		var itemX = posX;
 		var i = 0;
 
 		do {
-			Vector3 normal3 = new Vector3();
-			Vector3 pos3 = new Vector3();
+			Vector3 groundNormal = new Vector3();
+			Vector3 itemPos = new Vector3();
 
 			if (referenceHeight == ReferenceHeight.ByHillGenerator) {
 				PhaseGenerated phaseGenerated;
 				StageGenerated stageGenerated;
-				Game.instance.GetGroundPositionAndNormalAt(posXtmp, ref pos3, ref normal3, out phaseGenerated, out stageGenerated, false, Application.isPlaying);
+				Game.instance.GetGroundPositionAndNormalAt(itemX, ref itemPos, ref groundNormal, out phaseGenerated, out stageGenerated, false, Application.isPlaying);
 			}
 			else {
-				pos3 = new Vector3(posXtmp, Game.instance.GetPlayHeight(posXtmp), 0);
+				itemPos = new Vector3(itemX, Game.instance.GetPlayHeight(itemX), 0);
 			}
 
 			// entity.transform.position is added once, inside spawnPositionOffset.
-			pos3 += spawnPositionOffset;
-			pos3.y += _predictedY;
+			itemPos += spawnPositionOffset;
+			itemPos.y += _predictedY;
 
-			_predictedPositions.Add(ref pos3);
-			posXtmp += _predictedGap;
+			_predictedPositions.Add(ref itemPos);
+			itemX += _predictedGap;
 			i++;
 		} while (i < _predictedCount);
 

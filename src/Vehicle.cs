@@ -907,9 +907,9 @@ public class Vehicle : MonoBehaviour
 			{
 				SetHorizontalVelocity(player.halfRocketSpeed);
 				
-				float ovs = player.refMaxAltitude - 20f - player.refAltitude;
+				float altitudeGap = player.refMaxAltitude - 20f - player.refAltitude;
                 
-				SetVerticalVelocity(ovs * 0.5f);
+				SetVerticalVelocity(altitudeGap * 0.5f);
 			}
 			else
 			{
