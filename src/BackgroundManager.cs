@@ -410,7 +410,7 @@ public class BackgroundManager : MonoBehaviour {
 			if (deltaAngle > 0) {
 				foreach (var celectial in celestials) {
 					Transform celectialTransform = celectial._instance.transform;
-					celectialTransform.transform.RotateAround(_skyRotationCenter, Vector3.forward, deltaAngle);
+					celectialTransform.RotateAround(_skyRotationCenter, Vector3.forward, deltaAngle);
 				}
 			} else {
 				// stop move celectials

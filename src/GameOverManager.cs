@@ -465,8 +465,7 @@ public class GameOverManager : MonoBehaviour
 		{
 			if (SlideMenu.isOpenSlideMenu)
 			{
-				MenuPanel mp = topMenu;
-				SlideMenu sm = mp.btnMenu.GetComponent<SlideMenu>();
+				SlideMenu sm = topMenu.btnMenu.GetComponent<SlideMenu>();
 				sm.OpenMenu();
 				
 				BoxCollider coll = gameObject.GetComponent<BoxCollider>();

@@ -672,7 +672,6 @@ public class Gyro : Vehicle
 	//Получить степень прокачки определённой фичи
 	public int GetPartLevel(Upgrade upgradeType)
 	{
-		int i = (int) upgradeType;
-		return upgrade[i];
+		return upgrade[(int)upgradeType];
 	}
 }

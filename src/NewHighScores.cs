@@ -24,8 +24,7 @@ public class NewHighScores : MonoBehaviour
 	
 	public void ShowNewHighScore(bool isNewRecord)
 	{		
-		string str = PlayerPrefs.GetString("userNameString", "Player 1");
-		userName.text = str;
+		userName.text = PlayerPrefs.GetString("userNameString", "Player 1");
 		if(isNewRecord)
 			lblTitle.text = Localization.instance.Get("ttlNewHighscore");
 		else

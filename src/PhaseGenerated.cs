@@ -263,7 +263,6 @@ public class PhaseGenerated : MonoBehaviour {
     }
 
     public Vector3 CalculateNextStageStart() {
-        Vector3 end = _lastStage.CalculateEndMark();
-        return end;
+        return _lastStage.CalculateEndMark();
     }
 }

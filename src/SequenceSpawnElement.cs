@@ -159,8 +159,7 @@ public sealed class SequenceSpawnElement : ConditionalSpawnData{
 	}
 
 	private Entity _spawnItem() {
-		var entity = GetInstance();
-		return entity;
+		return GetInstance();
 	}
 
 	private IEnumerator _spawnClusterItems(Vector3 clusterPosition, TakeObjectCluster cluster) {

@@ -25,8 +25,7 @@ public static class UIManager {
         if (!resource.prefab) resource.prefab = Resources.Load(resource.Name) as GameObject;
         if (resource.prefab) 
         {
-            GameObject gameObj = GameManager.InstantiateGameObject(resource.prefab, screensParent, Path.GetFileName(resource.Name));
-            return gameObj;   
+            return GameManager.InstantiateGameObject(resource.prefab, screensParent, Path.GetFileName(resource.Name));
         }
         return null;        
         
@@ -37,8 +36,7 @@ public static class UIManager {
         GameObject obj = (GameObject)Resources.Load("Prefabs/UI/" + prefubName);
         if (obj != null)
         {
-            GameObject gameObj = GameManager.InstantiateGameObject(obj, screensParent, prefubName);
-            return gameObj;
+            return GameManager.InstantiateGameObject(obj, screensParent, prefubName);
         }
         return null;
     }
