@@ -200,8 +200,8 @@ public class GameManager : MonoBehaviour
         int isMusicOn = PlayerPrefs.GetInt("isMusicOn", 1);
         isMuteMusic = (isMusicOn == 0);
         
-        int isMusicSoundOn = PlayerPrefs.GetInt("isSoundOn", 1);
-        isMuteSound = (isMusicSoundOn == 0);
+        int isSoundOn = PlayerPrefs.GetInt("isSoundOn", 1);
+        isMuteSound = (isSoundOn == 0);
         
         gadgetryStorage = _setBaseGameLogicManager("GadgetryStorage", "Prefabs/GameLogic/GadgetryStorage") as GadgetryStorage;
         
