@@ -158,9 +158,9 @@ public class MissionTip : MonoBehaviour
 
     public void ResetPos()
     {
+        isShowing = false;
         // Skipped until all three rest positions are known; a real rest position of exactly zero
         // also blocks the reset.
-        isShowing = false;
         if (_missionIconPos == Vector3.zero 
             || _doneIconPos == Vector3.zero 
             || _labelPos == Vector3.zero)
@@ -174,7 +174,6 @@ public class MissionTip : MonoBehaviour
         missionFrame.transform.localPosition = _missionIconPos;
         done.transform.localPosition = _doneIconPos;
         label.transform.localPosition = _labelPos;
-        isShowing = false;
 		// Missions still waiting in the queue are dropped.
 		_missions = new Queue<MissionGroup.Mission>();
     }

@@ -43,9 +43,6 @@ public class SocialProgressDialog : MonoBehaviour
 		if (!this.isShowDialog)
 		{
 			this.isShowDialog = true;
-		}
-		if (!wasShown)
-		{
 			_prevTintBgPosition = Vector3.zero;
 		}
 		if (!tintbg.enabled)
