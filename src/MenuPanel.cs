@@ -32,14 +32,12 @@ public class MenuPanel : MonoBehaviour
             btnMenu.GetComponent<SlideMenu>().OpenMenu();
         }
 
-        // The sound checkbox follows the music mute flag and the music checkbox follows the sound
-        // flag; the swap is in the code.
-        if (GameManager.isMuteMusic)
+        if (GameManager.isMuteSound)
             btnSound.isChecked = false;
         else
             btnSound.isChecked = true;
 
-        if (GameManager.isMuteSound)
+        if (GameManager.isMuteMusic)
             btnMusic.isChecked = false;
         else
             btnMusic.isChecked = true;

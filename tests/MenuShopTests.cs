@@ -39,6 +39,15 @@ public class MenuShopTests : GameTest
 		GameHarness.Click(Panel + "SlideMenu/btnSound");
 		Assert.Equal(1, PlayerPrefs.GetInt("isSoundOn", 0));
 		Assert.Equal(100f, NGUITools.soundVolume);
+
+		// the pause menu's checkboxes show and switch their own setting
+		GameHarness.Click("btnPlay");
+		Assert.True(GameHarness.RunUntil(() => GameManager.currentScreen == GameManager.UIScreenType.ScreenPlayGame, 30f));
+		GameHarness.Click("btnPause");
+		Assert.False(GameHarness.Find(Panel + "MenuPanel/btnMusic").GetComponent<UICheckbox>().isChecked);
+		Assert.True(GameHarness.Find(Panel + "MenuPanel/btnSound").GetComponent<UICheckbox>().isChecked);
+		GameHarness.Click(Panel + "MenuPanel/btnMusic");
+		Assert.Equal(1, PlayerPrefs.GetInt("isMusicOn", 0));
 		GameHarness.NoErrors();
 	}
 
