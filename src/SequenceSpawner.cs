@@ -125,8 +125,8 @@ public class SequenceSpawner : DynamicSpawner
 
         SequenceItem candidate = null;
 
-        // If the predicted item fails its conditions, any sequence that can spawn allows the spawn
-        // to proceed.
+        // If the predicted item fails its conditions, a sequence that can spawn is spawned in its
+        // place.
         if (_predictedEntityItem.sequence.conditions
          == null || _predictedEntityItem.sequence.conditions.All(c => c.Check()))
         {
@@ -148,7 +148,7 @@ public class SequenceSpawner : DynamicSpawner
 
         // The sequence returns the X after its last object, which becomes the base for the next
         // gap.
-        _predictedSpawnX = _predictedEntityItem.sequence.Spawn(this, layerGenerated, _predictedEntityItem.prefab, _predictedSpawnX, _spawnCount);
+        _predictedSpawnX = candidate.sequence.Spawn(this, layerGenerated, candidate.prefab, _predictedSpawnX, _spawnCount);
         _setNextSequenceItem();
 
         this._spawnCount++;
