@@ -14,6 +14,6 @@ using UnityEngine;
         {
             // The sequence ends once the last listed type is matched; an array of length 1 ends
             // after the first match.
-            return CurrentIndex + 1 >= foodTypes.Length;
+            return CurrentIndex >= foodTypes.Length;
         }
     }

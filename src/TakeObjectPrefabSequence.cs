@@ -11,8 +11,8 @@ public class TakeObjectPrefabSequence : TakeObjectSequence<TakeObject> {
     }
 
     protected override bool _checkEnd(){
-        // CurrentIndex is read before the increment in _onItemTake, so with three prefabs the
-        // sequence ends when the third item raises the index to 2 or more.
-        return CurrentIndex + 1 >= prefabs.Length;
+        // CurrentIndex is read after the increment in _onItemTake, so with three prefabs the
+        // sequence ends when the third item raises the index to 3.
+        return CurrentIndex >= prefabs.Length;
     }
 }
